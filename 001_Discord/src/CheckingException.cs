@@ -1,0 +1,15 @@
+using System;
+
+namespace Discord
+{
+    public class CheckingException: Exception
+    {
+        public CheckingException()
+        {
+        }
+
+        public CheckingException(string message) : base(message)
+        {
+        }
+    }
+}

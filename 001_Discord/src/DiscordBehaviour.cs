@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Discord
+{
+    public class DiscordBehaviour : MonoBehaviour
+    {
+        protected virtual void BuildUp()
+        {
+            Core.BuildUp(this);
+        }
+    }
+}

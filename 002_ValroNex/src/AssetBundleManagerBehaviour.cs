@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AssetBundleManagerBehaviour : MonoBehaviour {
+	private void Start() {
+	}
+
+	private void Update() {
+	}
+}

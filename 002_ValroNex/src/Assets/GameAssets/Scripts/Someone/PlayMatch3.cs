@@ -1,0 +1,15 @@
+using UnityEngine;
+using ValroNex.Farm.Data;
+
+namespace ValroNex.Farm.UI
+{
+	public interface PlayMatch3
+	{
+		bool interactable { get; set; }
+
+		void Hide();
+		void Show();
+
+		void UpdateData();
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using System;
+using ValroNex.Farm.Data;
+
+namespace ValroNex.Farm.UI
+{
+	public interface PlayingIcon
+	{
+		event Action<object> PlayingStarted;
+		event Action<float, Action> PlayingProgress;
+		event Action<bool> PlayingFinished;
+		void Init(int playingEndValue);
+		void Activate();
+	}
+}

@@ -1,0 +1,100 @@
+using System;
+using ValroNex.Farm.Pathfinding;
+using ValroNex.StateMachine;
+using ValroNex.Wishes;
+using UnityEngine;
+
+using ValroNex.Farm.MapObjects.Animals.Args;
+
+namespace ValroNex.Farm.MapObjects.Animals.States
+{
+	public class AnimalStateMoving :  State<AnimalStateMachineEvent>
+	{
+		private AnimalView view;
+
+
+
+		public AnimalStateMoving(StateMachine<AnimalStateMachineEvent> stateMachine, AnimalView view) : base(stateMachine)
+		{
+			this.view = view;
+		}
+
+		public override void OnStart<T>(T eventArgs)
+		{
+			if(!TypeIsRight<T, MovingEventArgs>(eventArgs)) return;
+			var arg = eventArgs as MovingEventArgs;
+			var destination = view.Terrain.WorldToAnimalGrid(arg.Position);
+			var path = view.Terrain.SetAnimalToGrid(destination, view);
+			view.SelectionIndicator.Hide();
+			view.AstarMove.ResetEndMoveAction();
+
+			if (!arg.IsRepath)
+			{
+				var moveSettings = new MovingBuilder()
+					.SetMovementType(MovementType.Moving)
+					.SetMovementDestination(path)
+					.SetOnPathFound(() =>
+					{
+						view.ChangeBehaviour(AnimalBehaviour.Moving, true);
+						view.NotifyMovingTo(arg.Position);
+						view.IsMovementWasStarted = true;
+						view.OccupyRandomMovement = true;
+					})
+					.SetOnEndMoveOnPath(() =>
+					{
+						view.SelectionIndicator.Show();
+						view.ReachPosition();
+						arg.OnFinished?.Invoke();
+					})
+					.SetOnRepathFound(() =>
+					{
+						view.ChangeBehaviour(AnimalBehaviour.Moving, true, null, null, null, Resource.Nothing, false);
+					})
+					.SetOnEndMoveOnRepath(() =>
+					{
+						view.ReachPosition();
+						arg.OnFinished?.Invoke();
+					})
+					.SetOnStuck((position) =>
+					{
+						view.NotifyMovingTo(position);
+					});
+				view.AstarMove.Move(moveSettings);
+			}
+			else
+			{
+				view.AstarMove.Repath();
+			}
+		}
+		public override void OnFinish()
+		{
+
+		}
+		
+		public override void EventHandler<T>(AnimalStateMachineEvent eventType, T args)
+		{
+			switch (eventType)
+			{
+				case AnimalStateMachineEvent.SetMoveToPosition:
+					StateMachine.ChangeState(new AnimalStateMoving(StateMachine, view), args);
+					break;
+				case AnimalStateMachineEvent.SetRunToPosition:
+					StateMachine.ChangeState(new AnimalStateRunning(StateMachine, view), args);
+					break;
+				case AnimalStateMachineEvent.SuspendMoving:
+					StateMachine.ChangeState(new AnimalStateRepathWaiting(StateMachine, view), args);
+					break;
+				case AnimalStateMachineEvent.ReachPosition:
+					StateMachine.ChangeState(new AnimalStateStatic(StateMachine, view), new StaticEventArgs()
+					{
+						isInstantStartEnter = false,
+						isInstantDeferredEnter = true
+					});
+					break;
+				case AnimalStateMachineEvent.StartZoomIn:
+					StateMachine.ChangeState(new AnimalStateZoomingIn(StateMachine, view), args);
+					break;
+			}
+		}
+	}	
+}

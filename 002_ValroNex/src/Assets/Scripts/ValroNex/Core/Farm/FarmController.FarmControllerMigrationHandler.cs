@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+using ValroNex.Farm.Info;
+
+namespace ValroNex.Farm
+{
+	public interface FarmControllerMigrationHandler
+	{
+    List<FarmController.AnimalMigrationInfo> GetAnimals();
+
+    List<FarmController.AreaMigrationInfo> GetUnlockedAreas();
+	}
+}

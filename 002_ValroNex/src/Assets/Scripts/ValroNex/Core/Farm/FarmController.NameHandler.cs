@@ -1,0 +1,9 @@
+namespace ValroNex.Farm
+{
+	public interface FarmControllerNameHandler
+	{
+		string GetFarmName();
+
+    void SetFarmName( string farmName );
+	}
+}

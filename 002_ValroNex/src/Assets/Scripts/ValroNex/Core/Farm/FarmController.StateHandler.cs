@@ -1,0 +1,9 @@
+using System;
+
+namespace ValroNex.Farm
+{
+	public interface FarmControllerStateHandler
+	{
+		Action StateModified { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Farm
+{
+	public interface FarmViewActivatedBehaviour
+	{
+    void Activate();
+	}
+}

@@ -1,0 +1,8 @@
+namespace ValroNex.Farm
+{
+	public interface FarmViewEventGenerator
+	{
+    bool IsGeneratorAlwaysReady { get; }
+    QueueLaunchDecision CanLaunchQueue { get; set; }
+	}
+}

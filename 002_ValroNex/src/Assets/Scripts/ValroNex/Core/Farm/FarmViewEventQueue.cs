@@ -1,0 +1,13 @@
+using ValroNex.Farm.QueueActions;
+using ValroNex.Local;
+using UnityEngine;
+
+namespace ValroNex.Farm
+{
+  public interface FarmViewEventQueue
+  {
+    void Init();
+    void AddEvent( FarmViewEvent evt );
+    void Dispose();
+  }
+}

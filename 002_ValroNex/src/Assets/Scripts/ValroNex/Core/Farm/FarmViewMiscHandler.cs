@@ -1,0 +1,9 @@
+namespace ValroNex.Farm
+{
+	public interface FarmViewMiscHandler
+	{
+		void HideShopNotification();
+		
+		string GetEnableToWalkArea();
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Farm
+{
+	public interface HeartsGenerator
+	{
+		int GetGeneratedHearts();
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ValroNex.Farm
+{
+  public interface MyFarmLoader
+  {
+    event Action onFarmLoaded;
+    void LoadMyFarm();
+  }
+}

@@ -1,0 +1,9 @@
+namespace ValroNex.Farm
+{
+	public enum QueueLaunchDecision
+	{
+		DontKnow,
+		No,
+		Yes
+	}
+}

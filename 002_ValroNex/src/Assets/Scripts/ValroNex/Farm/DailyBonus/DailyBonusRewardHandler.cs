@@ -1,0 +1,9 @@
+namespace ValroNex.Farm.DailyBonus
+{
+  public interface DailyBonusRewardHandler
+  {
+    Reward ChooseReward();
+
+    void SaveReward();
+  }
+}

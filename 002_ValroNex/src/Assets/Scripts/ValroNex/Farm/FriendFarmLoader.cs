@@ -1,0 +1,7 @@
+namespace ValroNex.Farm
+{
+  public interface FriendFarmLoader
+  {
+    void LoadFriendFarm( string userId );
+  }
+}

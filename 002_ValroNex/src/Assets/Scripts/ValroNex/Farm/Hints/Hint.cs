@@ -1,0 +1,11 @@
+namespace ValroNex.Farm.Hint
+{
+	public enum HintType
+	{
+    Empty,
+    UnlockArea,
+    UpgradeArea,
+    InteractAnimals,
+    Toolbox
+	}
+}

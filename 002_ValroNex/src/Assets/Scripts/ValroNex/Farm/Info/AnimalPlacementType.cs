@@ -1,0 +1,8 @@
+namespace ValroNex.Farm.Info
+{
+	public enum AnimalPlacementType
+	{
+		Default,
+		IgnoredByCounter
+	}
+}

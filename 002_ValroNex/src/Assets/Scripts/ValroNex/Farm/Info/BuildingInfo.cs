@@ -1,0 +1,11 @@
+namespace ValroNex.Farm.Info
+{
+  public interface BuildingInfo : ComponentContainer
+  {
+    int Id { get; }
+    BuildingType Type { get; }
+    Point Position { get; }
+    string Skin { get; }
+    int Level { get; }
+  }
+}

@@ -1,0 +1,9 @@
+namespace ValroNex.Farm.Info
+{
+  public interface ClearableBuildingController
+  {
+    ClearableBuildingInfo ClearableInfo { get; }
+
+    void Clear();
+  }
+}

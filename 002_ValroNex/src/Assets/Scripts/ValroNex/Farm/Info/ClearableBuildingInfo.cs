@@ -1,0 +1,7 @@
+namespace ValroNex.Farm.Info
+{
+  public interface ClearableBuildingInfo
+  {
+    bool IsCleared { get; }
+  }
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Farm.MapObjects.Animals
+{
+	public interface AnimalFadeOutHandler
+	{
+		void OnAnimalFadingOut( bool instantly );
+	}
+}

@@ -1,0 +1,8 @@
+namespace ValroNex.Farm.Shop
+{
+
+  public interface BaseBuyingHandler
+  {
+    bool BuyAnimal( BaseShopController.ShopAnimal currentItem );
+  }
+}

@@ -1,0 +1,9 @@
+namespace ValroNex.Farm.Shop
+{
+	public interface BaseShopBehaviour
+	{
+		void Open();
+
+		void Close();
+	}
+}

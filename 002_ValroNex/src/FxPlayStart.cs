@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class FxPlayStart : MonoBehaviour
+{
+    [SerializeField] private ParticleSystem ps;
+
+    void PlayFX()
+    {
+        ps.Play();
+    }
+}

@@ -1,0 +1,4 @@
+public interface ITabButton
+{
+    void SetSelected(bool selected);
+}

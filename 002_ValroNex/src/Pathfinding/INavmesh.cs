@@ -1,0 +1,9 @@
+using System;
+
+namespace Pathfinding
+{
+	public interface INavmesh
+	{
+		void GetNodes(Action<GraphNode> del);
+	}
+}

@@ -1,0 +1,12 @@
+using Pathfinding.Util;
+
+namespace Pathfinding
+{
+	public interface ITransformedGraph
+	{
+		GraphTransform transform
+		{
+			get;
+		}
+	}
+}

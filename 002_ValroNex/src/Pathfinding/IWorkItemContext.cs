@@ -1,0 +1,9 @@
+namespace Pathfinding
+{
+	public interface IWorkItemContext
+	{
+		void QueueFloodFill();
+
+		void EnsureValidFloodFill();
+	}
+}

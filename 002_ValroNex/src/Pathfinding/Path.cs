@@ -1,0 +1,4 @@
+namespace Pathfinding
+{
+	public delegate void OnPathDelegate(Path p);
+}

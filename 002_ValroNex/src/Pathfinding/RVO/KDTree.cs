@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Pathfinding.RVO
+{
+	public struct Line
+	{
+		public Vector2 point;
+
+		public Vector2 dir;
+	}
+
+	public enum MovementPlane
+	{
+		XZ,
+		XY
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace ValroNex.Farm.MapObjects.Animals.Args
+{
+    public class HappinessEventArgs : EventArgs
+    {
+        public HappinessEventArgs()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ToggleButton : MonoBehaviour {
+    [SerializeField]
+    private Toggle toggle;
+
+    public void OnClick() {
+        toggle.isOn = !toggle.isOn;
+    }
+}

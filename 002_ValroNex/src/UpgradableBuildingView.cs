@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class UpgradableBuildingView : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+
+}

@@ -1,0 +1,7 @@
+namespace ValroNex
+{
+    public enum AnimalQuestType
+    {
+        BuyAnimal = 0,
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ValroNex.AnimationQueue
+{
+    public interface AbstractAnimation
+    {
+        void Execute(Action finishAnimation);
+    }
+}

@@ -1,0 +1,4 @@
+namespace ValroNex.AnimationQueue
+{
+    public delegate Duration AddDelays(Duration durations);
+}

@@ -1,0 +1,6 @@
+namespace ValroNex.AssetBundles
+{
+	public class AssetBundlesGroupChange
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace ValroNex.Bank
+{
+    public interface IAPActivity
+    {
+        bool IsActive { get; }
+
+        void Inactive();
+    }
+}

@@ -1,0 +1,48 @@
+using ValroNex.Match3;
+using UnityDI;
+
+namespace ValroNex.Cheater
+{
+  public class SnowAdventureLivesModule : CheaterModule
+  {
+    [Dependency("SnowAdventureEvent")]
+    private IMatch3Lives eventLives;
+
+    public SnowAdventureLivesModule()
+    {
+    }
+
+    public override string Name => "Snow Adv. Lives";
+
+    public override int Priority => 100;
+
+    private void BuildUp()
+    {
+      Core.BuildUp(this);
+    }
+
+    public override void Activate()
+    {
+      BuildUp();
+
+      this.Cheats = new[]
+      {
+        new Cheat
+        {
+          Name = "Add Live",
+          OnClicked = () => eventLives.RestoreLife()
+        },
+        new Cheat
+        {
+          Name = "Spend Live",
+          OnClicked = () => eventLives.TryLoseLife()
+        }
+        ,new Cheat
+        {
+          Name = "Refill Lives",
+          OnClicked = eventLives.RestoreAllLives
+        }
+      };
+    }
+  }
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Common
+{
+    public interface Kontagent
+    {
+        void LogEvent(string category, string type, string name, string action, long value, object parameters);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ValroNex.Common
+{
+    public interface LogSender
+    {
+        void SendLog(string text, Action<bool> onComplete);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ValroNex.Common
+{
+    public interface MigrationInfo
+    {
+        List<MigrationsSettings.Migration> Migrations { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Common
+{
+  public interface PlacementIntegrator
+  {
+    void LogPlacement(string key);
+  }
+}

@@ -1,0 +1,8 @@
+namespace ValroNex.Common
+{
+	public class RestoreInfo
+	{
+		public bool Succeed{get;set;}
+		public int ProductsCount{get;set;}
+	}
+}

@@ -1,0 +1,9 @@
+using ValroNex.Wishes;
+
+namespace ValroNex.Email
+{
+  public interface EmailInfo
+  {
+    int GetCount();
+  }
+}

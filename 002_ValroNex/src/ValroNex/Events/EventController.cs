@@ -1,0 +1,9 @@
+namespace ValroNex.Events
+{
+	public interface EventController
+	{
+		void Activate();
+
+		bool IsActive();
+	}
+}

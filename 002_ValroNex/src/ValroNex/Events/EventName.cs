@@ -1,0 +1,7 @@
+namespace ValroNex.Events
+{
+	public enum EventName
+	{
+		SnowAdventure
+	}
+}

@@ -1,0 +1,9 @@
+namespace ValroNex.Events.SnowAdventure
+{
+  public enum EventProgressChangeType : byte
+  {
+    None,
+    Downgrade,
+    Upgrade
+  }
+}

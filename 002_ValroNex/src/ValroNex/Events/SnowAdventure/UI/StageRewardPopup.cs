@@ -1,0 +1,7 @@
+namespace ValroNex.Events.SnowAdventure.UI
+{
+  public interface StageRewardPopup
+  {
+    void ShowRewardForStage( int i );
+  }
+}

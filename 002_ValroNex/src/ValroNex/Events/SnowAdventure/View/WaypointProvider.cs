@@ -1,0 +1,7 @@
+namespace ValroNex.Events.SnowAdventure.View
+{
+  public interface WaypointProvider
+  {
+    Waypoint GetWaypointByLevel( int index );
+  }
+}

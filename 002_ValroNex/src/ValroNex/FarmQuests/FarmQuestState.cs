@@ -1,0 +1,10 @@
+namespace ValroNex.FarmQuests
+{
+	public enum FarmQuestState
+	{
+		NotEnoughResources,
+		EnoughResources,
+		Ready,
+		Invalid
+	}
+}

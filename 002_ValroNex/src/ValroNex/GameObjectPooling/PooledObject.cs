@@ -1,0 +1,8 @@
+namespace ValroNex.GameObjectPooling
+{
+	public interface PooledObject
+	{
+		void OnGetFromObjectPool();
+		void OnPutIntoObjectPool();
+	}
+}

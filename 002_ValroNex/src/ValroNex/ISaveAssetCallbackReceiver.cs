@@ -1,0 +1,7 @@
+namespace ValroNex
+{
+    public interface ISaveAssetCallbackReceiver
+    {
+        void OnSaveAsset();
+    }
+}

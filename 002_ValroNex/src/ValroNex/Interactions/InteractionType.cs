@@ -1,0 +1,9 @@
+namespace ValroNex.Interactions
+{
+	public enum InteractionType
+	{
+		Drag,
+		Drop,
+		Swipe
+	} 
+}

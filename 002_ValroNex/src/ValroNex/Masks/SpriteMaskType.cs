@@ -1,0 +1,11 @@
+namespace ValroNex.Masks
+{
+	public enum SpriteMaskType
+	{
+		Sprite,
+		SpriteIgnoreDepth,
+		MaskShow,
+		MaskNotShow,
+		DefaultSprite
+	}
+}

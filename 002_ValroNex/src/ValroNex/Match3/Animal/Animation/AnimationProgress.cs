@@ -1,0 +1,10 @@
+namespace ValroNex.Match3.Animal.Animation
+{
+	public enum AnimationProgress
+	{
+		None,
+		Begin,
+		Loop,
+		End
+	}
+}

@@ -1,0 +1,8 @@
+namespace ValroNex.Match3
+{
+	public enum BarrierType
+	{
+		None,
+		Ice
+	}
+}

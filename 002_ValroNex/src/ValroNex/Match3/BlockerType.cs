@@ -1,0 +1,12 @@
+namespace ValroNex.Match3
+{
+	public enum BlockerType
+	{
+		None,
+		Chain,
+		Stone,
+		SuperStone,
+		Bush,
+		SurpriseBox,
+	}
+}

@@ -1,0 +1,10 @@
+namespace ValroNex.Match3
+{
+	public enum CascadeSize
+	{
+		Empty,
+		Small,
+		Medium,	
+		Large,
+	}
+}

@@ -1,0 +1,9 @@
+namespace ValroNex.Match3
+{
+	public enum ChipBonusState
+	{
+		Inactive,
+		Activated,
+		Waiting
+	}
+}

@@ -1,0 +1,70 @@
+using UnityEngine;
+using System;
+
+namespace ValroNex.Match3
+{
+    public class ComboChip
+    {
+		private BaseChip baseChip;
+		private Point point;
+
+		public ComboChip(ChipType type, ChipBonusType bonusType)
+		{
+			this.baseChip = new BaseChip(type, bonusType);
+			this.point = Point.Default;
+		}
+
+		public ComboChip(ChipType type, ChipBonusType bonusType, Point point) : this(type, bonusType)
+		{
+			this.point = point;
+		}
+
+		public ChipType Type
+		{
+			get
+			{
+				return baseChip.Type;
+			}
+		}
+
+		public ChipBonusType BonusType
+		{
+			get
+			{
+				return baseChip.BonusType;
+			}
+		}
+
+		public Point Point
+		{
+			get
+			{
+				return point;
+			}
+		}
+
+		public bool SecondBonusType
+		{
+			get
+			{
+				return baseChip.SecondBonusType;
+			}
+		}
+
+		public bool ThirdBonusType
+		{
+			get
+			{
+				return baseChip.ThirdBonusType;
+			}
+		}
+
+		public bool FourthBonusType
+		{
+			get
+			{
+				return baseChip.FourthBonusType;
+			}
+		}
+	}
+}

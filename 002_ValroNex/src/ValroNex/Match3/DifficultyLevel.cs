@@ -1,0 +1,9 @@
+namespace ValroNex.Match3
+{
+	public enum DifficultyLevel
+	{
+		None,	
+		Normal,	
+		Hard,	
+	}
+}

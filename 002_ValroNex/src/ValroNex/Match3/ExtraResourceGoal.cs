@@ -1,0 +1,12 @@
+using ValroNex.Wishes;
+
+namespace ValroNex.Match3
+{
+	public class ExtraResourceGoal : ResourceGoal 
+	{
+		public ExtraResourceGoal(Settings settings) : base(settings)
+		{
+			
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Match3.FieldMechanics
+{
+	public interface GenerateField
+	{
+		void Process(Field tempField);
+	}
+}

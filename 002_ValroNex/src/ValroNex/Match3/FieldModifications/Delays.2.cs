@@ -1,0 +1,4 @@
+namespace ValroNex.Match3.FieldModifications
+{
+	public delegate void BequaethDelays(FieldModification successor);
+}

@@ -1,0 +1,12 @@
+namespace ValroNex.Match3
+{
+	public enum NodeType
+	{
+		Top,
+		Bottom,
+		Left,
+		Right,
+		Inside,
+		Spawn,
+	}
+}

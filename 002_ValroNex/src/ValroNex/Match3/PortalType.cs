@@ -1,0 +1,8 @@
+namespace ValroNex.Match3
+{
+	public enum PortalType
+	{
+		Out,
+		In,
+	}
+}

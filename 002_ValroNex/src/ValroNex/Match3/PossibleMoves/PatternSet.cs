@@ -1,0 +1,8 @@
+namespace ValroNex.Match3.PossibleMoves
+{
+	public enum PatternSet
+	{
+		WithoutCreatingBonuses,
+		WithCreatingBonuses
+	}
+}

@@ -1,0 +1,10 @@
+namespace ValroNex.Match3.Settings.Graphics
+{
+	public enum CellOutlineZone
+	{
+		None,
+		Inside,
+		Water,
+		Outside,
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Match3.View
+{
+	public interface Background
+	{
+		void Initialize();
+	}
+}

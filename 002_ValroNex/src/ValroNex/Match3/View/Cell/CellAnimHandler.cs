@@ -1,0 +1,7 @@
+namespace ValroNex.Match3.View.Cell
+{
+	public interface CellAnimHandler
+	{
+		void Spawn();
+	}
+}

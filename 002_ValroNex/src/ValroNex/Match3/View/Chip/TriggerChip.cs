@@ -1,0 +1,7 @@
+namespace ValroNex.Match3.View.Chip
+{
+	public interface TriggerChip
+	{
+		void SetMoveTimer(int value);
+	}
+}

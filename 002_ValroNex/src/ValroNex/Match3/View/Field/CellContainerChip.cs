@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ValroNex.Match3.View.Field
+{
+	public interface CellContainerChip
+	{
+		void Init(BaseChip chip);
+	}
+}

@@ -1,0 +1,11 @@
+using ValroNex.Match3.PositionMechanics.HiddenObjects;
+using UnityEngine;
+
+namespace ValroNex.Match3.View
+{
+	public interface HiddenObject
+	{
+		void Initialize(PositionMechanics.HiddenObjects.HiddenObject hiddenObject);
+		void Destroy();
+	}
+}

@@ -1,0 +1,9 @@
+namespace ValroNex.Match3.WheelFortune.Settings
+{
+	public enum ChanceType
+	{
+		Simple,
+		Tutorial,
+		NoLives
+	}
+}

@@ -1,0 +1,8 @@
+namespace ValroNex
+{
+    public enum PlayerLocation
+    {
+        Farm = 1,
+        SnowAdventureEvent = 2,
+    }
+}

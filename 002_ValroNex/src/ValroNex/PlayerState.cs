@@ -1,0 +1,8 @@
+namespace ValroNex
+{
+    public interface PlayerState
+    {
+        PlayerLocation Location { get; }
+        PlayerLocation LastLocation { get; }
+    }
+}

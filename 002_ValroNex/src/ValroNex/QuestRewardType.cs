@@ -1,0 +1,7 @@
+namespace ValroNex
+{
+    public enum QuestRewardType
+    {
+        Diamonds = 0,
+    }
+}

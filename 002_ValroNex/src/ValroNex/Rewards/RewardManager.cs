@@ -1,0 +1,15 @@
+/*
+ * Declares a reward manager with only an empty parameterless constructor.
+ */
+using ValroNex.Inventory;
+using ValroNex.Match3.Settings;
+
+namespace ValroNex.Rewards
+{
+    public class RewardManager
+    {
+        public RewardManager()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Rewards
+{
+	public interface UserReward
+	{
+		int Coins { get; }
+	}
+}

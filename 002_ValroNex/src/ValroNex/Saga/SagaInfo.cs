@@ -1,0 +1,7 @@
+namespace ValroNex.Saga
+{
+	public interface SagaInfo
+	{
+		int ProceedLevel { get; }  
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Saga
+{
+	public interface SagaLevelEditorLoader : SagaInfo
+	{
+		void GoToMatch3LevelWithoutSavingState(int level);  
+	}
+}

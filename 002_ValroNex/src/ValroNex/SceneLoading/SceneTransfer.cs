@@ -1,0 +1,8 @@
+namespace ValroNex.SceneLoading
+{
+	public interface SceneTransfer
+	{
+		void GoToPlayerLocation();
+		void GoToLastPlayerLocation();
+	}
+}

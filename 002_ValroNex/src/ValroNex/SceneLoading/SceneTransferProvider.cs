@@ -1,0 +1,9 @@
+namespace ValroNex.SceneLoading
+{
+	public delegate void OnLoadSceneDelegate(string sceneName);
+	
+	public interface SceneTransferProvider
+	{
+		void Transfer();
+	}
+}

@@ -1,0 +1,8 @@
+namespace ValroNex
+{
+    public interface StringsComponent
+    {
+        void SetParameters(params object[] parameters);
+        void Fill();
+    }
+}

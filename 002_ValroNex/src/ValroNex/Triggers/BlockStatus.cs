@@ -1,0 +1,10 @@
+namespace ValroNex.Triggers
+{
+	public enum BlockStatus
+	{
+		INACTIVE,
+		NOT_STARTED,
+		IN_PROGRESS,
+		FINISHED
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ValroNex.UI
+{
+    public interface OrientationChangedListener
+    {
+        void BuildFrom(GameObject other);
+    }
+}

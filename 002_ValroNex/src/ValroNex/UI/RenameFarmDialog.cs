@@ -1,0 +1,67 @@
+using Discord;
+using ValroNex.Farm;
+using ValroNex.Triggers;
+using ValroNex.UI;
+using UnityDI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ValroNex.UI
+{
+    public class RenameFarmDialog : WindowBehaviour
+    {
+        #region Dependencies
+
+        [Dependency("MyFarm")]
+        protected FarmControllerNameHandler farmNameHandler;
+
+        [Dependency]
+        protected TriggerSystem triggerSystem;
+
+        #endregion
+
+        #region Serialization
+
+        [SerializeField]
+        private InputField inputField;
+        [SerializeField]
+        private Button SubmitButton;
+
+        #endregion
+
+        #region MonoBehaviour methods
+
+        void Awake()
+        {
+            Core.BuildUp(this);
+        }
+
+        #endregion
+
+        #region WindowBehaviour overrides
+
+        public override void Show()
+        {
+            base.Show();
+            this.inputField.text = farmNameHandler.GetFarmName();
+        }
+
+        #endregion
+
+        #region Events
+
+        public void Update()
+        {
+            SubmitButton.interactable = inputField.text.Length > 0;
+        }
+
+        public void OnConfirmClicked()
+        {
+            farmNameHandler.SetFarmName(string.Format("{0}'s Farm", inputField.text));
+
+            Close();
+        }
+
+        #endregion
+    }
+}

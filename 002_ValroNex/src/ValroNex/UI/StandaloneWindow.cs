@@ -1,0 +1,9 @@
+namespace ValroNex.UI
+{
+    public interface StandaloneWindow
+    {
+        void Init();
+        void Show();
+        void Hide();
+    }
+}

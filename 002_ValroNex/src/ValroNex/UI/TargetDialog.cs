@@ -1,0 +1,8 @@
+namespace ValroNex.UI
+{
+    public enum TargetDialog
+    {
+        CURRENT,
+        NEW
+    }
+}

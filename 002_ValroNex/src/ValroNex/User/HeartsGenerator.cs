@@ -1,0 +1,8 @@
+using ValroNex.Extensions;
+
+namespace ValroNex.User {
+
+	[Discord.InjectableObject]
+	class HeartsGenerator {}
+	
+}

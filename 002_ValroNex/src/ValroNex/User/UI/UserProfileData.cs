@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace ValroNex.User.UI
+{
+    public class UserProfileData
+    {
+        public string name;
+        public Sprite avatar;
+    }
+}

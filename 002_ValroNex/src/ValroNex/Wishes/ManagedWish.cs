@@ -1,0 +1,7 @@
+namespace ValroNex.Wishes
+{
+    public interface ManagedWish : Wish
+    {
+        void Dispose();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValroNex.Wishes.Reward
+{
+    public interface RewardProvider
+    {
+        Rewards.RewardHandler RewardHandler { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using ValroNex.Farm.Info;
+
+namespace ValroNex.Wishes.Sequence
+{
+    public interface AnimalWishPrototype : WishPrototype
+    {
+        AnimalType Animal { get; }
+    }
+}

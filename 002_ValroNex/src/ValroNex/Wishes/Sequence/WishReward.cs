@@ -1,0 +1,7 @@
+namespace ValroNex.Wishes.Sequence
+{
+    public interface WishReward
+    {
+        int Jewels { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ValroNex.Wishes
+{
+    public enum WishIndicatorMode
+    {
+        BigNotHide,
+        Big,
+        Small
+    }
+}

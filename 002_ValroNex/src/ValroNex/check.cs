@@ -1,0 +1,11 @@
+using UnityEngine;
+
+using Logger = Opencoding.Console.Logger;
+
+namespace ValroNex {
+    public class Check : Discord.Check {
+    }
+
+    public class CheckingException : Discord.CheckingException {
+    }
+}
