@@ -86,6 +86,11 @@ namespace Discord
 
         public string Url { get; private set; }
 
+        public string FindLoadedBundle(string bundleKey)
+        {
+            return loadedBundleInfos.Keys.FirstOrDefault(name => name == bundleKey || loadedBundleInfos[name].key == bundleKey);
+        }
+
         private void Awake()
         {
             var config = Resources.Load<Discord.Config>(Core.ConfigName);

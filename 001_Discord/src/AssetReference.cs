@@ -29,9 +29,10 @@ namespace Discord
             if (value == null)
             {
                 loadFromBundle = true;
-                if (Core.AssetBundleLoader.LoadedBundlesKeys.Contains(assetBundle))
+                var bundleName = Core.AssetBundleLoader.FindLoadedBundle(assetBundle);
+                if (bundleName != null)
                 {
-                    value = Core.AssetBundleLoader.LoadFromResources<T>(assetBundle, path);
+                    value = Core.AssetBundleLoader.LoadFromResources<T>(bundleName, path);
                 }
             }
 

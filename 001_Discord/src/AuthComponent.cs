@@ -31,7 +31,7 @@ namespace Discord
                 localUserId = AccessToken,
                 deviceId = DeviceId,
             };
-            if(userId == "")
+            if(!string.IsNullOrEmpty(userId))
             {
                 arguments.userId = userId;
             }

@@ -3,6 +3,16 @@ namespace Discord
     [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
     public class InjectableObjectAttribute : InjectableAttribute
     {
+        public InjectableObjectAttribute(params System.Type[] baseTypes)
+            : base(default(InjectableScope), baseTypes)
+        {
+        }
+
+        public InjectableObjectAttribute(InjectableScope scope, params System.Type[] baseTypes)
+            : base(scope, baseTypes)
+        {
+        }
+
         public InjectableObjectAttribute(InjectableScope scope)
             : base(scope)
         {
@@ -15,11 +25,6 @@ namespace Discord
 
         public InjectableObjectAttribute(InjectableScope scope, System.Type[] baseTypes, string name = null)
             : base(scope, baseTypes, name)
-        {
-        }
-
-        public InjectableObjectAttribute(InjectableScope scope, System.Type baseType, string name = null)
-            : base(scope, new[] { baseType }, name)
         {
         }
     }
@@ -39,6 +44,15 @@ namespace Discord
     [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
     public class InjectableAssetAttribute : InjectableAttribute
     {
+        public InjectableAssetAttribute()
+        {
+        }
+
+        public InjectableAssetAttribute(string resourcePath)
+        {
+            ResourcePath = resourcePath;
+        }
+
         public InjectableAssetAttribute(InjectableScope scope, string resourcePath)
             : base(scope)
         {
@@ -64,6 +78,8 @@ namespace Discord
         }
 
         public string ResourcePath { get; private set; }
+
+        public string Path { get { return ResourcePath; } set { ResourcePath = value; } }
 
         public string AssetBundle { get; set; }
     }

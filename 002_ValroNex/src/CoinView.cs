@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using ValroNex.Data;
 using ValroNex.Farm.MapObjects;
-using ValroNex.Tools;
 using Random = UnityEngine.Random;
 
 public class CoinView : ResourceView

@@ -8,7 +8,7 @@ using ValroNex.Farm.Settings;
 using ValroNex.Farm.Terrain;
 using UnityDI;
 using UnityEngine;
-using UnityEngine.Video;
+using Point = ValroNex.Match3.Point;
 
 [ExecuteInEditMode]
 public class FarmAreasGizmo : ValroNex.BaseMonoBehaviour

@@ -4,7 +4,6 @@ namespace ValroNex.Farm.UI
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Runtime.CompilerServices;
     using UnityDI;
     using UnityEngine;
     using UnityEngine.Events;
@@ -13,8 +12,6 @@ namespace ValroNex.Farm.UI
     using DG.Tweening;
     using SceneLoading;
     using Triggers;
-    using Operation;
-    using Experiments;
     using Inventories;
     using Saga;
     using Wishes;

@@ -137,12 +137,12 @@ namespace ValroNex
         {
             while (true)
             {
-                float timePassed = Time.unscaledTime - startTime;
+                float timePassed = UnityEngine.Time.unscaledTime - startTime;
                 fpsValue = framesCounter / timePassed;
 
                 // Start over
                 framesCounter = 0;
-                startTime = Time.unscaledTime;
+                startTime = UnityEngine.Time.unscaledTime;
 
                 // Wait
                 yield return new WaitForSeconds(1f);

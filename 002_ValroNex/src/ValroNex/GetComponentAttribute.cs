@@ -2,13 +2,6 @@ using System;
 
 namespace ValroNex
 {
-    public enum ComponentLocation
-    {
-        Self,
-        Parent,
-        Children
-    }
-
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
     public class GetComponentAttribute : Attribute
     {

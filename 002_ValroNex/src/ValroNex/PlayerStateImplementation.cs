@@ -1,9 +1,6 @@
 using System;
 using Discord;
-using Discord.Assets;
 using ValroNex;
-using ValroNex.Generals;
-using ValroNex.Localization;
 using ValroNex.SceneLoading;
 using ValroNex.Triggers;
 using UnityDI;

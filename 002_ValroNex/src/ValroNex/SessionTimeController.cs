@@ -1,8 +1,6 @@
 using System;
 using Discord;
-using Discord.Assets;
 using ValroNex.Common;
-using ValroNex.Generals;
 using ValroNex.SceneLoading;
 using ValroNex.Triggers;
 using UnityDI;

@@ -1,6 +1,5 @@
 using System;
 using Pathfinding;
-using Pathfinding.Serialization;
 using Object = UnityEngine.Object;
 
 namespace ValroNex.Farm.Pathfinding

@@ -57,17 +57,25 @@ namespace ValroNex.AnimationQueue {
         }
 
         public AnimationQueueEvents OnStart (Action action) {
-            onStart += action;
+            if (onStartCounter == events.Length) action(); else onStart += action;
             return this;
         }
 
         public AnimationQueueEvents OnFinish (Action action) {
-            onFinish += action;
+            if (onFinishCounter == events.Length) action(); else onFinish += action;
             return this;
         }
 
         public AnimationQueueEvents AfterAll (Action action) {
-            afterAll += action;
+            if (afterAllCounter == events.Length) action(); else afterAll += action;
+            return this;
+        }
+
+        public AnimationQueueEvents OnIteration (int index, Action action) {
+            int counter = 0;
+            foreach (var ae in events) {
+                ae.OnIteration(index, () => { if (++counter == events.Length) action(); });
+            }
             return this;
         }
     }

@@ -130,11 +130,7 @@ namespace ValroNex.AssetBundles
 
         public event Action InitializationFinished = delegate { };
 
-        /// <summary>
-        /// Hides the base class event; subscribers reached through the base type are not raised by
-        /// this class.
-        /// </summary>
-        public new event Action<float> ProgressChanged = delegate { };
+        public event Action<float> ProgressChanged = delegate { };
 
         public event Action OnBadConnection = delegate { };
 

@@ -38,7 +38,7 @@ namespace ValroNex.AssetBundles
 
 			bool   bundleLoaded   = false;
 			int    attemptCounter = 0;
-			float  loadingStartTime = Time.realtimeSinceStartup;
+			float  loadingStartTime = UnityEngine.Time.realtimeSinceStartup;
 
 			int lastSlashIndex = savePath.LastIndexOf("/", StringComparison.Ordinal);
 			var saveFolder = savePath.Substring(0, lastSlashIndex);
@@ -77,7 +77,7 @@ namespace ValroNex.AssetBundles
 
 			if(bundleLoaded) {
 				onComplete.TryInvoke(AssetBundleError.NoError);
-				loadingCallback.OnLoadingSuccessful(BundlePath, Time.realtimeSinceStartup - loadingStartTime);
+				loadingCallback.OnLoadingSuccessful(BundlePath, UnityEngine.Time.realtimeSinceStartup - loadingStartTime);
 
 				Log.Info("Asset bundle {0} loading successful.", BundlePath);
 			}

@@ -24,7 +24,7 @@ namespace ValroNex.AssetBundles
         [Dependency]
         private TriggerSystem triggerSystem;
         [Dependency]
-        private Config config;
+        private ValroNex.App.Config config;
         [Dependency]
         private UiManager uiManager;
         [Dependency]
@@ -361,7 +361,7 @@ namespace ValroNex.AssetBundles
         {
             audioManager.PlaySound("game_start");
 
-            this.DoAfterDelay(delay: 2f, action: () =>
+            this.DoAfterDelay(timeOut: 2f, action: () =>
             {
                 audioManager.PlayMusic("game_start_theme");
             });

@@ -621,7 +621,7 @@ namespace ValroNex.Audio
 
             public WaitForSecondsOrUntil(float time, Func<bool> predicate = null)
             {
-                targetTime = Time.realtimeSinceStartup + time;
+                targetTime = UnityEngine.Time.realtimeSinceStartup + time;
                 this.predicate = predicate;
             }
 
@@ -635,7 +635,7 @@ namespace ValroNex.Audio
                         a = !predicate();
                     }
 
-                    return targetTime >= Time.realtimeSinceStartup && a;
+                    return targetTime >= UnityEngine.Time.realtimeSinceStartup && a;
                 }
             }
         }

@@ -5,7 +5,6 @@ using ValroNex.Match3;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ValroNex.Common.Tutorial;
 using ValroNex.User;
 using UnityDI;
 

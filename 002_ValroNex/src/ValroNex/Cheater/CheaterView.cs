@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValroNex.Tutorials;
 using ValroNex.Extensions;
 using ValroNex.App;
 using UnityEngine.UI;
@@ -120,7 +119,7 @@ namespace ValroNex.Cheater
 			selectedButtonStyle.active.background = Tools.GenerateTexture (new Color (0.6f, 0.6f, 0.6f, 1.0f), 2, 2);
 		}
 
-		public void CreateModules (Config config, ClearSave clearSaveForCheats)
+		public void CreateModules (ValroNex.App.Config config, ClearSave clearSaveForCheats)
 		{
 			isCheaterEnabled = config.developerMode;
 			cheaterModules.Clear ();

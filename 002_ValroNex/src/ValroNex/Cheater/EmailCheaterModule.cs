@@ -1,6 +1,5 @@
 using Discord;
 using ValroNex.Email;
-using ValroNex.RemoteLoading;
 using UnityDI;
 using UnityEngine;
 

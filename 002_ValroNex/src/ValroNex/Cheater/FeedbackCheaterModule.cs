@@ -208,7 +208,7 @@ namespace ValroNex.Cheater
 
         private void Pause(bool newPause = true)
         {
-            Time.timeScale = newPause ? 0 : 1;
+            UnityEngine.Time.timeScale = newPause ? 0 : 1;
         }
 
         /// <returns>

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace ValroNex.Cheater
 {
-    [InjectableAsset(InjectableScope.Global, "FeedbackConfig", AssetBundle = "farm/base_bd")]
+    [InjectableAsset(InjectableScope.Global, "FeedbackConfig", AssetBundle = "farm/base_db")]
     [CreateAssetMenu(fileName="FeedbackConfig", menuName="ValroNex/Common/FeedbackConfig")]
     public class FeedbackConfig : BaseScriptableObject
     {

@@ -1,5 +1,4 @@
 using Discord;
-using Discord.Extensions;
 using ValroNex.Extensions;
 using ValroNex.Match3;
 using System;

@@ -44,7 +44,7 @@ namespace ValroNex.Cheater {
           Name = "Show Debug Console",
           OnClicked = () => {
             DebugConsole.IsVisible = true;
-            cheaterView.SetShown(false, hideEventSystem: false);
+            cheaterView.SetShown(false, changeInputState: false);
             DebugConsole.ConsoleAboutToClose = () => {
               cheaterView.SetEventSystemActive(true);
               return true;
@@ -240,7 +240,7 @@ namespace ValroNex.Cheater {
         this.SpeedDown();
       }
 
-      GUI.Label(parts[1], string.Format("{0}x", Time.timeScale), inputStyle);
+      GUI.Label(parts[1], string.Format("{0}x", UnityEngine.Time.timeScale), inputStyle);
 
       if(GUI.Button(parts[2], ">", buttonStyle)) {
         this.SpeedUp();
@@ -254,17 +254,17 @@ namespace ValroNex.Cheater {
 
     private void SpeedUp()
     {
-      Time.timeScale = this.ClampTimeScale(Time.timeScale + 0.3f);
+      UnityEngine.Time.timeScale = this.ClampTimeScale(UnityEngine.Time.timeScale + 0.3f);
     }
 
     private void SpeedDown()
     {
-      Time.timeScale = this.ClampTimeScale(Time.timeScale - 0.3f);
+      UnityEngine.Time.timeScale = this.ClampTimeScale(UnityEngine.Time.timeScale - 0.3f);
     }
 
     private void ResetSpeed()
     {
-      Time.timeScale = 1f;
+      UnityEngine.Time.timeScale = 1f;
     }
 
     private float ClampTimeScale(float v)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Discord;
 using UnityDI;
 using ValroNex.Saga;
 using ValroNex.Cheater;

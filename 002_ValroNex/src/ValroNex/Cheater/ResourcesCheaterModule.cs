@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Discord;
 using UnityDI;
 using ValroNex.Wishes;
 using ValroNex.Inventories;
@@ -144,7 +145,7 @@ namespace ValroNex.Cheater {
 
     }
 
-    public bool IsActive => SceneManager.GetActiveScene().name.Equals("Farm");
+    public override bool IsActive => SceneManager.GetActiveScene().name.Equals("Farm");
 
     public override string Name => "Resources";
 

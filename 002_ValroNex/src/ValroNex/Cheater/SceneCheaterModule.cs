@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Discord;
 using UnityDI;
 using ValroNex.Farm;
 using ValroNex.Saga;

@@ -1,4 +1,5 @@
 using ValroNex.Match3;
+using Discord;
 using UnityDI;
 
 namespace ValroNex.Cheater

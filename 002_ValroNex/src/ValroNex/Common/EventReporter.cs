@@ -1,6 +1,5 @@
 using System;
 using Discord;
-using Discord.Debugging;
 using FullSerializer;
 using UnityDI;
 using Log = Discord.Log;

@@ -2,6 +2,6 @@ namespace ValroNex.Common
 {
     public interface Kontagent
     {
-        void LogEvent(string category, string type, string name, string action, long value, object parameters);
+        void LogEvent(string category, string type, string name, string action, long value = 0, object parameters = null);
     }
 }

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
-using Discord.Assets;
 using ValroNex.Common;
 using UnityEngine;
 using Debug = Discord.Log;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using DG.Tweening;
 using Discord;
-using Discord.Serialization;
 using ValroNex.Audio;
 using ValroNex.Common;
 using ValroNex.DailyQuests;
@@ -47,6 +46,8 @@ namespace ValroNex.DailyQuests
         protected Reference<CameraController> cameraController;
         [Dependency]
         protected Reference<DailyQuestPanel> dailyQuestPanel;
+        [Dependency]
+        protected ValroNex.Farm.DailyBonus.DailyBonusInfo dailyBonusInfo;
         [Dependency]
         protected Reference<FarmPanel> farmPanel;
         [Dependency]
@@ -500,11 +501,11 @@ namespace ValroNex.DailyQuests
             dogBuildingView.StartDailyQuests();
             if (hasAnyCompleteQuest)
             {
-                dogBuildingView.SetDailyQuestAnimation(DogBuildingView.DailyQuestAnimation.Bark, shortBark: false);
+                dogBuildingView.SetDailyQuestAnimation(DogBuildingView.DailyQuestAnimation.Bark, instantly: false);
             }
             else if (hasAnyIncompleteQuest)
             {
-                dogBuildingView.SetDailyQuestAnimation(DogBuildingView.DailyQuestAnimation.EnterWithQuest, shortBark: false);
+                dogBuildingView.SetDailyQuestAnimation(DogBuildingView.DailyQuestAnimation.EnterWithQuest, instantly: false);
             }
             else
             {
@@ -514,7 +515,7 @@ namespace ValroNex.DailyQuests
                     DogBuildingView.DailyQuestAnimation.Enter1,
                     DogBuildingView.DailyQuestAnimation.Enter2
                 };
-                dogBuildingView.SetDailyQuestAnimation(otherAnims[Random.Range(0, otherAnims.Length)], shortBark: false);
+                dogBuildingView.SetDailyQuestAnimation(otherAnims[Random.Range(0, otherAnims.Length)], instantly: false);
             }
 
             placements.LogPlacement(KontagentIntegrator.Placement_DailyTaskOpen);
@@ -568,11 +569,11 @@ namespace ValroNex.DailyQuests
             dogBuildingView.StartDailyQuests();
             if (hasAnyCompleteQuest)
             {
-                dogBuildingView.SetDailyQuestAnimation(DogBuildingView.DailyQuestAnimation.Bark, shortBark: false);
+                dogBuildingView.SetDailyQuestAnimation(DogBuildingView.DailyQuestAnimation.Bark, instantly: false);
             }
             else if (hasAnyIncompleteQuest)
             {
-                dogBuildingView.SetDailyQuestAnimation(DogBuildingView.DailyQuestAnimation.EnterWithQuest, shortBark: false);
+                dogBuildingView.SetDailyQuestAnimation(DogBuildingView.DailyQuestAnimation.EnterWithQuest, instantly: false);
             }
             else
             {
@@ -582,13 +583,13 @@ namespace ValroNex.DailyQuests
                     DogBuildingView.DailyQuestAnimation.Enter1,
                     DogBuildingView.DailyQuestAnimation.Enter2
                 };
-                dogBuildingView.SetDailyQuestAnimation(otherAnims[Random.Range(0, otherAnims.Length)], shortBark: false);
+                dogBuildingView.SetDailyQuestAnimation(otherAnims[Random.Range(0, otherAnims.Length)], instantly: false);
             }
         }
 
         void TryFindDogHouse()
         {
-            var building = farmViewBuildings.Value.GetBuildingByType(Info.BuildingType.DogHouse);
+            var building = farmViewBuildings.Value.GetBuildingByType(Farm.Info.BuildingType.DogHouse);
             dogBuildingView = building.GetComponent<DogBuildingView>();
         }
 
@@ -643,6 +644,8 @@ namespace ValroNex.DailyQuests
             
             dailyQuestPanel.Value.Hide();
             farmPanel.Value.SetLocked(false);
+            if (dailyBonusInfo.DailyBonusAvailable)
+                farmViewEventQueue.Value.AddEvent(new DailyBonusEvent());
         }
 
         private bool IsRewardsCollected()

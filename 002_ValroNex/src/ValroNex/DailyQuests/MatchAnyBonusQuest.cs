@@ -11,14 +11,14 @@ namespace ValroNex.DailyQuests
         }
 
         /// <summary>
-        /// Progress on this quest comes only from Match3BonusesMatched events, so any special piece
+        /// Progress on this quest comes only from Match3BonusesCombo events, so any special piece
         /// matched counts, whatever its kind.
         /// </summary>
         protected override DailyQuestEvent EventType
         {
             get
             {
-                return DailyQuestEvent.Match3BonusesMatched;
+                return DailyQuestEvent.Match3BonusesCombo;
             }
         }
     }

@@ -16,6 +16,13 @@ namespace ValroNex.Extensions
             return dict.ContainsKey(key) ? dict[key] : defaultValue;
         }
 
+        // For a Dictionary this overload is picked over .NET's own GetValueOrDefault, which is ambiguous with the one above.
+        public static TValue GetValueOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key,
+            TValue defaultValue = default(TValue))
+        {
+            return GetValueOrDefault((IDictionary<TKey, TValue>)dict, key, defaultValue);
+        }
+
         public static void AddOrSet<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key, TValue value)
         {
             if (!dict.ContainsKey(key)) dict.Add(key, value);

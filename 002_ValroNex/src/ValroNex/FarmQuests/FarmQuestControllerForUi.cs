@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValroNex.Farm.MapObjects;
 using ValroNex.Farm.MapObjects.Animals;
-using ValroNex.Farm.Data;
 using ValroNex.Farm.Barn;
 
 namespace ValroNex.FarmQuests

@@ -4,7 +4,6 @@ namespace ValroNex.FarmQuests
     using DG.Tweening;
     using ValroNex.Farm.Info;
     using ValroNex.UI;
-    using ValroNex.UI.Overheads;
     using System;
     using UnityDI;
     using UnityEngine;

@@ -2,7 +2,6 @@ namespace ValroNex.FarmQuests
 {
     using Discord;
     using ValroNex.Farm.Settings;
-    using ValroNex.Quests;
     using ValroNex.Saga;
     using System.Collections;
     using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Discord;
 using ValroNex.Audio;
 using ValroNex.Farm;
 using ValroNex.Farm.Info;
-using ValroNex.StateManagement;
 using ValroNex.Triggers;
 using ValroNex.UI;
 using System;

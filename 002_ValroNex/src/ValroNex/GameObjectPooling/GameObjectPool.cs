@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Discord;
-using Discord.Assets;
-using Discord.Debugging;
 using ValroNex.GameObjectPooling;
 using ValroNex.SceneLoading;
 using UnityDI;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Discord;
-using Discord.Assets;
 using ValroNex.AssetBundles;
 using ValroNex.GameObjectPooling;
 using UnityDI;

@@ -71,7 +71,7 @@ namespace ValroNex.Interactions {
                 }
             }
 
-            currentObjectBucket = objectPool.Get(transform.name, objectBucket);
+            currentObjectBucket = objectPool.Get(transform.name, objectBucket, null);
             currentObjectBucket.transform.localScale = Vector3.one;
             currentObjectBucket.transform.position = groundPoint + new Vector3(0, 50, 0);
 

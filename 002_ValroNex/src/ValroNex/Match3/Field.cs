@@ -7,7 +7,6 @@ using ValroNex.Match3.PositionMechanics.HiddenObjects;
 using ValroNex.Match3.Settings;
 using ValroNex.Match3.Boosters.Info;
 using ValroNex.Match3.FieldMechanics.Roads;
-using ValroNex.Match3.FieldMechanics.States;
 
 namespace ValroNex.Match3
 {

@@ -161,6 +161,7 @@ namespace ValroNex.Match3
 
 		public void CollectExtraResource()
 		{
+			extraResourceMechanic.Process(ActiveField);
 		}
 
 		public void BeginDestroyedChipsCount()

@@ -84,10 +84,10 @@ namespace ValroNex.Match3
 
 			#endregion
 		}
-		SimpleResourceGoal CreateSimpleGoal(Rewards.Reward rewards)
+		SimpleResourceGoal CreateSimpleGoal(Wishes.Rewards.Reward rewards)
 		{
 			var resource = rewards.Keys.Find(Tools.IsSimpleResource);
-			if (resource == Resource.None && rewards.Contains(Resource.Horseshoe))
+			if (resource == Resource.Nothing && rewards.Contains(Resource.Horseshoe))
 			{
 				resource = Resource.Horseshoe;
 			}
@@ -95,10 +95,10 @@ namespace ValroNex.Match3
 			var count = controller.StartedLevel.CurrentStage.Conditions.SimpleGoal;
 			return new SimpleResourceGoal(new ResourceGoal.Settings(resource, count));
 		}
-		SimpleResourceGoal CreateExtraGoal(Rewards.Reward rewards)
+		SimpleResourceGoal CreateExtraGoal(Wishes.Rewards.Reward rewards)
 		{
 			var resource = rewards.Keys.Find(Tools.IsExtraResource);
-			if (resource == Resource.None && rewards.Contains(Resource.Horseshoe) && SimpleGoal.Resource != Resource.Horseshoe)
+			if (resource == Resource.Nothing && rewards.Contains(Resource.Horseshoe) && SimpleGoal.Resource != Resource.Horseshoe)
 			{
 				resource = Resource.Horseshoe;
 			}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ValroNex.Match3.Replacers;
 
 namespace ValroNex.Match3
 {

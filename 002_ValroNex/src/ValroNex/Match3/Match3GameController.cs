@@ -19,6 +19,7 @@ using ValroNex.Match3.View.UI;
 using ValroNex.SceneLoading;
 using ValroNex.Triggers;
 using ValroNex.User;
+using ValroNex.Wishes;
 using ValroNex.Wishes.Reward;
 
 namespace ValroNex.Match3 {
@@ -291,7 +292,7 @@ namespace ValroNex.Match3 {
 					NotifyCascadeFinished(matchLine);
 				} else if (!gameOver) {
 					ShuffleResult shuffledChips = Shuffle();
-					if (shuffledChips == ShuffleResult.NoValidMovesExist || shuffledChips == ShuffleResult.NoShufflableChips) {
+					if (shuffledChips == ShuffleResult.NoMoves || shuffledChips == ShuffleResult.NoChips) {
 						ForceLose();
 					}
 				}
@@ -439,7 +440,7 @@ namespace ValroNex.Match3 {
 		}
 
 		private static void AddResourceGoalToDictionary(ResourceGoal goal, Dictionary<string,float> dictionary) {
-			if (goal.Resource != Resource.None) {
+			if (goal.Resource != Resource.Nothing) {
 				dictionary.Add(goal.Resource.ToString(), (float)goal.DoneCount / (float)goal.TotalCount);
 			}
 		}
@@ -456,11 +457,11 @@ namespace ValroNex.Match3 {
 			};
 
 			var goal = GameState.SimpleGoal;
-			if (goal.Resource != Resource.None) {
+			if (goal.Resource != Resource.Nothing) {
 				logInfo.closeness.Add("simple", (float)goal.DoneCount / (float)goal.TotalCount);
 			}
 			goal = GameState.ExtraGoal;
-			if (goal.Resource != Resource.None) {
+			if (goal.Resource != Resource.Nothing) {
 				logInfo.closeness.Add("extra", (float)goal.DoneCount / (float)goal.TotalCount);
 			}
 
@@ -557,6 +558,7 @@ namespace ValroNex.Match3 {
 		public void NotifySwap(Point from, Point to) {
 			MatchAnimal.OnSwap();
 			fieldController.NotifySwap(from, to);
+			GameState.Moves -= 1;
 			Match3UIController.MovesUpdate(GameState.Moves, true);
 			triggerSystem.NotifyEventHappened(TriggerEvents.match3_swap_successful, 1);
 			audioManager.PlaySound("chip_switch_success");
@@ -578,7 +580,7 @@ namespace ValroNex.Match3 {
 		}
 		
 		public bool ApplySwapChipsBooster(Point from, Point to) {
-			bool result = boosterController.ApplySwapChipsBooster(to, from);
+			bool result = boosterController.ApplySwapChipsBooster(from, to);
 			if (result) {
 				idleField = false;
 			}

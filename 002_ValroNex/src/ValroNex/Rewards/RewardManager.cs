@@ -1,7 +1,6 @@
 /*
  * Declares a reward manager with only an empty parameterless constructor.
  */
-using ValroNex.Inventory;
 using ValroNex.Match3.Settings;
 
 namespace ValroNex.Rewards

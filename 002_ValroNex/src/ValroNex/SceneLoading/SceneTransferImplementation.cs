@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Discord;
-using Discord.Assets;
-using Discord.Debugging;
-using Discord.EntityComponents.JobManager;
-using ValroNex.Managers;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -20,7 +20,7 @@ namespace ValroNex.Social
     {
         [Dependency] private SagaInfo sagaInfo;
         [Dependency] private Core core;
-        [Dependency] private Config config;
+        [Dependency] private ValroNex.App.Config config;
         [Dependency] private Discord.User user;
         [Dependency] private Kontagent kontagent;
         [Dependency] private CloudStorage storage;

@@ -5,6 +5,7 @@ namespace ValroNex.Triggers
 		INACTIVE,
 		NOT_STARTED,
 		IN_PROGRESS,
-		FINISHED
+		FINISHED,
+		ACTIVE
 	}
 }

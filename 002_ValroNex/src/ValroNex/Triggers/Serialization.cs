@@ -666,7 +666,7 @@ namespace ValroNex.Triggers
 				case ConditionType.Not:
 				{
 					ValidationStack.Push("NOT");
-					ValidateCondition(condition.RightHandCondition);
+					ValidateCondition(condition.LeftHandCondition);
 					ValidationStack.Pop();
 					break;
 				}

@@ -9,7 +9,6 @@ namespace ValroNex.Triggers
     {
         [fsProperty]
         private int conditionsReady;
-        [fsProperty]
         List<Condition> conditionSequence = new List<Condition>();
         [fsProperty]
         private string key;
@@ -162,7 +161,7 @@ namespace ValroNex.Triggers
                     state = State.READY;
                 }
             }
-            return prev == state;
+            return prev != state;
         }
 
         public bool NotifyTriggerDisposed(string triggerKey)
@@ -181,7 +180,7 @@ namespace ValroNex.Triggers
                     state = State.READY;
                 }
             }
-            return prev == state;
+            return prev != state;
         }
 
         public void AdvanceConditionSequence()
@@ -195,6 +194,12 @@ namespace ValroNex.Triggers
                 }
             }
         }
+        internal void RestoreProgress(Trigger saved)
+        {
+            state = saved.state;
+            conditionsReady = System.Math.Min(saved.conditionsReady, conditionSequence.Count);
+        }
+
         public void ForceReady()
         {
             state = State.READY;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FullSerializer;
 using UnityEngine;
 
 namespace ValroNex.Triggers
@@ -48,7 +49,7 @@ namespace ValroNex.Triggers
             {
                 foreach(var trigger in block.TriggerKeys)
                 {
-                    triggerToBlock.Add(trigger, block.Key);
+                    triggerToBlock[trigger] = block.Key;
                 }
             }
         }
@@ -66,11 +67,16 @@ namespace ValroNex.Triggers
                 Init(model);
             }
 
+            Block()
+            {
+            }
+
             public bool IsActive { get; private set; }
             public string Key { get; private set; }
             public int BlockIndex { get; private set; }
             public bool IsDynamic { get; private set; }
 
+            [fsProperty]
             Dictionary<string, Trigger> triggers = new Dictionary<string, Trigger>();
             [SerializeField]
             int blockProgress;
@@ -89,10 +95,12 @@ namespace ValroNex.Triggers
             Dictionary<TriggerSetParameters, HashSet<string>> setListeners = new Dictionary<TriggerSetParameters, HashSet<string>>();
             Dictionary<string, HashSet<string>> disposeListeners = new Dictionary<string, HashSet<string>>();
 
+            [System.NonSerialized]
             public System.Action<IEnumerable<string>> TriggersReady = (a) => { };
 
             public void Init(TriggersDB.TriggerBlock model)
             {
+                var savedTriggers = triggers ?? new Dictionary<string, Trigger>();
                 triggers = new Dictionary<string, Trigger>();
                 TriggersReady = (a) => { };
 
@@ -100,6 +108,9 @@ namespace ValroNex.Triggers
                 {
                     var trigger = new Trigger();
                     trigger.Init(triggerModel);
+                    Trigger savedTrigger;
+                    if (savedTriggers.TryGetValue(trigger.Key, out savedTrigger))
+                        trigger.RestoreProgress(savedTrigger);
                     triggers.Add(trigger.Key, trigger);
                     if (trigger.IsLastTriggerInBlock)
                         lastTrigger = trigger;
@@ -184,7 +195,7 @@ namespace ValroNex.Triggers
 
             void GetDependencies<T>(TriggersDB.Condition condition, List<T> dependencies)
             {
-                if (condition == null || condition.Type == ConditionType.None)
+                if (condition == null || condition.Type == ConditionType.Undefined)
                     return;
                 switch (condition.Type)
                 {
@@ -227,7 +238,7 @@ namespace ValroNex.Triggers
 
             internal bool Contains(string key) => triggers.ContainsKey(key);
 
-            public bool OnEventHappened(TriggerEvents eventKey)
+            public bool OnEventHappened(TriggerEvents eventKey, int number = 1)
             {
                 var result = false;
                 var newConditionsChecked = new List<string>();
@@ -236,7 +247,7 @@ namespace ValroNex.Triggers
                     foreach (var trigger in triggers.Values)
                     {
                         var wasReady = trigger.IsReady;
-                        var changed = trigger.NotifyEventHappened(eventKey, 1);
+                        var changed = trigger.NotifyEventHappened(eventKey, number);
                         var isReady = trigger.IsReady;
                         if (!wasReady && isReady)
                             newConditionsChecked.Add(trigger.Key);

@@ -95,6 +95,9 @@ namespace ValroNex.Triggers
 			var triggersBase = new TriggersDB ();
 			triggersBase.Load ();
 
+			InitTriggersFromDB ( Data, triggersBase );
+			Data.GenerateTriggerToBlockDictionary ();
+
 			foreach ( var block in Data.Values )
 			{
 				if( triggersBase.info.isActive == false )
@@ -109,8 +112,6 @@ namespace ValroNex.Triggers
 				block.Activate ();
 				block.TriggersReady += OnTriggersReady;
 			}
-
-			InitTriggersFromDB ( Data, triggersBase );
 
 			logsEnabled = triggersBase.info.logsActive;
 			InitParametersFromDB ( Data, triggersBase );
@@ -175,12 +176,13 @@ namespace ValroNex.Triggers
 
 		#region Event notification
 
+		[CommandHandler]
 		public void NotifyEventHappened ( TriggerEvents key, int number = 1 )
 		{
 			ShowInfo ( "Event happened: {0}", key );
 			foreach ( var block in Data.Values )
 			{
-				block.OnEventHappened ( key );
+				block.OnEventHappened ( key, number );
 			}
 			NotifyTriggersReady ();
 		}
@@ -246,6 +248,7 @@ namespace ValroNex.Triggers
 
 		#region Dispose trigger
 
+		[CommandHandler]
 		public void ResetTrigger ( string key )
 		{
 			if ( Data.ContainsTrigger ( key ) )
@@ -260,6 +263,7 @@ namespace ValroNex.Triggers
 			}
 		}
 
+		[CommandHandler]
 		public void DisposeTrigger ( string key, bool silent = false  )
 		{
 			DisposeTriggerImpl ( key, callOnStateModified: true );
@@ -346,6 +350,7 @@ namespace ValroNex.Triggers
 
 		#endregion
 
+		[CommandHandler]
 		public void ResetBlock ( string key )
 		{
 			TriggerState.Block block = null;
@@ -610,6 +615,7 @@ namespace ValroNex.Triggers
 
 		#region setters
 
+		[CommandHandler]
 		public void SetIntParameter ( TriggerIntParameters key, int value )
 		{
 			if ( Data.intValues.ContainsKey(key) )
@@ -717,6 +723,12 @@ namespace ValroNex.Triggers
 			{
 				throw new InvalidOperationException ( string.Format ( "Trying to add {0} to set {1}, while set was not registered.", value, setKey ) );
 			}
+
+			foreach ( var block in Data.Values )
+			{
+				block.OnSetParameterChanged ( setKey );
+			}
+			NotifyTriggersReady ();
 		}
 
 		public void RemoveFromSet ( TriggerSetParameters setKey, string value )
@@ -734,6 +746,12 @@ namespace ValroNex.Triggers
 			{
 				throw new InvalidOperationException ( string.Format ( "Trying to remove {0} from set {1}, while set was not registered.", value, setKey ) );
 			}
+
+			foreach ( var block in Data.Values )
+			{
+				block.OnSetParameterChanged ( setKey );
+			}
+			NotifyTriggersReady ();
 		}
 
 		public bool IsContainedInSet ( TriggerSetParameters setKey, string value )
@@ -753,6 +771,7 @@ namespace ValroNex.Triggers
 
 		#endregion
 
+		[CommandHandler]
 		internal void ForceTriggerReady ( string key )
 		{
 			var trigger = Data.GetTrigger ( key );

@@ -10,7 +10,6 @@ namespace ValroNex.Tutorial
 	using System.Collections.Generic;
 	using Discord;
 	using ValroNex.Match3;
-	using ValroNex.Match3.Mechanics.Chips;
 	using ValroNex.Match3.View;
 	using ValroNex.Triggers;
 	using UnityDI;
@@ -90,7 +89,7 @@ namespace ValroNex.Tutorial
 		{
 			tutorialPanel.Hide(false);
 
-			MatchLine match = default(MatchLine);
+			MatchLine match = new MatchLine();
 			match.Add(this.processPoints[0]);
 			match.Add(this.processPoints[1]);
 			this.ViewController.HideHint();

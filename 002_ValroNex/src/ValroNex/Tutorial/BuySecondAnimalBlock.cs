@@ -1,5 +1,4 @@
 using Discord;
-using ValroNex.Animals;
 using ValroNex.Farm;
 using ValroNex.Farm.Camera;
 using ValroNex.Farm.UI;

@@ -1,7 +1,9 @@
 using ValroNex.Farm.Camera;
 using ValroNex.Triggers;
+using Discord;
 using UnityDI;
 using UnityEngine;
+using Time = UnityEngine.Time;
 
 namespace ValroNex.Tutorial
 {

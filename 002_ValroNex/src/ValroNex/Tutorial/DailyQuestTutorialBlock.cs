@@ -9,19 +9,12 @@ using ValroNex.Farm.Camera;
 using UnityEngine.UI;
 using UnityDI;
 using ValroNex.Triggers;
-using ValroNex.Farm.Triggers;
 using ValroNex.Common;
 using Discord;
 using ValroNex.UI;
-using Highsoft.Modules;
-using ValroNex.Iap;
 using Pathfinding;
 using ValroNex.Farm.MapObjects;
 using DG.Tweening;
-using ProtoBuf;
-using ValroNex.Networking;
-using ValroNex.QuestLines;
-using ValroNex.Daily;
 using ValroNex.DailyQuests;
 
 

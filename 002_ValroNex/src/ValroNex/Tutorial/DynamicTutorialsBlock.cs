@@ -2,7 +2,6 @@ using UnityEngine;
 
 using DG.Tweening;
 using ValroNex.UI;
-using ValroNex.Font;
 using UnityEngine.UI;
 using ValroNex.Common;
 using ValroNex.Farm.UI;

@@ -10,11 +10,9 @@ using UnityDI;
 using ValroNex.Farm.Info;
 using DG.Tweening;
 using ValroNex.Common;
-using ValroNex.Farm.Triggers;
 using ValroNex.Farm.MapObjects.Animals;
 using ValroNex.Events.UI;
 using ValroNex.Events;
-using ValroNex.QuestLines;
 
 namespace ValroNex.Tutorial
 {

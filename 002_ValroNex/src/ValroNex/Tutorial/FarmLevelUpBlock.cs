@@ -2,9 +2,9 @@ using UnityEngine;
 
 using ValroNex.Farm.UI;
 using UnityEngine.UI;
-using ValroNex.Farm.TimeTogether;
 using ValroNex.UI;
 using ValroNex.UI.AttentionCatching;
+using Discord;
 using UnityDI;
 
 namespace ValroNex.Tutorial

@@ -10,7 +10,6 @@ namespace ValroNex.Tutorial
 	using System.Collections.Generic;
 	using Discord;
 	using ValroNex.Match3;
-	using ValroNex.Match3.Mechanics.Chips;
 	using ValroNex.Match3.View;
 	using ValroNex.Triggers;
 	using UnityDI;

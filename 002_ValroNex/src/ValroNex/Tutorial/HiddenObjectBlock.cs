@@ -6,6 +6,7 @@ using ValroNex.Match3.UI;
 using ValroNex.Match3.View;
 using UnityDI;
 using UnityEngine;
+using Time = UnityEngine.Time;
 
 // ReSharper disable once CheckNamespace
 namespace ValroNex.Tutorial

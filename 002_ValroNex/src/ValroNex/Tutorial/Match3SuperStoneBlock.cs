@@ -70,7 +70,7 @@ namespace ValroNex.Tutorial
                 InputController.ProcessedPoints = new System.Collections.Generic.List<Point>();
 
                 triggerSystem.DisposeTrigger(Tutorial_0_1);
-                triggerSystem.ChangeBlockStatus(BlockId, BlockStatus.IN_PROGRESS);
+                triggerSystem.ChangeBlockStatus(BlockId, BlockStatus.FINISHED);
             }
         }
 

@@ -1,4 +1,3 @@
-using ValroNex.Config;
 using ValroNex.Match3;
 using ValroNex.Match3.View;
 using UnityEngine;

@@ -9,7 +9,6 @@ using ValroNex.Farm.UI;
 using ValroNex.Match3;
 using ValroNex.Triggers;
 using ValroNex.UI.AttentionCatching;
-using ValroNex.UI.Historical;
 using UnityDI;
 using UnityEngine;
 

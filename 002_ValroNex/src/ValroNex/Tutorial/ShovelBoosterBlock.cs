@@ -7,7 +7,6 @@
  * not wait for either click.
  */
 using Discord;
-using ValroNex.Level;
 using ValroNex.Match3.UI;
 using ValroNex.Triggers;
 using ValroNex.Utils;

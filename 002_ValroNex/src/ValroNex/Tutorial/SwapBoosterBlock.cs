@@ -8,7 +8,6 @@
  * and _2.
  */
 using Discord;
-using ValroNex.Level;
 using ValroNex.Match3.UI;
 using ValroNex.Triggers;
 using ValroNex.Utils;

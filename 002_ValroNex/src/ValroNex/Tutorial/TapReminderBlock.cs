@@ -6,6 +6,7 @@ using ValroNex.Triggers;
 using ValroNex.UI;
 using UnityDI;
 using UnityEngine;
+using Time = UnityEngine.Time;
 
 namespace ValroNex.Tutorial
 {

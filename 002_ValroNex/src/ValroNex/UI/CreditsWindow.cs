@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityDI;
 using UnityEngine;
+using Time = UnityEngine.Time;
 using UnityEngine.UI;
 using Discord;
 

@@ -47,7 +47,7 @@ namespace ValroNex.UI
             dialogManager.onDialogShawingStarted += () => { this.showingDialog = true; onDialogShowingStarted(); };
         }
 
-        public Window ShowDialogWindow(string name, WindowOptions windowOptions, TargetDialog targetDialog = TargetDialog.NEW)
+        public Window ShowDialogWindow(string name, WindowOptions windowOptions = null, TargetDialog targetDialog = TargetDialog.NEW)
         {
             if (showingDialog)
                 return null;

@@ -80,7 +80,7 @@ namespace ValroNex.UI
 		{
 			bool isLoggedIn = socialController.IsLoggedIn;
 			var messageKey = isLoggedIn ? "facebook_button_share" : "facebook_button_connect";
-			buttonText.SetKey(Strings.Get(messageKey));
+			buttonText.SetKey(messageKey);
 			buttonText.Fill();
 		}
 
@@ -96,7 +96,7 @@ namespace ValroNex.UI
 				{
 					if (socialController.IsLoggedIn)
 					{
-						var evt = LevelWasHard() ? SocialController.ShareEvent.LevelPackProceed : SocialController.ShareEvent.Level;
+						var evt = LevelWasHard() ? SocialController.ShareEvent.HardLevelComplete : SocialController.ShareEvent.LevelComplete;
 						socialController.ShareLink(evt, successfully =>
 						{
 							uiManager.CloseWindowIfNotNull(waitingWindow);

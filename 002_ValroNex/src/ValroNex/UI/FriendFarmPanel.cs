@@ -5,10 +5,12 @@
  * FeedBtnClicked or ExitBtnClicked, and their empty default delegates let them fire with no
  * subscribers.
  */
+using Discord;
 using ValroNex.Farm;
 using ValroNex.Inventories;
 using ValroNex.User;
 using System;
+using UnityDI;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

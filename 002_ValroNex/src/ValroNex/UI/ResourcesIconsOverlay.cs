@@ -15,6 +15,7 @@ using UnityDI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Reward = ValroNex.Wishes.Rewards.Reward;
 
 namespace ValroNex.UI
 {

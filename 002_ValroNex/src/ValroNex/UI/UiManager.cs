@@ -11,7 +11,7 @@ namespace ValroNex.UI
         bool HasActiveDialogs { get; }
         bool IsShowingTutorial { get; }
 
-        Window ShowDialogWindow(string name, WindowOptions windowOptions,
+        Window ShowDialogWindow(string name, WindowOptions windowOptions = null,
             TargetDialog targetDialog = TargetDialog.NEW);
 
         Window ShowSystemWindow(WindowOptions windowOptions, TargetDialog targetDialog = TargetDialog.NEW);

@@ -20,6 +20,8 @@ namespace ValroNex.Wishes
 
         Resource InactiveResource { get; }
         Resource DefaultRewardResource { get;  }
+        Resource AdditionalSimpleReward { get; }
+        Resource AdditionalExtraReward { get; }
 
         event Action WishFulfilled;
 

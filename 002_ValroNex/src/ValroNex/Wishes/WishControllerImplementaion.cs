@@ -105,6 +105,8 @@ namespace ValroNex.Wishes
         }
 
         public Resource DefaultRewardResource { get; private set; }
+        public Resource AdditionalSimpleReward { get; private set; }
+        public Resource AdditionalExtraReward { get; private set; }
 
         #endregion
 
@@ -143,7 +145,7 @@ namespace ValroNex.Wishes
                 {
                     if (Tools.IsExtraResource(resKey))
                     {
-                        if (barn[resKey] < resourcesNeed[resKey] + wish.count - rewardInfo.extraRewardCount)
+                        if (barn[resKey] < resourcesNeed[resKey] + wish.count - rewardInfo.extraRewardNumber)
                         {
                             if (defaultRewardResource == Resource.Nothing)
                             {
@@ -153,7 +155,7 @@ namespace ValroNex.Wishes
                         }
                         else
                         {
-                            resourcesNeed[resKey] += (wish.count - rewardInfo.extraRewardCount);
+                            resourcesNeed[resKey] += (wish.count - rewardInfo.extraRewardNumber);
                         }
 
                         if (defaultRewardResourceExtra == Resource.Nothing)
@@ -163,7 +165,7 @@ namespace ValroNex.Wishes
                     }
                     else
                     {
-                        if (barn[resKey] < resourcesNeed[resKey] + wish.count - rewardInfo.simpleRewardCount)
+                        if (barn[resKey] < resourcesNeed[resKey] + wish.count - rewardInfo.simpleRewardNumber)
                         {
                             if (defaultRewardResource == Resource.Nothing)
                             {
@@ -173,7 +175,7 @@ namespace ValroNex.Wishes
                         }
                         else
                         {
-                            resourcesNeed[resKey] += (wish.count - rewardInfo.simpleRewardCount);
+                            resourcesNeed[resKey] += (wish.count - rewardInfo.simpleRewardNumber);
                         }
 
                         if (defaultRewardResourceSimple == Resource.Nothing)
@@ -184,6 +186,8 @@ namespace ValroNex.Wishes
                 }
             }
 
+            AdditionalSimpleReward = defaultRewardResourceSimple;
+            AdditionalExtraReward = defaultRewardResourceExtra;
             DefaultRewardResource = defaultRewardResource == Resource.Nothing ? defaultRewardResourceExtra == Resource.Nothing ? defaultRewardResourceSimple : defaultRewardResourceExtra : defaultRewardResource;
         }
 

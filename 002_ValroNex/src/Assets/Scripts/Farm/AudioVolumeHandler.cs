@@ -14,7 +14,7 @@ namespace ValroNex.Farm
 
         [Dependency] private Reference<CameraController> cameraController;
         [Dependency] private AudioManager audioManager;
-        [Dependency] private UI.UiManager uiManager;
+        [Dependency] private ValroNex.UI.UiManager uiManager;
 
         [SerializeField] private Transform target;
 

@@ -9,7 +9,6 @@ using ValroNex.Farm.MapObjects.Animals;
 using ValroNex.Farm.MapObjects.Buildings;
 using ValroNex.Farm.Settings;
 using ValroNex.UI;
-using ValroNex.Util;
 using UnityEngine;
 using static Discord.Coroutines;
 

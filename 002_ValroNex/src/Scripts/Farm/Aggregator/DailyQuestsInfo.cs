@@ -72,6 +72,6 @@ namespace ValroNex.Farm.Aggregator
             return string.Format(Strings.Get("aggregator_daily_quests_locked"), controller.LevelsToUnlock);
         }
 
-        public override System.Collections.Generic.IEnumerable<AggregatorController.Card> Cards { get { return new AggregatorController.Card[0]; } }
+        public override System.Collections.Generic.IEnumerable<AggregatorController.Card> Cards { get { return new[] { GetCard() }; } }
     }
 }

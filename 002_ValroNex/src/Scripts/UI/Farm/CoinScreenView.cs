@@ -73,7 +73,7 @@ namespace ValroNex.Farm.UI
 
             var receiveObject = receiverObjectTag == string.Empty ? null : GameObject.FindGameObjectWithTag(receiverObjectTag);
 
-            var mainCamera = Camera.main;
+            var mainCamera = UnityEngine.Camera.main;
             var coinSpaceScreenPoint = mainCamera.WorldToScreenPoint(coin3DPos);
             var receiverSpaceScreenPoint = receiveObject != null ? mainCamera.WorldToScreenPoint(receiveObject.transform.position) : new Vector3(gameSize.x, gameSize.y, 0);
 

@@ -2,6 +2,7 @@ using Discord;
 using ValroNex.Farm.Terrain;
 using UnityDI;
 using UnityEngine;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm
 {

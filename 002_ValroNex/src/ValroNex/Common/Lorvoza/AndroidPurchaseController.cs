@@ -193,7 +193,7 @@ namespace ValroNex.Common.Lorvoza {
                     TransactionId = string.Empty,
                 };
 
-                string id = productId.ToLower();
+                string id = purchaseInfo.ProductId.ToLower();
                 if(purchaseStatus.ContainsKey(id))
                 {
                     purchaseStatus[id] = true;

@@ -143,7 +143,7 @@ namespace ValroNex.Common.Lorvoza
 
                 lorvozaPurchase.finishPurchase(purchaseInfo.LongProductId);
 
-                ProductInfo pInfo = GetProductInfo(purchaseInfo.ProductId);
+                ProductInfo pInfo = GetProductInfo(purchaseInfo.LongProductId);
                 if (pInfo != null)
                 {
                     lorvozaGameReporting.logKochavaCustomEvent("revenue", pInfo.PriceString);

@@ -5,7 +5,6 @@ using UnityDI;
 using Discord;
 using DG.Tweening;
 using UnityEngine;
-using Resource = ValroNex.Inventories.Resources;
 using UIManager = ValroNex.UI.UiManager;
 using ValroNex.Inventories;
 using ValroNex.Farm.Barn;

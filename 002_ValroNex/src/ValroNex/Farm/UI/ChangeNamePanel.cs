@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using ValroNex.Farm.Settings;
 using UnityEngine.UI;
 using DG.Tweening;
 using Discord;

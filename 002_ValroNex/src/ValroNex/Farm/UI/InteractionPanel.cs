@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using Time = UnityEngine.Time;
 using UnityEngine.UI;
 using UnityDI;
 using Discord;

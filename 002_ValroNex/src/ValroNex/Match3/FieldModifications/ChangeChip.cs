@@ -26,7 +26,7 @@ namespace ValroNex.Match3.FieldModifications
 			// A non-simple chip is dismissed first. The new chip is created on the dismiss
 			// animation's first iteration with IgnoreDelays, because the timing already comes from
 			// the dismiss. A simple chip is replaced at once with the normal delays.
-			if (field.Chips[position].Type != ChipType.Simple) {
+			if (!field.Chips[position].Type.IsSimpleChip()) {
 				viewController.DismissChip(position, AddDelays)
 					.OnIteration(0, () => CreateNewChip(field, IgnoreDelays));
 			} else {

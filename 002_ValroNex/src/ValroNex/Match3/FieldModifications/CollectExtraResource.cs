@@ -43,7 +43,7 @@ namespace ValroNex.Match3.FieldModifications
 			}
 		}
 
-		private RuntimeDuration AddDismissDelay(Settings time)
+		private RuntimeDuration AddDismissDelay(ValroNex.AnimationQueue.Duration time)
 		{
 			// The start is pushed back by Before and the last segment is lengthened by After. For
 			// example, a base of Before 0.1 and Durations [0.2, 0.3], with a modification Before

@@ -44,7 +44,7 @@ namespace ValroNex.Match3.FieldModifications
 			viewController.AnimateMovesChipCollected(position, type, AddDelays)
 				.OnIteration(0, () =>
 				{
-					uiController.MovesUpdate(GameState.Moves, isPlusSetting: true);
+					uiController.MovesUpdate(GameState.Moves, notifyDanger: true);
 				});
 		}
 	}

@@ -2,7 +2,6 @@ using ValroNex.AnimationQueue;
 using ValroNex.Match3.PositionMechanics;
 using ValroNex.Match3.Boosters.Info;
 using ValroNex.Match3.View;
-using ValroNex.Match3.View.Extensions;
 
 namespace ValroNex.Match3.FieldModifications
 {

@@ -6,7 +6,7 @@ namespace ValroNex.Match3.FieldModifications
 	{
 		private ModificationParent Delegate;
 
-		public DelaysDecorator(ModificationParent parent, float before, float after) : base(before, after)
+		public DelaysDecorator(ModificationParent parent, float before, float after = 0f) : base(before, after)
 		{
 			Delegate = parent;
 		}

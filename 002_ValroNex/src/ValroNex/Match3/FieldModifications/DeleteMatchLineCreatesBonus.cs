@@ -1,7 +1,6 @@
 using ValroNex.AnimationQueue;
 using ValroNex.Match3.PositionMechanics;
 using ValroNex.Match3.View;
-using ValroNex.Match3.View.Extensions;
 
 namespace ValroNex.Match3.FieldModifications {
 
@@ -40,7 +39,7 @@ namespace ValroNex.Match3.FieldModifications {
 
             var removedChipsCount = lineExceptNewBonus.Length;
             CreateBonusAtPosition(BonusDelays, mechanics, field, newBonusPosition, child,
-                removedChipsCount: removedChipsCount);
+                chipsForBonus: removedChipsCount);
 
             CheckTargetChipsDestroy(field);
 

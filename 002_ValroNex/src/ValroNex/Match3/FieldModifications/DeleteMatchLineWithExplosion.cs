@@ -1,8 +1,6 @@
 using ValroNex.AnimationQueue;
 using ValroNex.Match3.PositionMechanics;
-using ValroNex.LevelData.Settings;
 using ValroNex.Match3.View;
-using ValroNex.Match3.View.Extensions;
 using System.Linq;
 
 namespace ValroNex.Match3.FieldModifications {

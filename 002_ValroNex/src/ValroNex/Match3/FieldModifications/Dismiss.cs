@@ -1,6 +1,5 @@
 using ValroNex.AnimationQueue;
 using ValroNex.Match3.PositionMechanics;
-using ValroNex.LevelData.Settings;
 using ValroNex.Match3.View;
 
 namespace ValroNex.Match3.FieldModifications
@@ -52,8 +51,8 @@ namespace ValroNex.Match3.FieldModifications
                     viewController.AnimateChipGoalCollected(
                         position: position,
                         chip: new BaseChip(chip.Type, ChipBonusType.None),
-                        goalData: goal,
-                        delaysSettings: IgnoreDelays
+                        data: goal,
+                        addDelays: IgnoreDelays
                         ).OnFinish(goal.Apply);
                 });
         }

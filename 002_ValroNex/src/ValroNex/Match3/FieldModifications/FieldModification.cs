@@ -10,7 +10,6 @@ using ValroNex.Audio;
 using ValroNex.Match3;
 using ValroNex.Match3.PositionMechanics;
 using ValroNex.Match3.View;
-using ValroNex.Match3.View.Chips;
 using ValroNex.Match3.View.UI;
 using ValroNex.Match3.Animal;
 using ValroNex.Match3.Settings.Graphics;

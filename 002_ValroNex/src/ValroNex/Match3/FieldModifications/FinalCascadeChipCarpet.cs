@@ -1,10 +1,8 @@
 using System;
 using Discord;
 using ValroNex.AnimationQueue;
-using ValroNex.Match3.Matches;
 using ValroNex.Match3.PositionMechanics;
-using ValroNex.Match3.Replacers;
-using ValroNex.Match3.Score;
+using ValroNex.Match3.View;
 using ValroNex.Wishes;
 using UnityDI;
 

@@ -1,8 +1,6 @@
 using Discord;
 using ValroNex.AnimationQueue;
-using ValroNex.Match3.Matches;
 using ValroNex.Match3.PositionMechanics;
-using ValroNex.Match3.Score;
 using ValroNex.Wishes;
 using UnityDI;
 

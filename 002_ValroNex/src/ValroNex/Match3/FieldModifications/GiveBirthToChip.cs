@@ -1,7 +1,6 @@
 using ValroNex.AnimationQueue;
 using ValroNex.Match3.PositionMechanics;
 using ValroNex.Match3.View;
-using ValroNex.Match3.View.Extensions;
 
 namespace ValroNex.Match3.FieldModifications {
 
@@ -23,7 +22,7 @@ namespace ValroNex.Match3.FieldModifications {
         public override void UpdateField(PositionMechanicsBox mechanics, Field field)
         {
             var chips = field.Chips;
-            needDismiss = chips[position].Type > ChipType.Empty;
+            needDismiss = chips[position].Type > ChipType.None;
 
             // Создаем новый чип в этой позиции
             field.SetDefaultChip(position);

@@ -85,7 +85,7 @@ namespace ValroNex.Match3.FieldModifications
                 view.MoveLilyOnRoad(from, to).OnFinish(onFinishCallback);
             }
 
-            if (Field.Chips[to].Type != ChipType.Empty)
+            if (Field.Chips[to].Type != ChipType.None)
             {
                 view.MoveChipOnRoad(from, to);
             }
@@ -98,7 +98,7 @@ namespace ValroNex.Match3.FieldModifications
                 view.MoveLilyTornEdge(from, to).OnFinish(onFinishCallback);
             }
 
-            if (Field.Chips[to].Type != ChipType.Empty)
+            if (Field.Chips[to].Type != ChipType.None)
             {
                 view.MoveChipTornEdge(from, to);
             }

@@ -4,7 +4,6 @@ using ValroNex.Match3.PositionMechanics;
 using ValroNex.Match3;
 using ValroNex.Match3.View;
 using UnityEngine;
-using ValroNex.View;
 
 namespace ValroNex.Match3.FieldModifications
 {
@@ -32,7 +31,7 @@ namespace ValroNex.Match3.FieldModifications
 
         protected virtual void ProcessExplosionStart(PositionMechanicsBox mechanics, Field field)
         {
-            mechanics.ProcessPosition(this, explosionStart, field);
+            mechanics.ProcessPosition(this, explosionStart, field, ProcessInfo.Empty);
         }
 
         protected virtual void ProcessLineExceptStart(PositionMechanicsBox mechanics, Field field)

@@ -2,7 +2,6 @@ using ValroNex.AnimationQueue;
 using ValroNex.Match3;
 using ValroNex.Match3.View;
 using UnityEngine;
-using ValroNex.View;
 
 namespace ValroNex.Match3.FieldModifications
 {

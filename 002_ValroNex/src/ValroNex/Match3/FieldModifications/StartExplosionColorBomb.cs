@@ -4,7 +4,6 @@ using ValroNex.Match3.PositionMechanics;
 using ValroNex.Match3;
 using ValroNex.Match3.View;
 using UnityEngine;
-using ValroNex.View;
 
 namespace ValroNex.Match3.FieldModifications
 {

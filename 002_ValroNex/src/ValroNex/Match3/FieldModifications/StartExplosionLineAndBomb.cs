@@ -5,7 +5,6 @@ using Discord;
 using ValroNex.AnimationQueue;
 using ValroNex.Match3.PositionMechanics;
 using ValroNex.Match3;
-using ValroNex.Match3.Forward;
 using ValroNex.Match3.View;
 using UnityEngine;
 using Action = System.Action;

@@ -6,8 +6,6 @@ using ValroNex.Match3.View;
 using UnityEngine;
 using Action = System.Action;
 using ValroNex.Match3.PositionMechanics;
-using ValroNex.View;
-using ValroNex.View.Extensions;
 
 namespace ValroNex.Match3.FieldModifications
 {
@@ -40,7 +38,7 @@ namespace ValroNex.Match3.FieldModifications
             if (!seeker.IsBonusActivated && seeker.BonusType.IsSeekerType()) {
                 seeker.BonusState = ChipBonusState.Activated;
             }
-            mechanics.ProcessPosition(this, seekerPosition, field);
+            mechanics.ProcessPosition(this, seekerPosition, field, ProcessInfo.Empty);
         }
 
         protected virtual void OnStartAnimalEvent()
@@ -64,7 +62,7 @@ namespace ValroNex.Match3.FieldModifications
         protected virtual void ProcessTarget(Field field, PositionMechanicsBox mechanics)
         {
             Chip target = field.Chips[targetPosition];
-            if (target.Type != ChipType.NONE) {
+            if (target.Type != ChipType.None) {
                 viewController.AffectBySeeker(targetPosition, AddDelays);
             }
             target.BlockRemoveByExplosion();

@@ -5,8 +5,6 @@ using ValroNex.Match3.View;
 using UnityEngine;
 using Action = System.Action;
 using ValroNex.Match3.PositionMechanics;
-using ValroNex.View;
-using ValroNex.View.Extensions;
 
 namespace ValroNex.Match3.FieldModifications
 {

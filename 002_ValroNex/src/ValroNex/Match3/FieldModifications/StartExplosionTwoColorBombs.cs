@@ -5,7 +5,6 @@ using ValroNex.AnimationQueue;
 using ValroNex.Match3;
 using ValroNex.Match3.View;
 using ValroNex.Match3.PositionMechanics;
-using ValroNex.View;
 using UnityEngine;
 using Action = System.Action;
 

@@ -61,7 +61,7 @@ namespace ValroNex.Match3.PositionMechanics
 		protected override bool NeedProcess(Field activeField, Point position, ProcessInfo info)
 		{
 			return ShouldProcess(activeField, position, info) && !activeField.Cells[position].HasBlocker &&
-				activeField.Chips[position].IsBonus && activeField.Chips[position].BonusState == BonusState.Default && activeField.Chips[position].IsBonusActivationAllowed &&
+				activeField.Chips[position].IsBonus && activeField.Chips[position].BonusState == ChipBonusState.Inactive && activeField.Chips[position].IsBonusActivationAllowed &&
 				(activeField.Chips[position].IsAllowState || activeField.Chips[position].State == ChipState.Dismiss);
 		}
 

@@ -29,6 +29,11 @@ namespace ValroNex.Match3.PositionMechanics
         }
     }
 
+    public interface PositionMechanicsBox
+    {
+        void ProcessPosition(FieldModifications.ModificationParent parent, Point position, Field field, ProcessInfo info, int? chipsRemoved = null);
+    }
+
     public class PositionMechanicsBoxImplementation : PositionMechanicsBox
     {
         [Dependency]

@@ -36,7 +36,7 @@ namespace ValroNex.Match3.PositionMechanics
 			if (!GameState.SimpleGoal.Achieved)
 			{
 				var type = GameState.SimpleGoal.ChipType;
-				if (type != ChipType.Empty) return type;
+				if (type != ChipType.None) return type;
 			}
 			
 			return activeField.Chips[seekerPosition].Type;
@@ -188,7 +188,7 @@ namespace ValroNex.Match3.PositionMechanics
 
 		protected bool CanApplyChipType(ChipType type)
 		{
-			return type != ChipType.Empty || CanApplyEmptyChips;
+			return type != ChipType.None || CanApplyEmptyChips;
 		}
 
 		protected virtual bool CanApplyEmptyChips => true;

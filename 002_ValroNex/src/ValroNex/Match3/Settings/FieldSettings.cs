@@ -134,7 +134,7 @@ namespace ValroNex.Match3.Settings {
 
 		public List<DropSpot> SpawnsIn {
 			get {
-				var result = new List<ValroNex.Match3.Settings.DropSpot>();
+				var result = new List<DropSpot>();
 				spawnsIn.ForEach(x => result.Add(x.Clone() as DropSpot));
 				return result;
 			}
@@ -142,7 +142,7 @@ namespace ValroNex.Match3.Settings {
 
 		public List<Spawn> SpawnsOut {
 			get {
-				var result = new List<ValroNex.Match3.Settings.Spawn>();
+				var result = new List<Spawn>();
 				spawnsOut.ForEach(x => result.Add(x.Clone() as Spawn));
 				return result;
 			}

@@ -7,7 +7,6 @@
 namespace ValroNex.Match3.Settings
 {
 	using ValroNex.Match3.PositionMechanics.HiddenObjects;
-	using ValroNex.Match3.Settings.Conditions;
 	using UnityEngine;
 
 	[System.Serializable]

@@ -17,7 +17,6 @@ using ValroNex.User;
 using System;
 using ValroNex.Bank;
 using ValroNex.Match3.Boosters;
-using ValroNex.DI;
 using ValroNex.Triggers;
 
 namespace ValroNex.Match3.UI
@@ -123,7 +122,7 @@ namespace ValroNex.Match3.UI
 
 			ShowGoals();
 
-			boosterPriceText.text = boosterShop.GetPrice(BoostersPack.BoosterPackType.Moves).ToString();
+			boosterPriceText.text = boosterShop.GetPrice(Match3.Boosters.BoostersPack.BoosterPackType.Moves).ToString();
 			ShowBuyPanel();
 			// Reports one play_on_opened event each time the window is shown.
 			triggerSystem.NotifyEventHappened(TriggerEvents.play_on_opened, 1);
@@ -175,13 +174,13 @@ namespace ValroNex.Match3.UI
 				HideIndicators();
 				activeIndicators = GetIndicators(goals);
 				// goalIndex walks the goals separately from i and skips any goal with Resource
-				// None or TotalCount of 0 or less. Example: for goals [None, A×5, B×3], two
+				// Nothing or TotalCount of 0 or less. Example: for goals [None, A×5, B×3], two
 				// indicators are used; i=0 skips index 0 and binds A, then i=1 binds B.
 				int goalIndex = 0;
 				for (int i = 0; i < activeIndicators.Length; i++)
 				{
 					//skip invalid goals
-					while ((goals[goalIndex].Resource == Wishes.Resource.None || goals[goalIndex].TotalCount <= 0) && goalIndex < goalCount)
+					while ((goals[goalIndex].Resource == Wishes.Resource.Nothing || goals[goalIndex].TotalCount <= 0) && goalIndex < goalCount)
 					{
 						goalIndex++;
 					}
@@ -225,7 +224,7 @@ namespace ValroNex.Match3.UI
 			for (int i = 0; i < goals.Length; i++)
 			{
 				ResourceGoal goal = goals[i];
-				if (goal.Resource != Wishes.Resource.None && goal.TotalCount > 0)
+				if (goal.Resource != Wishes.Resource.Nothing && goal.TotalCount > 0)
 				{
 					goalCount++;
 				}

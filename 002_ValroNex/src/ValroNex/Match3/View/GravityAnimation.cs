@@ -134,12 +134,12 @@ namespace ValroNex.Match3.View
 
 		private void SaveTime()
 		{
-			startWaitingTime = Time.time;
+			startWaitingTime = UnityEngine.Time.time;
 		}
 
 		protected override void OnEnable ()
 		{
-			if ((Time.time - startWaitingTime) >= waitingDelay)
+			if ((UnityEngine.Time.time - startWaitingTime) >= waitingDelay)
 			{
 				ShowAnimation();
 			}

@@ -11,7 +11,7 @@ namespace ValroNex.Match3.View
 			view.rotation = Quaternion.Euler(0, 0, rotation);
 		}
 
-		private float GetRotation(Match3.Direction dir)
+		private float GetRotation(Direction dir)
 		{
 			switch (dir)
 			{

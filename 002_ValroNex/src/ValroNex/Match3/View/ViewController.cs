@@ -18,6 +18,7 @@ using System.Linq;
 using ValroNex.Utils;
 using ValroNex.Match3;
 using ValroNex.Match3.FieldMechanics.Teleports;
+using ValroNex.Match3.FieldMechanics.Roads;
 using ValroNex.Match3.PositionMechanics.HiddenObjects;
 using HiddenObject = ValroNex.Match3.View.HiddenObject;
 
@@ -1297,7 +1298,7 @@ namespace ValroNex.Match3.View
 
 		public Sprite GetGoalIcon(ResourceGoal goal, bool hiddenObjectExtraGoal, bool isExtraGoal = false)
 		{
-			if (goal.Resource.IsExtraResource() || isExtraGoal)
+			if (Tools.IsExtraResource(goal.Resource) || isExtraGoal)
 			{
 				if (hiddenObjectExtraGoal)
 				{
@@ -1312,7 +1313,7 @@ namespace ValroNex.Match3.View
 
 		public Sprite GetGoalIcon(ResourceGoal goal, int extraGoalStatus, bool isExtraGoal)
 		{
-			if(goal.Resource.IsExtraResource() || isExtraGoal)
+			if(Tools.IsExtraResource(goal.Resource) || isExtraGoal)
 			{
 				switch(extraGoalStatus)
 				{

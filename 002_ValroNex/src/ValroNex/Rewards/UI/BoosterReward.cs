@@ -33,7 +33,7 @@ namespace ValroNex.Rewards.UI
 		{
 			// The cast throws if the data is not a BoosterPack.
 			var boosterPack = (BoosterPack)data;
-			icon.sprite = settings.GetBoosterSprite(boosterPack.Type);
+			icon.sprite = settings.GetBoosterPackSprite(boosterPack.Type);
 		}
 
 		public void Apply(Vector3 position)

@@ -11,8 +11,6 @@ using DG.Tweening;
 using ValroNex.Common;
 using ValroNex.Farm;
 using ValroNex.Farm.Settings;
-using ValroNex.Providers;
-using ValroNex.Providers.Providers;
 using ValroNex.Saga;
 using ValroNex.UI;
 using ValroNex.Wishes;

@@ -1,5 +1,4 @@
 using ValroNex.UI;
-using ValroNex.UI.Extensions;
 using ValroNex.User.Containers;
 using UnityDI;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using ValroNex.Extensions;
 using ValroNex.UI;
-using ValroNex.UI.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using ValroNex.UI;
-using ValroNex.UI.Extensions;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,10 +41,10 @@ namespace ValroNex.User.UI
         public override void Initialize(object content)
         {
             data = content as UserProfileData;
-            Update();
+            Refresh();
         }
 
-        void Update()
+        void Refresh()
         {
             avatarImage.sprite = data.avatar;
             userNameField.text = data.name;

@@ -43,7 +43,7 @@ namespace ValroNex.Wishes.Rewards {
 		}
 
 		public void AddResource(Resource resource, int number) {
-			if(resource == Resource.None) {
+			if(resource == Resource.Nothing) {
 				return;
 			}
 			if(resourceNumbers.ContainsKey(resource)) {

@@ -21,14 +21,12 @@ using ValroNex.User;
 using DG.Tweening.Core.Easing;
 using ValroNex.Common;
 using ValroNex.Extensions;
-using ValroNex.Farm.Database;
 using ValroNex.Match3.Settings;
-using ValroNex.Meta;
 using ValroNex.Wishes.Rewards;
 using ValroNex.Wishes.Sequence;
 
 namespace ValroNex.Wishes.Rewards {
-[InjectableObject(InjectableScope.Neutral, typeof(RewardController))]
+[InjectableObject(InjectableScope.Neutral, new Type[] { typeof(RewardController), typeof(DefaultRewardController) })]
 public class RewardControllerImplementation : DataController<RewardState>, RewardController, FarmViewEventGenerator {
 	[Dependency] protected RewardSequence settings;
 	[Dependency] protected SagaInfo saga;
@@ -40,7 +38,7 @@ public class RewardControllerImplementation : DataController<RewardState>, Rewar
 	[Dependency]	protected WishController wishController;
 	[Dependency] protected UserController userController;
  	[Dependency] protected BoosterRewardSequence boosterRewards;
-	[Dependency] protected StrictedResourceSequence resourceSequence;
+	[Dependency("Farm")] protected StrictedResourceSequence resourceSequence;
 	[Dependency] protected RewardSettings rewardSettings;
 	[Dependency] protected GameObjectPool objectPool;
 	[Dependency] protected Reference<FarmViewEventQueue> farmViewEvents;
@@ -244,6 +242,14 @@ public class RewardControllerImplementation : DataController<RewardState>, Rewar
 		Save();
 	}
 	
+	public Reward GetReward() {
+		return GetRewardForCurrentOrder();
+	}
+
+	public Reward GetGoals() {
+		return GetRewardForCurrentOrder();
+	}
+
 	public Reward GetRewardForCurrentOrder() {
 		currentRewardInfo = settings.GetRewardForOrder(saga.ProceedLevel);
 		return GenerateReward(currentRewardInfo);
@@ -430,7 +436,7 @@ public class RewardControllerImplementation : DataController<RewardState>, Rewar
 	}
 
 	private void PutResourceToTheBarn(Resource resource, int count) {
-		barn.AddResource(resource, count);
+		barn.Add(resource, count);
 	}
 
 	private void PutRewardsForLevelToTheBarn(int level) {

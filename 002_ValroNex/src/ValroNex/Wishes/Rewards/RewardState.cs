@@ -1,5 +1,4 @@
 namespace ValroNex.Wishes.Rewards {
-	using OC;
 
 	public class RewardState {
 		public Reward pendingReward;

@@ -3,7 +3,6 @@ namespace ValroNex.Farm.UI
     using System;
     using DG.Tweening;
     using Discord;
-    using Discord.Sound;
     using UnityEngine;
     using UnityEngine.EventSystems;
     using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValroNex.Farm.Data;
 
 namespace ValroNex.Farm.UI
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ValroNex.Farm.Data;
 
 namespace ValroNex.Farm.UI
 {

@@ -1,5 +1,6 @@
 using System;
 using ValroNex.Farm;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm.MapObjects.Buildings
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AmplitudeSDK.Infrastructure.Meta;
 using ValroNex.Farm.MapObjects.Animals;
 using UnityDI;
 using UnityEngine;

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using UnityDI;
 using UnityEngine;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm.Terrain
 {

@@ -11,12 +11,12 @@ using ValroNex.Farm.Shop;
 using ValroNex.Triggers;
 using ValroNex.UI;
 using Discord;
-using Assets.Scripts.UI;
 using ValroNex.Extensions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ShopAnimal = ValroNex.Farm.Shop.BaseShopController.ShopAnimal;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm.UI
 {
@@ -155,7 +155,7 @@ namespace ValroNex.Farm.UI
             {
                 var conf = new Color(0, 0, 0, 1);
                 var popupLocation = GetPopupPosition(0, 25);
-                var data = new PopupText.PopupData(Strings.Get("not_enough_place"), popupLocation, Color.white, conf);
+                var data = new PopupText.PopupData(Strings.Get("not_enough_place"), popupLocation) { textColor = Color.white, outlineColor = conf };
                 uiManager.ShowTextPopup(data);
                 var lessAnimalsArea = farmControllerBlockers.GetLessAnimalsToUpgradeArea();
                 BuildingView blocker = (lessAnimalsArea == null) ? null : farmViewBuildings.Value.GetBuildingByType(lessAnimalsArea.BlockerBuildingID);

@@ -60,6 +60,7 @@ namespace ValroNex.Farm.Hint {
 				farmView.Value.OnUpdateShopIndicator += OnFarmAction;
 				farmView.Value.BuildingUpgraded += OnFarmAction;
 				farmView.Value.BuildingUnlocked += OnFarmAction;
+				farmView.Value.Loaded += Init;
 				hintPanel.Value.ButtonHintClicked += OnButtonHintClicked;
 			}
 		}

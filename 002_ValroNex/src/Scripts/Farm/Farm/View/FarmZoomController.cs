@@ -524,8 +524,8 @@ namespace ValroNex.Farm
 				this.oldZoomParam.zoom,
 				0.5f,
 				null,
-				setCamLookingPoint: 0,
-				saveCameraZoom: saveZoom);
+				lift: 0,
+				saveZoom: saveZoom);
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ValroNex.Farm.Settings;
 using System.Collections.Generic;
 using System.Linq;
 using ValroNex.GameObjectPooling;

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using Discord;
 using ValroNex.Farm.Camera;
 using ValroNex.Farm.Info;
 using ValroNex.Farm.Settings;

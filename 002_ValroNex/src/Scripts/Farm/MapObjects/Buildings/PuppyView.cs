@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityDI;
 using UnityEngine;
+using ValroNex.Farm.Settings;
 
 namespace ValroNex.Farm.MapObjects.Buildings
 {

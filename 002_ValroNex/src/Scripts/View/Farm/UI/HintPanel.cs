@@ -9,6 +9,8 @@
 using System;
 using DG.Tweening;
 using DG.Tweening.Plugins.Options;
+using Discord;
+using UnityDI;
 using ValroNex.Farm.Camera;
 using ValroNex.Farm.Hint;
 using UnityEngine;

@@ -6,6 +6,8 @@
  * steps and plays an exit sound.
  */
 using ValroNex.Audio;
+using Discord;
+using UnityDI;
 using ValroNex.Farm.Camera;
 using ValroNex.Farm.Terrain;
 using ValroNex.Triggers;
@@ -145,7 +147,7 @@ namespace ValroNex.Farm.UI
 		private void TakePhoto()
 		{
 			// Taking a photo only opens the FacebookFarmLevelUpWindow dialog by name.
-			uiManager.ShowDialogWindow("FacebookFarmLevelUpWindow");
+			uiManager.ShowDialogWindow("FacebookFarmLevelUpWindow", new WindowOptions());
 		}
 
 		private void ZoomOut()

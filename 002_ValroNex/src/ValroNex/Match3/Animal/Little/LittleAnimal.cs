@@ -11,7 +11,7 @@ namespace ValroNex.Match3.Animal.Little
 		void Hide();
 		
 		void Shovel(bool isRight);
-		void Attach(GameObject objectToAttach, bool stay);
+		void Attach(GameObject objectToAttach, bool stay = true);
 		void SwapChips(bool isRight);
 		void Dig();
 

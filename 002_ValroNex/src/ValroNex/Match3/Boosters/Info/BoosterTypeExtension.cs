@@ -14,5 +14,10 @@ namespace ValroNex.Match3.Boosters.Info
 			int typeIndex = (int)type;
 			return (BoosterPackType)typeIndex;
 		}
+
+		public static BoosterType ToBooster(this BoosterPackType type)
+		{
+			return (BoosterType)(int)type;
+		}
 	}
 }

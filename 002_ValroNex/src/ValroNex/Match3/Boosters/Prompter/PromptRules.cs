@@ -270,7 +270,7 @@ namespace ValroNex.Match3.Boosters.Prompter
 			var bonusPositions = new List<Point>();
 			field.Chips.ForEach((point, chip) => {
 				// Any chip whose BonusType is not None counts as a bonus.
-				if (chip.BonusType != BonusType.None)
+				if (chip.BonusType != ChipBonusType.None)
 				{
 					bonusPositions.Add(point);
 				}

@@ -35,7 +35,7 @@ namespace ValroNex.Match3.Boosters.Settings
 			{
 				// A pack whose first booster is None is left out. Every simple pack must hold at
 				// least one booster entry for this index to work.
-				if (pack.Boosters[0].Type == BoosterType.None)
+				if (pack.Boosters[0].Type == default(BoosterType))
 				{
 					continue;
 				}

@@ -37,6 +37,8 @@ namespace ValroNex.Match3.Boosters.UI
 		private Text countBooster;
 		[GetComponent(ComponentLocation.Self, Location = ComponentLocation.Children, ChildName = "DiamondText")]
 		private Text diamondText;
+		[GetComponent(ComponentLocation.Self, Location = ComponentLocation.Children, ChildName = "BuyButton")]
+		private Button buyButton;
 
 		/// <summary>
 		/// Unity runs Awake before OnEnable, so the injected userController is ready when OnEnable
@@ -45,6 +47,7 @@ namespace ValroNex.Match3.Boosters.UI
 		protected override void Awake() 
 		{
 			BuildUp();
+			buyButton.onClick.AddListener(NotifySubmit);
 		}
 
 		public void ShowWindow(BoosterPackType type)

@@ -59,5 +59,9 @@ namespace ValroNex.Match3.Settings.Graphics
     [ArrayLength(1)]
     [Tooltip("Negative reaction to any action")]
     public ArrayDurations negativeReaction;
+    [SerializeField]
+    public ArrayDurations colorBombActivated;
+    [SerializeField]
+    public ArrayDurations bonusPending;
   }
 }

@@ -19,12 +19,12 @@ namespace ValroNex.Match3.Settings.Graphics
         /// The list holds one entry per quarter, including quarters of the padding ring, so a field
         /// of SizeX by SizeY yields (2·SizeX+4)·(2·SizeY+4) entries.
         /// </summary>
-        public static List<CellOutline> CalculateOutline(Field field, FieldOutlineSettings settings)
+        public static List<CellOutline> CalculateOutline(Match3.Field field, FieldOutlineSettings settings)
         {
             return CreateOutline(field, settings);
         }
 
-        private static List<CellOutline> CreateOutline(Field field, FieldOutlineSettings settings)
+        private static List<CellOutline> CreateOutline(Match3.Field field, FieldOutlineSettings settings)
         {
             CellOutlineData[,] outlines = MarkOutlineTypes(field);
 
@@ -57,7 +57,7 @@ namespace ValroNex.Match3.Settings.Graphics
         /// The result is one spot larger than the field on every side and is indexed by point + 1,
         /// so [0, 0] is point (-1, -1).
         /// </summary>
-        public static CellOutlineZone[,] MarkPoints(Field field)
+        public static CellOutlineZone[,] MarkPoints(Match3.Field field)
         {
             CellOutlineZone[,] marks = new CellOutlineZone[field.SizeX + 2, field.SizeY + 2];
 
@@ -137,9 +137,9 @@ namespace ValroNex.Match3.Settings.Graphics
                     }
 
                     // Empty spots the fill never reached are enclosed and become Inside. The
-                    // Uninitialize check keeps Water and Outside labels. Spots holding a cell
+                    // None check keeps Water and Outside labels. Spots holding a cell
                     // without a road keep their initial value.
-                    if (!field.HasCell(x - 1, y - 1) && marks[x, y] == CellOutlineZone.Uninitialize)
+                    if (!field.HasCell(x - 1, y - 1) && marks[x, y] == CellOutlineZone.None)
                     {
                         marks[x, y] = CellOutlineZone.Inside;
                     }
@@ -149,7 +149,7 @@ namespace ValroNex.Match3.Settings.Graphics
             return marks;
         }
 
-        private static CellOutlineData[,] MarkOutlineTypes(Field field)
+        private static CellOutlineData[,] MarkOutlineTypes(Match3.Field field)
         {
             CellOutlineZone[,] marks = MarkPoints(field);
             // Dimension 0 checks x and dimension 1 checks y against the mark grid.

@@ -181,7 +181,7 @@ namespace ValroNex.Match3.Settings.Graphics
     }
 
     [System.Serializable]
-    public struct OutlineSet
+    public class OutlineSet
     {
         [Header("Sides")]
         [SerializeField]

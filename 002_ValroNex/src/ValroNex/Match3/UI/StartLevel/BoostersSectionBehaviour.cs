@@ -167,7 +167,7 @@ namespace ValroNex.Match3.UI.StartLevel
         bool CanSelectBoosters(){
             int currentLevelIndex = match3Controller.LevelIndex;
             string triggerId = string.Empty;
-            bool hasRestrictionbyLevel = match3Settings.HasPassiveBoosterRestriction (currentLevelIndex, out triggerId);
+            bool hasRestrictionbyLevel = match3Settings.HasPassiveBoosterRestriction (currentLevelIndex, ref triggerId);
             return !hasRestrictionbyLevel
                 || !triggerSystem.HasBlock (triggerId)
                 || triggerSystem.GetBlockStatus(triggerId) == BlockStatus.FINISHED;

@@ -1,7 +1,6 @@
 using System.Linq;
 using ValroNex.Extensions;
 using ValroNex.GameObjectPooling;
-using ValroNex.Match3.Parser.Json;
 using ValroNex.Match3.View.Cell;
 using UnityDI;
 using UnityEngine;

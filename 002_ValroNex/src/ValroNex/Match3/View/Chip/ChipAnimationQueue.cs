@@ -7,9 +7,6 @@ namespace ValroNex.Match3.View.Chip
 {
 	using AnimationQueue;
 	using Settings;
-	using Graphics;
-	using Graphics.ChipColor;
-	using CrossPromotion;
 
 	using UnityEngine;
 

@@ -133,7 +133,7 @@ namespace ValroNex.Match3.View.Field
 
     internal AnimationQueueEvents SeekerCombo(BaseChip chip, Point seekerPosition, Point combinationPosition, Point targetPosition, AddDelays addDelays) {
       var position = (grid.FieldToLocal(seekerPosition) + grid.FieldToLocal(combinationPosition)) / 2;
-      var animation = new Seeker(queue, chip, position, grid.FieldToLocal(targetPosition), addDelays(settings.Seeker));
+      var animation = new Animations.Seeker(queue, chip, position, grid.FieldToLocal(targetPosition), addDelays(settings.Seeker));
       queue.PushTrought(animation);
       return animation.Events;
     }
@@ -203,7 +203,7 @@ namespace ValroNex.Match3.View.Field
     }
 
     internal AnimationQueueEvents CoinTrail(Vector3 origin, Vector3 target, AddDelays addDelays) {
-      var animation = new CoinTrail(queue, origin, target, addDelays(settings.CoinTrail));
+      var animation = new Animations.CoinTrail(queue, origin, target, addDelays(settings.CoinTrail));
       queue.PushNotCount(animation);
       return animation.Events;
     }
@@ -243,7 +243,7 @@ namespace ValroNex.Match3.View.Field
     }
 
 		public AnimationQueueEvents TriggeredExplosion(Point point) {
-			var animation = new TriggeredExplosion(grid.FieldToWorld(point), queue, settings.TriggeredExplosion);
+			var animation = new Animations.TriggeredExplosion(grid.FieldToWorld(point), queue, settings.TriggeredExplosion);
 			queue.AddInstantly(animation);
 			return animation.Events;
 		}

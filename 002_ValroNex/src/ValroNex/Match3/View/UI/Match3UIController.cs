@@ -1,17 +1,10 @@
 using ValroNex.UI;
 using System;
 using Discord;
-using ValroNex.Lobby.Resources;
 using Opencoding.CommandHandlerSystem;
 using UnityDI;
 using UnityEngine;
-using ValroNex.Lobby.Events;
-using ValroNex.Analytics;
 using ValroNex.Audio;
-using ValroNex.Lobby;
-using ValroNex.Lobby.Windows;
-using ValroNex.Match3.Actors;
-using ValroNex.Match3.Inventory.Rewards;
 using ValroNex.Match3.UI;
 using ValroNex.Rewards;
 using ValroNex.Utils;

@@ -7,7 +7,7 @@ using ValroNex.Farm.Info;
 using ValroNex.Farm.Terrain;
 using UnityDI;
 using UnityEngine;
-using StateReporter = ValroNex.Farm.MapObjects.Buildings.StateReporter;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm.MapObjects.Buildings
 {

@@ -4,6 +4,7 @@ using ValroNex.Farm.Camera;
 using ValroNex.Farm.Terrain;
 using UnityDI;
 using UnityEngine;
+using Time = UnityEngine.Time;
 using UnityEngine.EventSystems;
 
 namespace ValroNex.Farm.MapObjects.Buildings

@@ -4,12 +4,7 @@ using System.Linq;
 using UnityDI;
 using UnityEngine.UI;
 using UnityEngine;
-using Resource = ValroNex.Inventories.Resources;
 using UIManager = ValroNex.UI.UiManager;
-using CoreAnimalsGatherer = ValroNex.Farm.MapObjects.Animals.CoreAnimalController;
-using ValroNex.Sounds;
-using ValroNex.Monetization;
-using ValroNex.Analytics;
 
 namespace ValroNex.Farm.UI.Barn
 { 

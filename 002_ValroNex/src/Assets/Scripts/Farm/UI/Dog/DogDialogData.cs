@@ -2,25 +2,6 @@ using System;
 
 namespace ValroNex.Farm.UI.Dog
 {
-    public enum Type
-    {
-        Simple,
-        NewAnimals,
-        IconBubble
-    }
-
-    public enum Icon
-    {
-        Reward,
-        QuestBlock
-    }
-
-    public enum Priority : int
-    {
-        Low,
-        High
-    }
-
     public abstract class DogDialog
     {
         protected DogDialog()

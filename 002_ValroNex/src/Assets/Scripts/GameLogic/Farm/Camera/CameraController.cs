@@ -13,6 +13,7 @@ using ValroNex.Wishes.Rewards;
 using Opencoding.CommandHandlerSystem;
 using UnityDI;
 using UnityEngine;
+using Time = UnityEngine.Time;
 
 namespace ValroNex.Farm.Camera
 {

@@ -2,6 +2,7 @@ using System;
 
 using ValroNex.Farm.Info;
 using ValroNex.Utils;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using ValroNex.Farm.MapObjects.Buildings;
 using ValroNex.Farm.Info;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using ValroNex.Farm.QueueActions;
 
 namespace ValroNex.Farm
 {

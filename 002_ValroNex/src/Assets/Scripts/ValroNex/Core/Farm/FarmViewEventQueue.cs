@@ -1,5 +1,3 @@
-using ValroNex.Farm.QueueActions;
-using ValroNex.Local;
 using UnityEngine;
 
 namespace ValroNex.Farm

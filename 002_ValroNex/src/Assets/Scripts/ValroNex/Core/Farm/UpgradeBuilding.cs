@@ -2,7 +2,6 @@ using ValroNex.Farm.MapObjects.Buildings;
 using ValroNex.Farm.Shop;
 using ValroNex.Farm.Info;
 using ValroNex.Farm.Aggregator;
-using ValroNex.Farm.Chest;
 using ValroNex.Utils;
 
 namespace ValroNex.Farm

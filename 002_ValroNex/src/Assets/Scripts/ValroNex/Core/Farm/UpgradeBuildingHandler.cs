@@ -1,11 +1,7 @@
 using ValroNex.Farm.Aggregator;
 using ValroNex.Farm.Info;
-using ValroNex.Farm.QueueActions;
 using ValroNex.Farm.Shop;
-using ValroNex.Local;
-using ValroNex.ObjectStore;
 using ValroNex.Utils;
-using ValroNex.Utils.Collections;
 using ValroNex.Wishes.Rewards;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using ValroNex.Mapping;
 using ValroNex.Wishes;
 using UnityEngine;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using System;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm.Info
 {

@@ -1,3 +1,4 @@
+using Point = ValroNex.Match3.Point;
 namespace ValroNex.Farm.Info
 {
   public interface BuildingInfo : ComponentContainer

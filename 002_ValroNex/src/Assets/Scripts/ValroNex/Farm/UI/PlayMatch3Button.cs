@@ -176,25 +176,25 @@ namespace ValroNex.Farm.UI
                 }
                 else
                 {
-                    if (data.SimpleResource != Resource.None)
+                    if (data.SimpleResource != Resource.Nothing)
                     {
                         list.Add(resourceIcons.GetSprite(data.SimpleResource));
                     }
 
-                    if (data.ExtraResource != Resource.None)
+                    if (data.ExtraResource != Resource.Nothing)
                     {
                         list.Add(resourceIcons.GetSprite(data.ExtraResource));
                     }
                 }
             }
-            else if (icon != Resource.None)
+            else if (icon != Resource.Nothing)
             {
                 list.Add(resourceIcons.GetSprite(icon));
             }
             else
             {
                 Resource icon2 = wishController.InactiveResource;
-                if (icon2 != Resource.None)
+                if (icon2 != Resource.Nothing)
                 {
                     list.Add(resourceIcons.GetSprite(icon2));
                 }

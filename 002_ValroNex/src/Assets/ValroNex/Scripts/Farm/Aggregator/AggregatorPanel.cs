@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Discord;
-using Discord.Animations;
 using ValroNex.FarmQuests;
 using ValroNex.Triggers;
 using UnityEngine;

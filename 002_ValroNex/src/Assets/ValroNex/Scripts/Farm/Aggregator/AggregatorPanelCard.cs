@@ -1,5 +1,4 @@
 using System;
-using Discord.Animations;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

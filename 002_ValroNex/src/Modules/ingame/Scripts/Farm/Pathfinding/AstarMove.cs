@@ -1,4 +1,5 @@
 using UnityEngine;
+using Time = UnityEngine.Time;
 using Pathfinding;
 using Pathfinding.RVO;
 using System;

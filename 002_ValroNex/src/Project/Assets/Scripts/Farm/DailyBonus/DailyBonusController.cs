@@ -124,7 +124,7 @@ namespace ValroNex.Farm.DailyBonus
 
 		public void ShowCalendarWindow()
 		{
-			UI.WindowOptions options = new UI.WindowOptions()
+			ValroNex.UI.WindowOptions options = new ValroNex.UI.WindowOptions()
 			{
 				CloseOnClick = false,
 				BlackoutOpacity = 0.6f

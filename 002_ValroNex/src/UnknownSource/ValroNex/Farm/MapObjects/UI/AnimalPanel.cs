@@ -409,7 +409,7 @@ namespace ValroNex.Farm.UI
 
         private void OnInteractionStopped()
         {
-            currentInfo.owner.AnimalAnimator.InteractionBehaviour.OnInteractionStopped();
+            currentInfo.owner.AnimalAnimator.InteractionBehaviour.OnInteractionStopped(false);
         }
 
         private void OnInteractionFinished(bool isComplete)
@@ -525,7 +525,7 @@ namespace ValroNex.Farm.UI
                 if (!currentInfo.owner.HasWish || !currentInfo.owner.Controller.Wish.ReadyToFulfill)
                 {
                     canBeTapped = false;
-                    currentInfo.owner.ChangeBehaviour(AnimalBehaviour.Tap, forceChange: true, onStarted: () => { }, onFinished: () => { currentInfo.owner.ChangeBehaviour(AnimalBehaviour.Static); canBeTapped = true; });
+                    currentInfo.owner.ChangeBehaviour(AnimalBehaviour.Tap, forceChange: true, onStarted: () => { }, onComplete: () => { currentInfo.owner.ChangeBehaviour(AnimalBehaviour.Static); canBeTapped = true; });
                 }
             }
         }
@@ -571,7 +571,7 @@ namespace ValroNex.Farm.UI
 
         private void AddOverlayZone()
         {
-            var point = CameraUtils.GetCanvasPoint(Camera.main.WorldToScreenPoint(unlockBtnRect.position));
+            var point = CameraUtils.GetCanvasPoint(UnityEngine.Camera.main.WorldToScreenPoint(unlockBtnRect.position));
             eventInterceptionOverlay.Value.AddField(new OverlayField(new Rect(point.x, point.y, unlockBtnRect.rect.width, unlockBtnRect.rect.height),
                 () =>
                 {

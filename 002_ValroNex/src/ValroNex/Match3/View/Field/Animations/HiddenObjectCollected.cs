@@ -37,10 +37,10 @@ namespace ValroNex.Match3.View.Field.Animations {
             instance.Move();
             // The named arguments hand the instance's own GameObject to the queue's goal movement.
             Queue.MoveAsGoal(
-                gameObject: instance.gameObject,
+                instance: instance.gameObject,
                 start: start,
                 end: end,
-                time: Time[3] );
+                duration: Time[3] );
                             
             yield return 3;
             yield return 4;

@@ -9,7 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ValroNex.AnimationQueue;
 using ValroNex.Match3.Animal.Little;
-using ValroNex.Match3.Field;
 using UnityEngine;
 
 namespace ValroNex.Match3.View.Field.Animations {

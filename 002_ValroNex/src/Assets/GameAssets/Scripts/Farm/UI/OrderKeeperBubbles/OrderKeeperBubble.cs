@@ -1,4 +1,3 @@
-using ValroNex.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System;
-using ValroNex.Configs;
 using ValroNex.StateMachine;
 using ValroNex.Wishes;
 using ValroNex.Farm.MapObjects.Animals.Args;
@@ -37,7 +36,7 @@ namespace ValroNex.Farm.MapObjects.Animals.States
 				
 				if (view.Zoomed)
 				{
-					StateMachine.EventHandler(AnimalStateMachineEvent.StartZoomIn, new ZoomingInEventArgs());
+					StateMachine.EventHandler(AnimalStateMachineEvent.StartZoomIn, new ZoomingInEventArgs(null));
 				}
 			}
 		}

@@ -4,7 +4,6 @@ using ValroNex.Wishes;
 
 using ValroNex.Farm.MapObjects.Animals.Args;
 using DG.Tweening;
-using ValroNex.Configs;
 using UnityEngine;
 
 namespace ValroNex.Farm.MapObjects.Animals.States

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using ValroNex.UI;
 using ValroNex.Triggers;
 using ValroNex.Audio;
-using ValroNex.Farm.Animations;
 using ValroNex.Farm.MapObjects.Animals;
 using ValroNex.Farm.MapObjects.Buildings;
 using ValroNex.Farm.Info;
@@ -19,7 +18,6 @@ using ValroNex.Inventories;
 using ValroNex.Farm.Settings;
 using ValroNex.Farm.Camera;
 using ValroNex.GameObjectPooling;
-using ValroNex.Farm.Services;
 using ValroNex.Farm.UI;
 
 namespace ValroNex.Farm
@@ -288,7 +286,7 @@ namespace ValroNex.Farm
             List<ResourceView> availableResources = sortedResources ?? SortedResourcesByDistance(terrain.Value.Resources);
             foreach (var rv in availableResources)
             {
-                var worldPos = Camera.main.WorldToScreenPoint(rv.Position);
+                var worldPos = UnityEngine.Camera.main.WorldToScreenPoint(rv.Position);
                 Bounds bounds = rv.GetBounds();
                 Vector2 bounds2D = CameraUtils.BoundsToScreenSize(new Bounds(bounds.center, bounds.size * 1.7f));
                 var rect = new Rect(

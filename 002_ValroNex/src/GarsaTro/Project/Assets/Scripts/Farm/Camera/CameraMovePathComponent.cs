@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using FullSerializer;
 using System;
-using Discord.Configuration;
 
 namespace ValroNex.Farm.Camera
 {

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using ValroNex.Farm.MapObjects.Animals;
+using Point = ValroNex.Match3.Point;
 
 namespace ValroNex.Farm.MapObjects.Buildings.SlotInteractors
 {

@@ -33,7 +33,7 @@ namespace ValroNex.Farm.UI
             string uiUpperAreaTag = "LivePanel";
             var uiUpperArea = uiUpperAreaTag != string.Empty ? GameObject.FindGameObjectWithTag(uiUpperAreaTag) : null;
 
-            var cam = Camera.main;
+            var cam = UnityEngine.Camera.main;
 
             Vector3 moveToObjectPos = cam.WorldToScreenPoint(pos3D);
             Vector3 endPos = uiUpperArea != null ? cam.WorldToScreenPoint(uiUpperArea.transform.position) : new Vector3(gameSize.x, gameSize.y, 0);

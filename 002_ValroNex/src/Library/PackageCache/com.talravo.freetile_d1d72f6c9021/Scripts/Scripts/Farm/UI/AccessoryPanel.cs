@@ -165,21 +165,21 @@ namespace ValroNex.Farm.UI
 				if (accessoryItem.purchased)
 				{
 					var canvasGroup =
-						accessoryButton.gameObject.GetComponentInChildren<CanvasGroup>("Purchased");
+						GetComponentInChildren<CanvasGroup>(accessoryButton.gameObject, "Purchased");
 					canvasGroup.alpha = 1;
 
-					canvasGroup = accessoryButton.gameObject.GetComponentInChildren<CanvasGroup>("NonPurchased");
+					canvasGroup = GetComponentInChildren<CanvasGroup>(accessoryButton.gameObject, "NonPurchased");
 					canvasGroup.alpha = 0;
 				}
 				else
 				{
 					var canvasGroup =
-						accessoryButton.gameObject.GetComponentInChildren<CanvasGroup>("NonPurchased");
+						GetComponentInChildren<CanvasGroup>(accessoryButton.gameObject, "NonPurchased");
 					canvasGroup.alpha = 1;
-					var priceText = canvasGroup.gameObject.GetComponentInChildren<Text>("Price");
+					var priceText = GetComponentInChildren<Text>(canvasGroup.gameObject, "Price");
 					priceText.text = AccessoryPrice.ToString();
 
-					canvasGroup = accessoryButton.gameObject.GetComponentInChildren<CanvasGroup>("Purchased");
+					canvasGroup = GetComponentInChildren<CanvasGroup>(accessoryButton.gameObject, "Purchased");
 					canvasGroup.alpha = 0;
 				}
 

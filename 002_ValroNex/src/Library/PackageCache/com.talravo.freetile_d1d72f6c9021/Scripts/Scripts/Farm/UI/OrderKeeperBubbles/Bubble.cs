@@ -3,8 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Discord;
-using Discord.InventorySystem;
-using ValroNex.Collections;
 using ValroNex.Extensions;
 using ValroNex.Match3.Settings;
 

@@ -8,9 +8,9 @@ namespace ValroNex.Farm.UI.OrderKeeperBubbles
 	{
 		[SerializeField]
 		[EnumFlag]
-		private Discord.InventorySystem.IconType type;
+		private IconType type;
 
-		public Discord.InventorySystem.IconType Type
+		public IconType Type
 		{
 			get { return type; }
 		}

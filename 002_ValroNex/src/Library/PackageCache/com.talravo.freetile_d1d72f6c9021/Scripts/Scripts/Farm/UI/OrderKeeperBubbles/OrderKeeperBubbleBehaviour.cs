@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Opencoding.CommandHandlerSystem;
 using Opencoding.Shared.Injection.Attributes;
-using ValroNex.Collections;
 using ValroNex.Extensions;
 
 namespace ValroNex.Farm.UI.OrderKeeperBubbles
@@ -55,7 +54,7 @@ namespace ValroNex.Farm.UI.OrderKeeperBubbles
 			HideAll();
 
 			simpleIcon.SetActive(true);
-			simpleIcon.GetComponentInChildren<Image>("Icon").sprite = icon;
+			GetComponentInChildren<Image>(simpleIcon, "Icon").sprite = icon;
 		}
 
 		[CommandHandler(Name = "GoalBubble")]

@@ -1,0 +1,7 @@
+namespace Discord
+{
+    // Coroutine helpers, imported with `using static`.
+    public static class Coroutines
+    {
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace ValroNex.Events.UI
+{
+    /// <summary>The farm's button that leads to the running event.</summary>
+    public class GoToEventPanelBehaviour : BaseMonoBehaviour, GoToEventPanel
+    {
+        [SerializeField] private GameObject content;
+
+        private bool visible = true;
+
+        public bool IsActive { get; private set; }
+
+        public void Show()
+        {
+            IsActive = true;
+            Apply();
+        }
+
+        public void Hide()
+        {
+            IsActive = false;
+            Apply();
+        }
+
+        public void SetVisible(bool newVisible)
+        {
+            visible = newVisible;
+            Apply();
+        }
+
+        private void Apply()
+        {
+            if (content != null)
+            {
+                content.SetActive(IsActive && visible);
+            }
+        }
+    }
+}

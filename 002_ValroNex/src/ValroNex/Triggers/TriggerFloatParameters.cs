@@ -1,0 +1,6 @@
+namespace ValroNex.Triggers
+{
+	public enum TriggerFloatParameters
+	{
+	}
+}
