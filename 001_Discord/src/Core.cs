@@ -193,6 +193,7 @@ namespace Discord
             container = new Container();
             container.RegisterInstance(this);
             SceneManager.sceneLoaded += OnSceneLoaded;
+            SceneManager.sceneUnloaded += OnSceneUnloaded;
         }
 
         private IEnumerator StartCore(Action onComplete)
@@ -299,11 +300,22 @@ namespace Discord
 
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
+            ResetSceneScoped();
+            Raise(onSceneLoaded);
+        }
+
+        // The next scene's objects resolve theirs while it loads, before sceneLoaded: the old ones are gone.
+        private void OnSceneUnloaded(Scene scene)
+        {
+            ResetSceneScoped();
+        }
+
+        private void ResetSceneScoped()
+        {
             foreach (var registration in registrations.Where(r => IsSceneScoped(r.attribute)))
             {
                 registration.Reset();
             }
-            Raise(onSceneLoaded);
         }
 
         private void Update()
@@ -345,6 +357,7 @@ namespace Discord
         private void OnDestroy()
         {
             SceneManager.sceneLoaded -= OnSceneLoaded;
+            SceneManager.sceneUnloaded -= OnSceneUnloaded;
             if (instance == this)
             {
                 instance = null;

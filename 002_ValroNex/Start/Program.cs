@@ -4,6 +4,8 @@
 // StartScene and runs the player loop until Application.Quit or the end of standard input.
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Opencoding.Console;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -29,19 +31,44 @@ namespace ValroNex.Start
         public static GameServer Boot(string dataPath)
         {
             HeadlessPlayer.DataPath = dataPath;
+            HeadlessPlayer.ResourcesPath = ResourcesFolder();
+            LoadGameAssemblies();
             foreach (var name in SceneNames)
             {
                 var sceneName = name;
                 HeadlessPlayer.RegisterScene(sceneName, () => CreateRootObjects(sceneName));
             }
+            SceneManager.sceneLoaded += (scene, mode) => Debug.Log("Scene " + scene.name + " loaded");
             var server = StartGameServer();
             SceneManager.LoadScene("StartScene");
             return server;
         }
 
+        // The engine has every script assembly loaded before the first scene: prefabs and Core find their types in them.
+        private static void LoadGameAssemblies()
+        {
+            var game = Assembly.Load("ValroNex");
+            foreach (var reference in game.GetReferencedAssemblies())
+            {
+                Assembly.Load(reference);
+            }
+        }
+
+        // The project's Resources folder, beside this file's folder in the source tree.
+        private static string ResourcesFolder([CallerFilePath] string sourceFile = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", "Resources"));
+        }
+
         private static void CreateRootObjects(string sceneName)
         {
-            foreach (var prefab in Resources.LoadAll<GameObject>("Scenes/" + sceneName))
+            var prefabs = new System.Collections.Generic.List<GameObject>(Resources.LoadAll<GameObject>("Scenes/" + sceneName));
+            var single = Resources.Load<GameObject>("Scenes/" + sceneName);
+            if (single != null && !prefabs.Contains(single))
+            {
+                prefabs.Insert(0, single);
+            }
+            foreach (var prefab in prefabs)
             {
                 UnityEngine.Object.Instantiate(prefab).name = prefab.name;
             }
@@ -56,7 +83,15 @@ namespace ValroNex.Start
                 return null;
             }
             var server = new GameServer();
-            server.Start(url.Port);
+            try
+            {
+                server.Start(url.Port);
+            }
+            catch (System.Net.HttpListenerException e)
+            {
+                Debug.LogWarning("Game server not started at " + url + " (" + e.Message + "): using the one already there");
+                return null;
+            }
             return server;
         }
     }

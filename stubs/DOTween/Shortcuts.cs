@@ -227,6 +227,7 @@ namespace DG.Tweening
         public static Tweener DOFade(this Graphic g, float endValue, float duration) { return Shortcuts.Alpha(g, () => g.color, c => g.color = c, endValue, duration); }
         public static Tweener DOColor(this Graphic g, Color endValue, float duration) { return Shortcuts.Color(g, () => g.color, c => g.color = c, endValue, duration); }
         public static Tweener DOFade(this Material m, float endValue, float duration) { return Shortcuts.Alpha(m, () => m.color, c => m.color = c, endValue, duration); }
+        public static Tweener DOColor(this Outline o, Color endValue, float duration) { return Shortcuts.Color(o, () => o.effectColor, c => o.effectColor = c, endValue, duration); }
         public static Tweener DOColor(this Material m, Color endValue, float duration) { return Shortcuts.Color(m, () => m.color, c => m.color = c, endValue, duration); }
         public static Tweener DOFade(this AudioSource s, float endValue, float duration) { return Shortcuts.Float(s, () => s.volume, v => s.volume = v, endValue, duration); }
         public static Tweener DOFillAmount(this Image image, float endValue, float duration) { return Shortcuts.Float(image, () => image.fillAmount, v => image.fillAmount = v, Mathf.Clamp01(endValue), duration); }

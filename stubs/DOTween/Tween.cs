@@ -312,11 +312,11 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static bool IsActive(this Tween t) { return t.active; }
+        public static bool IsActive(this Tween t) { return t != null && t.active; }
 
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (!t.active || t.parent != null)
+            if (t == null || !t.active || t.parent != null)
                 return;
             if (complete)
                 t.Complete();

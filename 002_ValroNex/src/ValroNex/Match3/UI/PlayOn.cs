@@ -81,6 +81,7 @@ namespace ValroNex.Match3.UI
 			// The wheel gets the passive and active rects as the points it moves between.
 			wheelFortune.SetWheelMovePoints(wheelPassive, wheelActive);
 			wheelFortuneButton.onClick.AddListener(() => ShowWheelFortune());
+			buyButton.onClick.AddListener(() => { NotifySubmit(); Close(); });
 		}
 
 		/// <summary>

@@ -111,19 +111,23 @@ namespace ValroNex.Match3.UI
             }
             if (handler.CanSpin)
             {
+                handler.Spin();
                 handler.LaunchTimer();
-                Spin();
+                Roll();
             }
             else
             {
-                handler.BuySpin(Spin);
+                handler.BuySpin(() =>
+                {
+                    handler.Spin();
+                    Roll();
+                });
             }
         }
 
-        private void Spin()
+        private void Roll()
         {
             spinning = true;
-            handler.Spin();
             int sector;
             WheelFortuneElementType type;
             handler.GetSpinResult(out sector, out type);

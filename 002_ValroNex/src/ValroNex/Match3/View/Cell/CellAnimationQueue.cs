@@ -4,7 +4,6 @@ using ValroNex.AnimationQueue;
 
 namespace ValroNex.Match3.View.Cell
 {
-    [RequireComponent(typeof(CellView))]
     public class CellAnimationQueue : AbstractAnimationQueue
     {
         public CellView View

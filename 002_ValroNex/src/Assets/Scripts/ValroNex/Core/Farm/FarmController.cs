@@ -276,6 +276,7 @@ namespace ValroNex.Farm
             Data.unlockedAreas.Add(area.Name);
             Data.buildings.RemoveAll(b => b.Type == blockerId);
             buildings.RemoveAll(b => b.Info.Type == blockerId);
+            Save();
             OnAreaUnlocked(area.Name);
             OnAreaUnlockedReward(area.Name, blockerId);
             NotifyStateModified();

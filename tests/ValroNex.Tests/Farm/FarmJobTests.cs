@@ -1,0 +1,205 @@
+using System;
+using System.Linq;
+using Discord;
+using UnityEngine;
+using ValroNex.DailyQuests;
+using ValroNex.Farm;
+using ValroNex.Farm.DailyBonus;
+using ValroNex.Farm.Info;
+using ValroNex.Farm.Shop;
+using ValroNex.FarmQuests;
+using ValroNex.Inventories;
+using ValroNex.Saga;
+using ValroNex.UI;
+using ValroNex.User;
+using ValroNex.Wishes;
+using ValroNex.Wishes.Rewards;
+using Xunit;
+
+namespace ValroNex.Tests.Farm
+{
+    // One test per farm job, through the code the program runs.
+    [Collection("HeadlessPlayer")]
+    public class FarmJobTests : IDisposable
+    {
+        private readonly FarmWorld world = new FarmWorld();
+
+        public void Dispose()
+        {
+            world.Dispose();
+        }
+
+        private ResourceInventoryController Barn { get { return world.Get<ResourceInventoryController>(); } }
+
+        private static void ToLevel(FarmWorld w, int level)
+        {
+            var saga = w.Get<SagaModificator>();
+            while (saga.ProceedLevel < level)
+            {
+                saga.GoToNext();
+            }
+        }
+
+        private static void ServerTime(FarmWorld w, DateTime utc)
+        {
+            w.Get<Discord.Time>().onTime(new ServerTimeArguments { serverTime = (long)(utc - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds });
+        }
+
+        [Fact]
+        public void FarmAiWalksAnAnimalToAnotherCell()
+        {
+            var animal = world.View.Animals[0];
+            var start = animal.transform.position;
+            Vector3? target = null;
+            animal.MovingTo += (a, p) => target = p;
+
+            Assert.True(world.Run(() => target.HasValue && animal.IsStatic, 120f));
+            Assert.NotEqual(start, animal.transform.position);
+            Assert.True(Vector3.Distance(target.Value, animal.transform.position) < 1f);
+        }
+
+        [Fact]
+        public void FeedingToCompletionSpendsResourcesAndEvolvesSaved()
+        {
+            var animal = world.View.Animals[0];
+            var wish = animal.Controller.Wish;
+            Barn.Add(wish.Resource, wish.NeededForWish);
+            Assert.True(wish.ReadyToFulfill);
+
+            world.View.SelectedAnimal = animal;
+            animal.StartZoomIn(wish as WishInteractor);
+            animal.StartInteractions(null);
+            animal.FinishInteraction(true);
+            world.Run(() => false, 3f);
+            animal.StartZoomOut();
+            world.Run(() => false, 1f);
+
+            Assert.Equal(1, animal.Info.Level);
+            Assert.Equal(0, Barn[wish.Resource]);
+            world.Restart();
+            Assert.Equal(1, world.Farm<FarmControllerAnimalHandler>().AllAnimals[0].Info.Level);
+            Assert.Equal(1, world.View.Animals[0].Info.Level);
+        }
+
+        [Fact]
+        public void BuyingAnAnimalSpendsHorseshoesAndPlacesItRefusedWhenShort()
+        {
+            var horse = world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red);
+            Barn.SpendHorseShoes(3);
+            Assert.False(horse.TryBuy());
+            Assert.Equal(7, Barn.HorseShoes);
+
+            Barn.Add(Resource.Horseshoe, 3);
+            Assert.True(horse.TryBuy());
+            world.Run(() => false, 1f);
+
+            Assert.Equal(2, Barn.HorseShoes);
+            Assert.Equal(2, world.View.Animals.Count);
+            Assert.NotNull(world.View.GetAnimalByType(AnimalType.Horse_Red));
+        }
+
+        [Fact]
+        public void ClearingABlockerSpendsToolboxesAndUnlocksTheArea()
+        {
+            world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
+            Barn.Add(Resource.Toolbox, 3);
+            world.View.GetBuildingByType(BuildingType.Blocker_0).OnClicked();
+            var dialog = UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>();
+            Assert.NotNull(dialog);
+            dialog.OnSubmitButton();
+            world.Run(() => world.View.GetBuildingByType(BuildingType.Blocker_0) == null, 10f);
+
+            Assert.Equal(0, Barn[Resource.Toolbox]);
+            Assert.True(world.Farm<FarmControllerAreaHandler>().IsAreaUnlocked("Area_2"));
+            Assert.Null(world.View.GetBuildingByType(BuildingType.Blocker_0));
+        }
+
+        [Fact]
+        public void WonLevelPaysItsRewardIntoTheBarn()
+        {
+            var rewards = world.Get<ValroNex.Wishes.Rewards.RewardController>();
+            var reward = rewards.GetReward();
+            var before = reward.Keys.Cast<Resource>().ToDictionary(r => r, r => Barn[r]);
+            rewards.NotifyMatch3Won();
+            world.Reload();
+
+            Assert.NotEmpty(before);
+            foreach (var r in before.Keys)
+            {
+                Assert.Equal(before[r] + reward[r], Barn[r]);
+            }
+        }
+
+        [Fact]
+        public void CalendarBonusIsClaimedOnceADay()
+        {
+            ToLevel(world, 2);
+            var calendar = world.Get<DailyBonusCalendar>();
+            var user = world.Get<UserController>();
+            var diamonds = user.Diamonds;
+            Assert.True(calendar.IsRewardAvailable);
+
+            calendar.ClaimReward();
+
+            Assert.Equal(diamonds + 5, user.Diamonds);
+            Assert.False(calendar.IsRewardAvailable);
+            ServerTime(world, DateTime.UtcNow.AddHours(25));
+            Assert.True(calendar.IsRewardAvailable);
+            Assert.Equal(2, calendar.CurrentDayNumber);
+        }
+
+        [Fact]
+        public void DailyQuestCountsMatch3EventsAndPaysItsReward()
+        {
+            ToLevel(world, 2);
+            world.Reload();
+            var quests = world.Get<DailyQuestController>();
+            Assert.True(world.Run(() => quests.QuestsReady, 5f));
+            Assert.Equal(3, quests.DailyQuests.Length);
+            var quest = quests.DailyQuests.OfType<ChipMatchedQuest>().First();
+            for (var i = 0; i < quest.ItemsTotal; i++)
+            {
+                quests.NotifyEventHappened(DailyQuestEvent.ChipMatched, quest.ResourceType.ToString());
+            }
+            Assert.True(world.Run(() => quest.IsReady, 5f));
+
+            var user = world.Get<UserController>();
+            var diamonds = user.Diamonds;
+            world.Get<Reference<DailyQuestPanel>>().Value.CollectReward(quest);
+
+            Assert.Equal(diamonds + quest.Parameters.rewardNumber, user.Diamonds);
+            Assert.True(quest.RewardCollected);
+        }
+
+        [Fact]
+        public void FarmQuestCompletesOnItsActionAndPays()
+        {
+            var quest = world.Get<FarmQuestControllerForUi>().AnimalQuest;
+            Assert.Equal(FarmQuestState.EnoughResources, quest.State);
+            quest.TakeAction();
+            Assert.Equal(FarmQuestState.Ready, quest.State);
+            Assert.NotNull(world.Farm<FarmControllerAnimalHandler>().AllAnimals.FirstOrDefault(a => a.Info.Type == AnimalType.Horse_Red));
+
+            var user = world.Get<UserController>();
+            var diamonds = user.Diamonds;
+            quest.TakeAction();
+
+            Assert.Equal(diamonds + quest.RewardCount, user.Diamonds);
+            Assert.NotSame(quest, world.Get<FarmQuestControllerForUi>().AnimalQuest);
+        }
+
+        [Fact]
+        public void HeartsAreGeneratedOncePerTimetableSlot()
+        {
+            ToLevel(world, 3);
+            var hearts = world.Get<ValroNex.Farm.HeartsGenerator>();
+            var day = DateTime.UtcNow.Date.AddDays(1);
+            ServerTime(world, day.AddHours(8));
+            Assert.Equal(0, hearts.GetGeneratedHearts());
+
+            ServerTime(world, day.AddHours(10));
+            Assert.Equal(1, hearts.GetGeneratedHearts());
+            Assert.Equal(0, hearts.GetGeneratedHearts());
+        }
+    }
+}
