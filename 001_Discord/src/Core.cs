@@ -225,6 +225,7 @@ namespace Discord
                 yield return null;
             }
             Raise(onStartLate);
+            Log.Info("Core created");
             if (onComplete != null)
             {
                 onComplete();

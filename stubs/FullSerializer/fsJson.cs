@@ -58,6 +58,8 @@ namespace FullSerializer
                 case JTokenType.Date:
                     var date = ((JValue)token).Value;
                     return new fsData(date is DateTimeOffset dto ? dto.ToString("o") : ((DateTime)date).ToString("o"));
+                case JTokenType.String:
+                    return new fsData((string)token);
                 default:
                     return new fsData(token.ToString(Formatting.None).Trim('"'));
             }

@@ -368,6 +368,7 @@ namespace UnityEngine
                 animators.RemoveAll(a => a.destroyed);
                 foreach (var a in animators.ToList()) Safe(() => a.Step(Time.deltaTime));
                 CallAll("LateUpdate");
+                CallAll("OnGUI");
                 syncContext.Drain();
                 foreach (var c in coroutines.ToList()) if (!c.done && c.Ready(true)) c.Step();
                 coroutines.RemoveAll(c => c.done);

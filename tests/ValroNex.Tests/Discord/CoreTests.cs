@@ -7,7 +7,7 @@ using UnityDI;
 using UnityEngine;
 using Xunit;
 
-namespace ValroNex.Tests.Discord
+namespace ValroNex.Tests.DiscordCore
 {
     [InjectableObject(InjectableScope.Singleton)]
     public class InjectedProbe : IDependent

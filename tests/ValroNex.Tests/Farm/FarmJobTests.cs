@@ -31,7 +31,7 @@ namespace ValroNex.Tests.Farm
 
         private ResourceInventoryController Barn { get { return world.Get<ResourceInventoryController>(); } }
 
-        private static void ToLevel(FarmWorld w, int level)
+        internal static void ToLevel(FarmWorld w, int level)
         {
             var saga = w.Get<SagaModificator>();
             while (saga.ProceedLevel < level)
@@ -40,7 +40,7 @@ namespace ValroNex.Tests.Farm
             }
         }
 
-        private static void ServerTime(FarmWorld w, DateTime utc)
+        internal static void ServerTime(FarmWorld w, DateTime utc)
         {
             w.Get<Discord.Time>().onTime(new ServerTimeArguments { serverTime = (long)(utc - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds });
         }
@@ -118,9 +118,9 @@ namespace ValroNex.Tests.Farm
         public void WonLevelPaysItsRewardIntoTheBarn()
         {
             var rewards = world.Get<ValroNex.Wishes.Rewards.RewardController>();
-            var reward = rewards.GetReward();
-            var before = reward.Keys.Cast<Resource>().ToDictionary(r => r, r => Barn[r]);
             rewards.NotifyMatch3Won();
+            var reward = rewards.GetPendingReward();
+            var before = reward.Keys.Cast<Resource>().ToDictionary(r => r, r => Barn[r]);
             world.Reload();
 
             Assert.NotEmpty(before);

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Discord;
 using UnityDI;
@@ -16,12 +18,12 @@ namespace ValroNex.Tests.Farm
     {
         private class Dep<T>
         {
-            [Dependency] public T value;
+            [UnityDI.Dependency] public T value;
         }
 
         private class MyFarm<T>
         {
-            [Dependency("MyFarm")] public T value;
+            [UnityDI.Dependency("MyFarm")] public T value;
         }
 
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "farm-tests-" + Guid.NewGuid().ToString("N"));
@@ -58,41 +60,60 @@ namespace ValroNex.Tests.Farm
 
         private void Start(Action<FarmWorld> beforeFarm)
         {
-            var watch = Stopwatch.StartNew();
-            while (server == null)
+            HeadlessPlayer.Reset();
+            HeadlessPlayer.DataPath = DataPath;
+            HeadlessPlayer.ResourcesPath = ResourcesFolder();
+            foreach (var name in ValroNex.Start.Program.SceneNames)
             {
-                HeadlessPlayer.Reset();
-                try
+                var scene = name;
+                HeadlessPlayer.RegisterScene(scene, () =>
                 {
-                    server = ValroNex.Start.Program.Boot(DataPath);
-                }
-                catch (System.Net.HttpListenerException) when (watch.Elapsed.TotalSeconds < 300)
-                {
-                    Thread.Sleep(500); // the server's port is taken by another run
-                }
+                    foreach (var prefab in new[] { Resources.Load<GameObject>("Scenes/" + scene) }.Concat(Resources.LoadAll<GameObject>("Scenes/" + scene)))
+                    {
+                        if (prefab != null)
+                        {
+                            UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+                        }
+                    }
+                });
             }
-            watch.Restart();
-            while (SceneManager.GetActiveScene().name != "Farm" && watch.Elapsed.TotalSeconds < 60)
+            try
             {
-                HeadlessPlayer.Frame(0.05f);
+                server = new GameServer();
+                server.Start(17300);
+            }
+            catch (System.Net.HttpListenerException)
+            {
+                server = null; // another run's server answers on the port
+            }
+            var started = false;
+            Core.CreateCoreAsync(() => started = true);
+            var watch = Stopwatch.StartNew();
+            while (!started && watch.Elapsed.TotalSeconds < 30)
+            {
+                HeadlessPlayer.Frame(0.02f);
                 Thread.Sleep(1);
             }
-            Assert.Equal("Farm", SceneManager.GetActiveScene().name);
-            View = UnityEngine.Object.FindObjectOfType<FarmView>();
-            Assert.True(Run(() => View.IsLoaded), "FarmView did not load");
-            if (beforeFarm != null)
-            {
-                beforeFarm(this);
-                Reload();
-            }
+            Assert.True(started, "Core did not start");
+            beforeFarm?.Invoke(this);
+            Reload();
+        }
+
+        private static string ResourcesFolder([CallerFilePath] string sourceFile = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "..", "002_ValroNex", "Resources"));
         }
 
         // The farm scene again, as after a match-3 level.
         public void Reload()
         {
+            var loader = Get<ValroNex.SceneLoading.SceneLoader>();
+            Assert.True(Run(() => !loader.IsAnySceneLoadingRightNow));
+            var loaded = false;
+            Farm<MyFarmLoader>().onFarmLoaded += () => loaded = true;
             Farm<MyFarmLoader>().LoadMyFarm();
             Run(() => false, 0.2f);
-            Assert.True(Run(() => SceneManager.GetActiveScene().name == "Farm"));
+            Assert.True(Run(() => loaded && SceneManager.GetActiveScene().name == "Farm"), "Farm did not load");
             View = UnityEngine.Object.FindObjectOfType<FarmView>();
             Assert.True(Run(() => View != null && View.IsLoaded), "FarmView did not load");
         }

@@ -8,7 +8,7 @@ namespace ValroNex.Tests.Match3View
     public class LevelSceneTests
     {
         [Fact]
-        public void LevelWindowPlayShowsTheBoardAndASwapReachesIdle()
+        public void LevelWindowPlayLoadsTheMatchSceneAndShowsTheBoard()
         {
             using (var world = new Match3World())
             {

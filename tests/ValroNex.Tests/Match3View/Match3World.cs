@@ -25,26 +25,16 @@ namespace ValroNex.Tests.Match3View
 
         public Match3World()
         {
+            HeadlessPlayer.Reset();
+            server = ValroNex.Start.Program.Boot(DataPath);
             var watch = Stopwatch.StartNew();
-            while (server == null)
-            {
-                HeadlessPlayer.Reset();
-                try
-                {
-                    server = ValroNex.Start.Program.Boot(DataPath);
-                }
-                catch (System.Net.HttpListenerException) when (watch.Elapsed.TotalSeconds < 300)
-                {
-                    Thread.Sleep(500); // the server's port is taken by another run
-                }
-            }
-            watch.Restart();
             while (SceneManager.GetActiveScene().name != "Farm" && watch.Elapsed.TotalSeconds < 60)
             {
                 HeadlessPlayer.Frame(0.05f);
                 Thread.Sleep(1); // the login answers over HTTP
             }
             Assert.Equal("Farm", SceneManager.GetActiveScene().name);
+            Wait(3f); // the scene loader's screen closes
         }
 
         public T Get<T>() { var d = new Dep<T>(); Core.BuildUp(d); return d.value; }

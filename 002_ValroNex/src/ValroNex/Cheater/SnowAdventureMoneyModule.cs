@@ -20,13 +20,18 @@ namespace ValroNex.Cheater
 
     public override void Activate()
     {
-      Core.BuildUp(this);
-
       var resources = Enum.GetValues(typeof(Resource)).Cast<Resource>().Where(r => r != Resource.Nothing).ToArray();
       this.Cheats = resources.Select(r => new Cheat
       {
         Name = "Add " + Amount + " " + r,
-        OnClicked = () => eventResources.AddResource(r, Amount)
+        OnClicked = () =>
+        {
+          if (eventResources == null)
+          {
+            Core.BuildUp(this);
+          }
+          eventResources.AddResource(r, Amount);
+        }
       }).ToArray();
     }
   }

@@ -67,7 +67,7 @@ namespace ValroNex.Tutorial
             triggerSystem.ChangeBlockStatus(BlockId, BlockStatus.IN_PROGRESS);
 
             DogBuildingView dogHouse = farmViewBuildings.Value.GetBuildingByType(BuildingType.DogHouse) as DogBuildingView;
-            dogHouse.ChangeAllowingState(Dog.Type.NewAnimals, false);
+            dogHouse.ChangeAllowingState(Farm.UI.Dog.Type.NewAnimals, false);
 
             eventInterceptionOverlay.Value.Show(dogHouse, null, null, EventInterceptionOverlay.CollectionType.One);
 
@@ -98,7 +98,7 @@ namespace ValroNex.Tutorial
                       tutorialPanel.Hide();
 
                      triggerSystem.DisposeTrigger(Tutorial_DailyQuest_0);
-                     dogHouse.ChangeAllowingState(Dog.Type.NewAnimals, true);
+                     dogHouse.ChangeAllowingState(Farm.UI.Dog.Type.NewAnimals, true);
 
                       dailyQuestController.LockOnDogHouse(false, true, new Vector3(-0.42f, 0.42f - 2.92f), 15f, () => { });
                    })

@@ -199,7 +199,7 @@ namespace ValroNex.Farm.MapObjects.Buildings
 				Vector2 buyButtonScreenPosition = UnityEngine.Camera.main.WorldToScreenPoint(buyButtonObject.transform.position);
 
 				tutorialPanel.Value.CreateBuilder()
-					.SetMode(boosterType == BoosterPackType.DeleteChip ? FarmTutorialPanel.Mode.ArrowAndText : FarmTutorialPanel.Mode.Arrow)
+					.SetMode(boosterType == BoosterPackType.DeleteChip ? FarmTutorialPanel.Mode.Arrowed : FarmTutorialPanel.Mode.ArrowOnly)
 					.SetupInteractionZone(TutorialInteractionZone.Mode.Click, buyButtonScreenPosition, buyButtonObject.gameObject)
 					.SetCloseOnClick(false)
 					.SetText(boosterType == BoosterPackType.DeleteChip ? Strings.Get("booster_reward_0") : string.Empty)

@@ -1,0 +1,6 @@
+namespace ValroNex.UI
+{
+    public class FarmUpdateWindow : WindowBehaviour
+    {
+    }
+}

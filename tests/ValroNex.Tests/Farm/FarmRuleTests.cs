@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using ValroNex.DailyQuests;
+using ValroNex.Farm;
+using ValroNex.Farm.Info;
+using ValroNex.Inventories;
+using ValroNex.UI;
+using ValroNex.Wishes;
+using Xunit;
+
+namespace ValroNex.Tests.Farm
+{
+    // The rules the farm jobs rest on: refusals, what does not count, what a new Core reads back.
+    [Collection("HeadlessPlayer")]
+    public class FarmRuleTests : IDisposable
+    {
+        private readonly FarmWorld world = new FarmWorld();
+
+        public void Dispose()
+        {
+            world.Dispose();
+        }
+
+        [Fact]
+        public void BlockerStaysWithTooFewAnimalsAndKeepsTheToolboxes()
+        {
+            var barn = world.Get<ResourceInventoryController>();
+            barn.Add(Resource.Toolbox, 3);
+            world.View.GetBuildingByType(BuildingType.Blocker_0).OnClicked();
+            UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>().OnSubmitButton();
+            world.Run(() => false, 2f);
+
+            Assert.Equal(3, barn[Resource.Toolbox]);
+            Assert.False(world.Farm<FarmControllerAreaHandler>().IsAreaUnlocked("Area_2"));
+            Assert.NotNull(world.View.GetBuildingByType(BuildingType.Blocker_0));
+        }
+
+        [Fact]
+        public void DailyQuestCountsOnlyItsOwnChipsAndIsReadBackByANewCore()
+        {
+            FarmJobTests.ToLevel(world, 2);
+            world.Reload();
+            var quests = world.Get<DailyQuestController>();
+            Assert.True(world.Run(() => quests.QuestsReady, 5f));
+            var quest = quests.DailyQuests.OfType<ChipMatchedQuest>().First();
+            var other = Enum.GetValues(typeof(Resource)).Cast<Resource>().First(r => r != quest.ResourceType && r != Resource.Nothing);
+            quests.NotifyEventHappened(DailyQuestEvent.ChipMatched, other.ToString());
+            quests.NotifyEventHappened(DailyQuestEvent.BreakGrassTile);
+            quests.NotifyEventHappened(DailyQuestEvent.ChipMatched, quest.ResourceType.ToString());
+            world.Run(() => false, 2f);
+            Assert.Equal(1, quest.ItemsReady);
+
+            world.Restart();
+            quests = world.Get<DailyQuestController>();
+            Assert.True(quests.QuestsReady);
+            var read = quests.DailyQuests.OfType<ChipMatchedQuest>().First();
+            Assert.Equal(quest.ResourceType, read.ResourceType);
+            Assert.Equal(1, read.ItemsReady);
+            Assert.Equal(3, quests.DailyQuests.Length);
+        }
+
+        [Fact]
+        public void HeartsComeAgainTheNextDayAndNotBelowTheirLevel()
+        {
+            var hearts = world.Get<ValroNex.Farm.HeartsGenerator>();
+            var day = DateTime.UtcNow.Date.AddDays(1);
+            FarmJobTests.ServerTime(world, day.AddHours(10));
+            Assert.Equal(0, hearts.GetGeneratedHearts());
+
+            FarmJobTests.ToLevel(world, 3);
+            Assert.Equal(1, hearts.GetGeneratedHearts());
+            FarmJobTests.ServerTime(world, day.AddDays(1).AddHours(10));
+            Assert.Equal(1, hearts.GetGeneratedHearts());
+        }
+    }
+}

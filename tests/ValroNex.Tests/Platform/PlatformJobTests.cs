@@ -1,0 +1,178 @@
+using System.Linq;
+using System.Reflection;
+using Opencoding.CommandHandlerSystem;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using ValroNex.App;
+using ValroNex.Audio;
+using ValroNex.Bank;
+using ValroNex.Farm.Settings;
+using ValroNex.GameObjectPooling;
+using ValroNex.SceneLoading;
+using ValroNex.UI;
+using ValroNex.User;
+using Xunit;
+
+namespace ValroNex.Tests.Platform
+{
+    public class PoolProbe : MonoBehaviour, PooledObject
+    {
+        public int got, put;
+        public void OnGetFromObjectPool() { got++; }
+        public void OnPutIntoObjectPool() { put++; }
+    }
+
+    [Collection("HeadlessPlayer")]
+    public class PlatformJobTests : System.IDisposable
+    {
+        private readonly PlatformWorld world = new PlatformWorld();
+
+        public void Dispose()
+        {
+            world.Dispose();
+        }
+
+        private static bool Click(string buttonName)
+        {
+            var button = Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == buttonName && b.gameObject.activeInHierarchy);
+            if (button == null)
+            {
+                return false;
+            }
+            button.onClick.Invoke();
+            return true;
+        }
+
+        [Fact]
+        public void DiamondsAddAndSpend_SpendingMoreThanHeldOpensMiniBankAndSpendsNothing()
+        {
+            var user = world.Get<UserController>();
+            var start = user.Diamonds;
+            user.AddDiamonds(7, "test");
+            Assert.Equal(start + 7, user.Diamonds);
+            Assert.True(user.SpendDiamonds(start + 7, "test"));
+            Assert.Equal(0, user.Diamonds);
+
+            bool? spent = null;
+            Assert.False(user.SpendDiamonds(5, "test", ok => spent = ok));
+            world.Run(() => false, 0.5f);
+            Assert.Equal(0, user.Diamonds);
+            Assert.Null(spent);
+            Assert.NotNull(Object.FindObjectsOfType<BankWindow>().FirstOrDefault(w => w.name.StartsWith("MiniBankWindow")));
+        }
+
+        [Fact]
+        public void BankPurchase_UnpaidGrantsNothing_PaidGrantsBankSettingsDiamondsAndCompletesTheSpend()
+        {
+            var user = world.Get<UserController>();
+            user.SpendDiamonds(user.Diamonds, "test");
+            bool? spent = null;
+            user.SpendDiamonds(5, "test", ok => spent = ok);
+            world.Run(() => false, 0.5f);
+
+            Assert.True(Click("Diamond_1"));
+            world.Run(() => false, 0.5f);
+            Assert.Equal(0, user.Diamonds);
+            Assert.Null(spent);
+            Assert.NotEmpty(Object.FindObjectsOfType<SystemWindow>());
+
+            lorvozaPurchase.PaymentsEnabled = true;
+            Assert.True(Click("Diamond_1"));
+            world.Run(() => false, 0.5f);
+            var lot = world.Get<BankSettings>().GetDiamondLot(BankKey.Diamond_1);
+            Assert.Equal(true, spent);
+            Assert.Equal(lot.realDiamondsNumber - 5, user.Diamonds);
+        }
+
+        [Fact]
+        public void ExperiencePastLevelLimitRaisesLevel()
+        {
+            var user = world.Get<UserController>();
+            var levels = world.Get<FarmExperience>().GetExperienceLevels(user.NumberFarm);
+            var level = user.ExpLevel;
+            Assert.False(user.AddExperience(0));
+            Assert.True(user.AddExperience(levels[level].Experience - user.Experience));
+            Assert.Equal(level + 1, user.ExpLevel);
+            Assert.Equal(levels[level].Experience, user.MinExperience);
+        }
+
+        [Fact]
+        public void AudioTogglesAreSavedAndReadBack()
+        {
+            var audio = world.Get<AudioManager>();
+            Assert.True(audio.MusicEnabled && audio.SoundsEnabled);
+            audio.MusicEnabled = false;
+            world.Restart();
+            audio = world.Get<AudioManager>();
+            Assert.False(audio.MusicEnabled);
+            Assert.True(audio.SoundsEnabled);
+        }
+
+        [Fact]
+        public void ConsoleCommandOfCheatModuleRuns_WrongOneIsReported()
+        {
+            var user = world.Get<UserController>();
+            var start = user.Diamonds;
+            Assert.True(CommandHandlers.Execute("AddDiamonds 25"));
+            Assert.Equal(start + 25, user.Diamonds);
+
+            string warning = null;
+            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Warning) warning = text; };
+            Assert.False(CommandHandlers.Execute("AddDiamondz 25"));
+            Assert.Contains("AddDiamondz", warning);
+            Assert.False(CommandHandlers.Execute("AddDiamonds many"));
+            Assert.Equal(start + 25, user.Diamonds);
+        }
+
+        [Fact]
+        public void ExceptionOutsideDeveloperModeIsSentAsCrashLog()
+        {
+            // The shipped config is in developer mode; the listener reads that once, so the test turns it to a release build's.
+            var enabled = typeof(ExceptionListener).GetField("enabled", BindingFlags.NonPublic | BindingFlags.Instance);
+            enabled.SetValue(ExceptionListener.Instance, true);
+            try
+            {
+                Debug.LogException(new System.InvalidOperationException("platform test crash"));
+                Assert.True(world.Run(() => world.Server.CrashLogs.Count > 0, 10f));
+                Assert.Contains("platform test crash", world.Server.CrashLogs[0]);
+            }
+            finally
+            {
+                enabled.SetValue(ExceptionListener.Instance, false);
+            }
+        }
+
+        [Fact]
+        public void SceneLoaderLoadsSceneAndRaisesItsEvents()
+        {
+            var loader = world.Get<SceneLoader>();
+            string before = null, loaded = null, next = null;
+            loader.BeforeSceneWillLoad += name => before = name;
+            loader.OnLoadScene += name => loaded = name;
+            loader.LoadScene("Farm", name => next = name);
+            Assert.True(loader.IsAnySceneLoadingRightNow);
+            Assert.True(world.Run(() => !loader.IsAnySceneLoadingRightNow, 10f));
+            Assert.Equal(new[] { "Farm", "Farm", "Farm" }, new[] { before, loaded, next });
+            Assert.Equal("Farm", loader.PreviousSceneName);
+            Assert.Equal("Farm", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void PoolGivesStoredInstanceBackAndTellsItsParts()
+        {
+            var pool = world.Get<GameObjectPool>();
+            var prefab = new GameObject("probe");
+            prefab.AddComponent<PoolProbe>();
+            var first = pool.Get("probe", prefab, null);
+            Assert.True(first.activeSelf);
+            Assert.False(pool.HasInstance("probe"));
+            pool.Put(first);
+            Assert.False(first.activeSelf);
+            Assert.True(pool.HasInstance("probe"));
+            var again = pool.Get("probe", prefab, null);
+            Assert.Same(first, again);
+            var probe = again.GetComponent<PoolProbe>();
+            Assert.Equal(new[] { 2, 1 }, new[] { probe.got, probe.put });
+        }
+    }
+}

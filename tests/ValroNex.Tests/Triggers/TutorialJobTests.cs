@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using ValroNex.Match3;
+using ValroNex.Saga;
+using ValroNex.Triggers;
+using ValroNex.Tutorial;
+using ValroNex.UI;
+using Xunit;
+
+namespace ValroNex.Tests.Triggers
+{
+    // One test per job of triggers, tutorials, saga and dialogs, through the code the program runs.
+    [Collection("HeadlessPlayer")]
+    public class TutorialJobTests : IDisposable
+    {
+        private readonly TutorialWorld world = new TutorialWorld();
+
+        public void Dispose()
+        {
+            world.Dispose();
+        }
+
+        // A tutorial chain as TutorialController runs it, here with one block.
+        private class OneBlockController : TutorialController
+        {
+            public TutorialBlock block;
+
+            private void Start()
+            {
+                Activate(new[] { block });
+            }
+        }
+
+        [Fact]
+        public void TriggerBecomesReadyWhenEventCountOrValueIsReached()
+        {
+            var triggers = world.Triggers;
+            var ready = new List<string>();
+            triggers.TriggerReady += ready.Add;
+
+            triggers.NotifyEventHappened(TriggerEvents.animal_zoomed);
+            Assert.DoesNotContain("tutorial_exit_animal_panel_0", ready); // needs 2
+            triggers.NotifyEventHappened(TriggerEvents.animal_zoomed);
+            Assert.Contains("tutorial_exit_animal_panel_0", ready);
+            Assert.True(triggers.IsTriggerReady("tutorial_exit_animal_panel_0"));
+
+            triggers.SetIntParameter(TriggerIntParameters.saga_level, 7);
+            Assert.False(triggers.IsTriggerReady("tutorial_daily_quest_start")); // saga_level >= 8
+            triggers.SetIntParameter(TriggerIntParameters.saga_level, 8);
+            Assert.Contains("tutorial_daily_quest_start", ready);
+        }
+
+        [Fact]
+        public void ProgressAndParametersAreSavedAndReadBackByNewCore()
+        {
+            world.Triggers.NotifyEventHappened(TriggerEvents.animal_zoomed); // 1 of 2
+            world.Triggers.DisposeTrigger("tutorial_comb_reminder");
+            world.Triggers.SetIntParameter(TriggerIntParameters.last_dog_meeting_anim, 5);
+
+            world.Restart();
+
+            var triggers = world.Triggers;
+            Assert.True(triggers.IsTriggerDisposed("tutorial_comb_reminder"));
+            Assert.Equal(5, triggers.GetIntParameter(TriggerIntParameters.last_dog_meeting_anim));
+            Assert.False(triggers.IsTriggerReady("tutorial_exit_animal_panel_0"));
+            triggers.NotifyEventHappened(TriggerEvents.animal_zoomed);
+            Assert.True(triggers.IsTriggerReady("tutorial_exit_animal_panel_0"));
+        }
+
+        [Fact]
+        public void TutorialBlockShowsPanelWhenItsTriggerIsReadyAndFinishes()
+        {
+            var panel = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var block = new TakePhotoBlock();
+            var controller = new GameObject("Tutorial").AddComponent<OneBlockController>();
+            controller.block = block;
+            world.Run(() => false, 0.1f);
+            Assert.False(panel.IsShowing);
+
+            world.Triggers.NotifyEventHappened(TriggerEvents.photography_panel_opened);
+
+            Assert.True(panel.IsShowing);
+            Assert.Equal(Strings.Get("tutorial_take_photo_0"), panel.GetComponentsInChildren<Text>(true).First().text);
+            Assert.True(world.Triggers.IsTriggerDisposed("tutorial_take_photo_0"));
+            Assert.True(block.IsBlockFinished);
+            world.Run(() => false, 0.5f);
+            panel.OnPointerClick(null); // the block's panel closes on click
+            Assert.True(world.Run(() => !panel.IsShowing));
+        }
+
+        [Fact]
+        public void WonLevelAdvancesSagaAndOffersNextLevel()
+        {
+            var saga = world.Get<SagaModificator>();
+            var match3 = world.Get<IMatch3Controller>();
+            var ui = world.Get<UiManager>();
+            Assert.Equal(1, saga.ProceedLevel);
+            var modified = 0;
+            saga.Modified += () => modified++;
+
+            match3.OnLevelWon(saga.ProceedLevel);
+
+            Assert.Equal(2, saga.ProceedLevel);
+            Assert.Equal(1, modified);
+            Assert.Equal(2, world.Triggers.GetIntParameter(TriggerIntParameters.saga_level));
+            saga.StartProceedLevel(true);
+            Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<Match3LevelWindow>() != null));
+            Assert.Equal(2, match3.StartedLevel.Index);
+            Assert.True(ui.HasActiveDialogs);
+        }
+
+        [Fact]
+        public void DialogOpensByNameAndSubmitRunsCallbackAndCloses()
+        {
+            var ui = world.Get<UiManager>();
+            var submitted = false;
+            var window = ui.ShowDialogWindow("SystemWindow", WindowOptions.Default);
+            window.SetOnSubmitCallback(() => submitted = true);
+            var behaviour = UnityEngine.Object.FindObjectOfType<SystemWindow>();
+            Assert.NotNull(behaviour);
+            Assert.True(ui.HasActiveDialogs);
+
+            behaviour.transform.Find("Submit").GetComponent<Button>().onClick.Invoke();
+            world.Run(() => false, 0.5f);
+
+            Assert.True(submitted);
+            Assert.True(behaviour == null);
+            Assert.False(ui.HasActiveDialogs);
+
+            var errors = new List<string>();
+            Application.LogCallback log = (message, stack, type) => { if (type == LogType.Error) errors.Add(message); };
+            Application.logMessageReceived += log;
+            Assert.Null(ui.ShowDialogWindow("NoSuchWindow"));
+            Application.logMessageReceived -= log;
+            Assert.Contains(errors, e => e.Contains("NoSuchWindow"));
+        }
+    }
+}
