@@ -63,7 +63,12 @@ namespace ValroNex.Tests.Platform
                 HeadlessPlayer.Frame(0.05f);
                 Thread.Sleep(1);
             }
-            Assert.Equal("Farm", SceneManager.GetActiveScene().name);
+            var scene = SceneManager.GetActiveScene().name;
+            if (scene != "Farm")
+            {
+                Stop(); // the constructor fails: Dispose will not free the server's port
+            }
+            Assert.Equal("Farm", scene);
             Run(() => false, 0.5f);
         }
 

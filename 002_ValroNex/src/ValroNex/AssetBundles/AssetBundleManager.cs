@@ -31,8 +31,8 @@ namespace ValroNex.AssetBundles
         /// </summary>
         private const string OfflineUserGroup = "offline";
 
-        private static readonly string SageLevelFilePath = Application.persistentDataPath + "/sagalevel.txt";
-        private static readonly string UserGroupFilePath = Application.persistentDataPath + "/usergroup.txt";
+        private static string SageLevelFilePath => Application.persistentDataPath + "/sagalevel.txt";
+        private static string UserGroupFilePath => Application.persistentDataPath + "/usergroup.txt";
 
         /// <summary>
         /// Lazily created by Instance; the constructor is private, so this is the only instance.

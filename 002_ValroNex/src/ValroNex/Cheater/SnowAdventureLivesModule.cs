@@ -24,19 +24,17 @@ namespace ValroNex.Cheater
 
     public override void Activate()
     {
-      BuildUp();
-
       this.Cheats = new[]
       {
         new Cheat
         {
           Name = "Add Live",
-          OnClicked = () => eventLives.RestoreLife()
+          OnClicked = () => { BuildUp(); eventLives.RestoreLife(); }
         },
         new Cheat
         {
           Name = "Spend Live",
-          OnClicked = () => eventLives.TryLoseLife()
+          OnClicked = () => { BuildUp(); eventLives.TryLoseLife(); }
         }
         ,new Cheat
         {
