@@ -41,7 +41,7 @@ namespace ValroNex.Tests.Triggers
             world.Dispose();
         }
 
-        [Fact(Skip = "fails in the full run: see the issue note")]
+        [Fact]
         public void AndNeedsBothSidesOrEitherNotTheOpposite()
         {
             var t = world.Triggers;
@@ -59,7 +59,7 @@ namespace ValroNex.Tests.Triggers
             Assert.True(t.IsTriggerReady("rules_not"));
         }
 
-        [Fact(Skip = "fails in the full run: see the issue note")]
+        [Fact]
         public void SetChangesAndDisposalsFireDependentTriggers()
         {
             var t = world.Triggers;
@@ -80,7 +80,7 @@ namespace ValroNex.Tests.Triggers
             Assert.False(t.IsContainedInSet(TriggerSetParameters.used_interaction_tutorials, "rules"));
         }
 
-        [Fact(Skip = "fails in the full run: see the issue note")]
+        [Fact]
         public void FinishedBlockIgnoresEventsUntilReset()
         {
             var t = world.Triggers;

@@ -46,14 +46,9 @@ namespace ValroNex.Tests.Triggers
             Boot();
         }
 
-        private static string FindResources()
+        private static string FindResources([System.Runtime.CompilerServices.CallerFilePath] string sourceFile = "")
         {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "002_ValroNex", "Resources")))
-            {
-                dir = dir.Parent;
-            }
-            return Path.Combine(dir.FullName, "002_ValroNex", "Resources");
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "..", "002_ValroNex", "Resources"));
         }
 
         public TriggerSystem Triggers { get { return Get<TriggerSystem>(); } }
