@@ -142,10 +142,11 @@ namespace ValroNex.Tests.Platform
             }
         }
 
-        [Fact(Skip = "fails in the full run: see the issue note")]
+        [Fact]
         public void SceneLoaderLoadsSceneAndRaisesItsEvents()
         {
             var loader = world.Get<SceneLoader>();
+            Assert.True(world.Run(() => !loader.IsAnySceneLoadingRightNow, 10f)); // the boot's own farm load ends
             string before = null, loaded = null, next = null;
             loader.BeforeSceneWillLoad += name => before = name;
             loader.OnLoadScene += name => loaded = name;
