@@ -18,6 +18,8 @@ public class GameServer
     private readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
     private readonly Dictionary<string, string> usersByDevice = new Dictionary<string, string>();
     private readonly HashSet<string> users = new HashSet<string>();
+    private readonly Dictionary<string, List<JObject>> mailboxes = new Dictionary<string, List<JObject>>();
+    private int lastMessageId;
     private HttpListener listener;
     private long lastUserId = 1000;
 
@@ -126,6 +128,28 @@ public class GameServer
             case "crashLog.putLog":
                 CrashLogs.Add((string)arguments["log"]);
                 break;
+            case "email.sendMessage":
+                var to = (string)arguments["userId"];
+                if (to != null && users.Contains(to))
+                    Mailbox(to).Add(new JObject
+                    {
+                        ["messageId"] = ++lastMessageId, ["text"] = arguments["text"], ["attach"] = arguments["attach"],
+                        ["from"] = new JObject { ["name"] = session.UserId },
+                    });
+                answers.Add(Call("email", "onSendMessage", new JObject { ["result"] = to != null && users.Contains(to) }));
+                break;
+            case "email.getUnreadMessagesCount":
+                answers.Add(Call("email", "onGetUnreadMessagesCount", new JObject { ["count"] = Mailbox(session.UserId).Count }));
+                break;
+            case "email.readMessage":
+                var msgId = (int)arguments["msgId"];
+                Mailbox(session.UserId).RemoveAll(m => (int)m["messageId"] == msgId);
+                answers.Add(Call("email", "onReadMessage", new JObject { ["msgId"] = msgId }));
+                answers.Add(Messages(session.UserId, arguments));
+                break;
+            case "email.getMessagesWithParams":
+                answers.Add(Messages(session.UserId, arguments));
+                break;
             case "time.getTime":
                 answers.Add(Call("time", "onTime", new JObject { ["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() }));
                 break;
@@ -144,6 +168,24 @@ public class GameServer
                 answers.Add(Error("UnknownMethod", component + "." + method));
                 break;
         }
+    }
+
+    // Unread messages stay in the user's mailbox until read.
+    private List<JObject> Mailbox(string userId)
+    {
+        List<JObject> box;
+        if (!mailboxes.TryGetValue(userId ?? "", out box))
+            mailboxes[userId ?? ""] = box = new List<JObject>();
+        return box;
+    }
+
+    // Up to "limit" unread messages from "startMessageId" on.
+    private JObject Messages(string userId, JObject arguments)
+    {
+        var start = (int?)arguments["startMessageId"] ?? 0;
+        var limit = (int?)arguments["limit"] ?? int.MaxValue;
+        var list = Mailbox(userId).FindAll(m => (int)m["messageId"] >= start);
+        return Call("email", "onGetMessagesWithParams", new JObject { ["messages"] = new JArray(list.GetRange(0, Math.Min(limit, list.Count))) });
     }
 
     // The user id kept for the device; a known user id sent by the client wins.

@@ -88,6 +88,18 @@ namespace Opencoding.Console
             }) { IsBackground = true, Name = "DebugConsole input" }.Start();
         }
 
+        // The console's prefab sits in the first scene: one instance, kept across scenes.
+        private void Awake()
+        {
+            if (instance != null && instance != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
+            instance = this;
+            DontDestroyOnLoad(gameObject);
+        }
+
         private void Update()
         {
             while (lines.TryDequeue(out var line))

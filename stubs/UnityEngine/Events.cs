@@ -10,15 +10,33 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
+    // A listener set in the editor (prefab JSON: "m_Calls":[{"m_Target":"path","m_MethodName":"Name"}]): a public
+    // method without arguments (or with optional ones only) of the first MonoBehaviour at the path.
+    [Serializable]
+    public class PersistentCall
+    {
+        public MonoBehaviour m_Target;
+        public string m_MethodName;
+    }
+
     [Serializable]
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
+        [SerializeField] List<PersistentCall> m_Calls = new List<PersistentCall>();
         public void RemoveAllListeners() => listeners.Clear();
         internal void Add(Delegate d) { if (d != null) listeners.Add(d); }
         internal void Remove(Delegate d) { var i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
         internal void Fire(params object[] args)
         {
+            foreach (var call in m_Calls.ToArray())
+            {
+                if (call.m_Target == null) continue;
+                var method = Array.Find(call.m_Target.GetType().GetMethods(), m => m.Name == call.m_MethodName && Array.TrueForAll(m.GetParameters(), p => p.IsOptional));
+                if (method == null) { Debug.LogError("Missing method " + call.m_MethodName + " on " + call.m_Target.GetType().Name); continue; }
+                try { method.Invoke(call.m_Target, Array.ConvertAll(method.GetParameters(), p => Type.Missing)); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+            }
             foreach (var d in listeners.ToArray())
             {
                 try

@@ -60,6 +60,27 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
+        public void ShopPanelKeepsAnAnimalThePlayerCannotPayAndStaysOpen()
+        {
+            FarmJobTests.ToLevel(world, 2);
+            world.Get<ValroNex.Triggers.TriggerSystem>().ChangeBlockStatus("tutorial_feed_animal", ValroNex.Triggers.BlockStatus.FINISHED);
+            world.Reload();
+            var barn = world.Get<ResourceInventoryController>();
+            barn.SpendHorseShoes(3);
+            var shop = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.UI.ShopPanel>();
+            Assert.True(shop.Show());
+            var horse = world.Get<ValroNex.Farm.Shop.ShopItemsInfo>().ShopAnimals.ToList().FindIndex(a => a.Type == AnimalType.Horse_Red);
+            var list = shop.transform.Find("AnimalsTab/ListView").GetComponent<ListView>();
+
+            list.Views[horse].GetComponent<ValroNex.Farm.UI.ShopListElement>().OnPointerClick(null);
+            world.Run(() => false, 1f);
+
+            Assert.Equal(7, barn.HorseShoes);
+            Assert.Null(world.View.GetAnimalByType(AnimalType.Horse_Red));
+            Assert.True(shop.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void HeartsComeAgainTheNextDayAndNotBelowTheirLevel()
         {
             var hearts = world.Get<ValroNex.Farm.HeartsGenerator>();

@@ -5,8 +5,10 @@ using System.Threading;
 using Discord;
 using UnityDI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using ValroNex.Match3;
+using ValroNex.Match3.View;
 using ValroNex.UI;
 using Xunit;
 
@@ -70,6 +72,61 @@ namespace ValroNex.Tests.Match3View
             var game = Find<Match3GameController>();
             Assert.True(Run(() => game.Field != null && game.IsFieldIdle, 30f), "the board did not settle");
             return game;
+        }
+
+        // A tap on a cell through the board's pointer handler, as the screen would send it.
+        public static void Tap(Point cell)
+        {
+            var grid = Find<ViewController>().FieldGrid;
+            var screen = Camera.main.WorldToScreenPoint(grid.FieldToWorld(cell));
+            var data = new PointerEventData(null) { pointerCurrentRaycast = new RaycastResult { screenPosition = screen } };
+            Find<Match3InputHandler>().OnPointerClick(data);
+        }
+
+        // Tap one chip then its neighbour, and wait for the board to settle.
+        public void Swap(Match3GameController game, Point from, Point to)
+        {
+            Assert.True(Run(() => Find<Match3InputController>().AllowedInput, 10f), "the board takes no input");
+            Tap(from);
+            Tap(to);
+            var idle = 0f; // idle for a few of the game loop's ticks: between two ticks a cascade may not have begun
+            Assert.True(Run(() => (idle = game.IsFieldIdle ? idle + 0.05f : 0f) >= 0.5f, 30f), "the board did not settle after the swap");
+        }
+
+        // A swap of two neighbours that `lines` accepts (by default: lines up three of a type `wanted` accepts), or false.
+        public static bool FindSwap(Field field, Func<ChipType, bool> wanted, out Point from, out Point to, Func<Point, Point, bool> lines = null)
+        {
+            lines = lines ?? ((a, b) => (wanted(field.Chips[a].Type) && Lines(field, field.Chips[a].Type, b, a))
+                || (wanted(field.Chips[b].Type) && Lines(field, field.Chips[b].Type, a, b)));
+            for (from = new Point(0, 0); from.x < field.SizeX; from.x++)
+                for (from.y = 0; from.y < field.SizeY; from.y++)
+                    foreach (var d in new[] { new Point(1, 0), new Point(0, 1) })
+                    {
+                        to = from + d;
+                        if (field.IsSwapAllowed(from) && field.IsSwapAllowed(to)
+                            && field.Chips[from].Type != field.Chips[to].Type && lines(from, to))
+                            return true;
+                    }
+            to = from;
+            return false;
+        }
+
+        public static bool Matches(Field field, Point a, Point b)
+        {
+            return Lines(field, field.Chips[a].Type, b, a) || Lines(field, field.Chips[b].Type, a, b);
+        }
+
+        // Whether a chip of `type` put at `at` (coming from `away`) stands in a line of three.
+        private static bool Lines(Field field, ChipType type, Point at, Point away)
+        {
+            Func<int, int, int> run = (dx, dy) =>
+            {
+                var n = 0;
+                for (var p = new Point(at.x + dx, at.y + dy); field.Contains(p) && p != away && field.Chips[p].Type == type && !field.Chips[p].IsBonus; p = new Point(p.x + dx, p.y + dy))
+                    n++;
+                return n;
+            };
+            return run(1, 0) + run(-1, 0) >= 2 || run(0, 1) + run(0, -1) >= 2;
         }
 
         public static void Click(Transform root, string path)

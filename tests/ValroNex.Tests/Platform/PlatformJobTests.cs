@@ -9,8 +9,10 @@ using ValroNex.Bank;
 using ValroNex.Farm.Settings;
 using ValroNex.GameObjectPooling;
 using ValroNex.SceneLoading;
+using ValroNex.Social;
 using ValroNex.UI;
 using ValroNex.User;
+using ValroNex.User.Containers;
 using Xunit;
 
 namespace ValroNex.Tests.Platform
@@ -61,7 +63,7 @@ namespace ValroNex.Tests.Platform
             Assert.NotNull(Object.FindObjectsOfType<BankWindow>().FirstOrDefault(w => w.name.StartsWith("MiniBankWindow")));
         }
 
-        [Fact(Skip = "fails in the full run: see the issue note")]
+        [Fact]
         public void BankPurchase_UnpaidGrantsNothing_PaidGrantsBankSettingsDiamondsAndCompletesTheSpend()
         {
             var user = world.Get<UserController>();
@@ -75,6 +77,8 @@ namespace ValroNex.Tests.Platform
             Assert.Equal(0, user.Diamonds);
             Assert.Null(spent);
             Assert.NotEmpty(Object.FindObjectsOfType<SystemWindow>());
+            Assert.True(Click("Submit")); // the failure window stands over the mini bank until the player closes it
+            world.Run(() => false, 0.5f);
 
             lorvozaPurchase.PaymentsEnabled = true;
             Assert.True(Click("Diamond_1"));
@@ -124,7 +128,7 @@ namespace ValroNex.Tests.Platform
             Assert.Equal(start + 25, user.Diamonds);
         }
 
-        [Fact(Skip = "fails in the full run: see the issue note")]
+        [Fact]
         public void ExceptionOutsideDeveloperModeIsSentAsCrashLog()
         {
             // The shipped config is in developer mode; the listener reads that once, so the test turns it to a release build's.
@@ -140,6 +144,39 @@ namespace ValroNex.Tests.Platform
             {
                 enabled.SetValue(ExceptionListener.Instance, false);
             }
+        }
+
+        [Fact]
+        public void EmailSentToAUserWaitsUnreadAndReadingItAppliesItsAttachment()
+        {
+            var email = world.Get<ValroNex.Email.Email>();
+            var mailbox = world.Get<ValroNex.Email.EmailInfo>();
+            var me = world.Get<Discord.LoginInfo>().UserId;
+            email.Send("no such user", "lost", null);
+            email.Send(me, "gift", new ValroNex.Email.Attach { count = 1, name = "heart", type = "heart" });
+            email.Update();
+            Assert.True(world.Run(() => mailbox.GetCount() == 1, 5f));
+
+            ValroNex.Email.MessageInfo applied = null;
+            email.applyMessage += message => applied = message;
+            email.MarkAsRead(1); // a new server numbers the messages it keeps from 1
+            Assert.True(world.Run(() => applied != null, 5f));
+            Assert.Equal(new object[] { "gift", "heart", 1, me, 0 }, new object[] { applied.text, applied.attach.name, applied.attach.count, applied.from.name, mailbox.GetCount() });
+        }
+
+        [Fact]
+        public void SocialSignInAttachesTheAccountAndPaysTheConnectReward()
+        {
+            var social = world.Get<SocialController>();
+            var user = world.Get<UserController>();
+            var diamonds = user.Diamonds;
+            Assert.False(social.IsLoggedIn);
+            social.Login();
+            Assert.True(world.Run(() => user.IsTakenRewardLoginFB, 5f));
+            Assert.True(social.IsLoggedIn);
+            Assert.Equal(lorvozaRave.currentRaveId(), world.Get<Discord.LoginInfo>().AccessToken);
+            Assert.Equal(diamonds + world.Get<UserSettingsContainer>().FBLogginReward, user.Diamonds);
+            Assert.NotEmpty(Object.FindObjectsOfType<ConnectFacebookReward>());
         }
 
         [Fact]

@@ -20,9 +20,18 @@ namespace ValroNex.Tests.Platform
 
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "platform-tests-" + Guid.NewGuid().ToString("N"));
         public GameServer Server { get; private set; }
+        private readonly Action onBoot;
 
         public PlatformWorld()
         {
+            Start();
+        }
+
+        // onBoot runs after the boot, before the first frame: as a build with other data would start.
+        public PlatformWorld(string dataPath, Action onBoot)
+        {
+            DataPath = dataPath;
+            this.onBoot = onBoot;
             Start();
         }
 
@@ -38,13 +47,13 @@ namespace ValroNex.Tests.Platform
         }
 
         // Quits as the app does (Core stops and saves), then the program starts again on the same data.
-        public void Restart()
+        public void Restart(bool toFarm = true)
         {
             Stop();
-            Start();
+            Start(toFarm);
         }
 
-        private void Start()
+        private void Start(bool toFarm = true)
         {
             var watch = Stopwatch.StartNew();
             while (Server == null)
@@ -56,6 +65,11 @@ namespace ValroNex.Tests.Platform
                     Assert.True(watch.Elapsed.TotalSeconds < 300, "the game server's port stays taken");
                     Thread.Sleep(500); // another run holds the server's port
                 }
+            }
+            onBoot?.Invoke();
+            if (!toFarm)
+            {
+                return;
             }
             watch.Restart();
             while (SceneManager.GetActiveScene().name != "Farm" && watch.Elapsed.TotalSeconds < 60)

@@ -8,6 +8,7 @@ using ValroNex.Saga;
 using ValroNex.Triggers;
 using ValroNex.Tutorial;
 using ValroNex.UI;
+using Opencoding.CommandHandlerSystem;
 using Xunit;
 
 namespace ValroNex.Tests.Triggers
@@ -53,7 +54,7 @@ namespace ValroNex.Tests.Triggers
             Assert.Contains("tutorial_daily_quest_start", ready);
         }
 
-        [Fact(Skip = "fails in the full run: see the issue note")]
+        [Fact]
         public void ProgressAndParametersAreSavedAndReadBackByNewCore()
         {
             world.Triggers.NotifyEventHappened(TriggerEvents.animal_zoomed); // 1 of 2
@@ -136,6 +137,55 @@ namespace ValroNex.Tests.Triggers
             Assert.Null(ui.ShowDialogWindow("NoSuchWindow"));
             Application.logMessageReceived -= log;
             Assert.Contains(errors, e => e.Contains("NoSuchWindow"));
+        }
+
+        private static void Click(Component window, string button)
+        {
+            window.transform.Find(button).GetComponent<Button>().OnPointerClick(null);
+        }
+
+        [Fact]
+        public void OptionsOpenCreditsAndTheirPrefabCloseButtonsCloseThem()
+        {
+            var ui = world.Get<UiManager>();
+            ui.ShowDialogWindow("Options");
+            var options = UnityEngine.Object.FindObjectOfType<OptionsWindow>();
+
+            Click(options, "Credits");
+            var credits = UnityEngine.Object.FindObjectOfType<CreditsWindow>();
+            Assert.NotNull(credits);
+            Assert.False(options.gameObject.activeSelf);
+            // The credits run up to the first missing string, which Strings.Get answers with its key.
+            Assert.Equal("credits_string_4", Strings.Get("credits_string_4"));
+            Assert.Equal(3, credits.transform.Find("ViewPlace/AllStrings").childCount);
+
+            Click(credits, "Close");
+            world.Run(() => false, 0.2f);
+            Assert.True(credits == null);
+            Assert.True(options.gameObject.activeSelf);
+            Click(options, "Close");
+            world.Run(() => false, 0.2f);
+            Assert.True(options == null);
+            Assert.False(ui.HasActiveDialogs);
+        }
+
+        [Fact]
+        public void ConsoleTriggerCommandsDriveTriggers()
+        {
+            var triggers = world.Triggers;
+            const string trigger = "tutorial_exit_animal_panel_0";
+            Assert.True(CommandHandlers.Execute("NotifyEventHappened animal_zoomed 2"));
+            Assert.True(triggers.IsTriggerReady(trigger));
+            Assert.True(CommandHandlers.Execute("DisposeTrigger " + trigger));
+            Assert.True(triggers.IsTriggerDisposed(trigger));
+            Assert.True(CommandHandlers.Execute("ResetBlock tutorial_exit_animal_panel"));
+            Assert.False(triggers.IsTriggerDisposed(trigger) || triggers.IsTriggerReady(trigger));
+            Assert.True(CommandHandlers.Execute("ForceTriggerReady " + trigger));
+            Assert.True(triggers.IsTriggerReady(trigger));
+            Assert.True(CommandHandlers.Execute("ResetTrigger " + trigger));
+            Assert.False(triggers.IsTriggerReady(trigger));
+            Assert.True(CommandHandlers.Execute("SetIntParameter saga_level 8"));
+            Assert.True(triggers.IsTriggerReady("tutorial_daily_quest_start"));
         }
     }
 }

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ValroNex.Tests.Triggers
 {
-    // The program as it boots (Core, game server stand-in, the farm scene); optionally with extra trigger blocks
+    // The program as it boots (Core, game server stand-in, the farm scene, without the farm tutorial chain); optionally with extra trigger blocks
     // appended to the shipped database (a copy of Resources in a temp folder).
     public sealed class TutorialWorld : IDisposable
     {
@@ -88,6 +88,9 @@ namespace ValroNex.Tests.Triggers
                 Thread.Sleep(1);
             }
             Assert.Equal("Farm", SceneManager.GetActiveScene().name);
+            // The farm's own tutorial chain is stopped: these tests drive the triggers and blocks themselves.
+            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<ValroNex.Tutorial.FarmTutorialController>());
+            UnityEngine.Object.FindObjectOfType<ValroNex.Tutorial.FarmTutorialPanel>().Hide(true);
             Run(() => false, 0.5f);
         }
 

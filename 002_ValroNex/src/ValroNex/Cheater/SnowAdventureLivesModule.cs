@@ -39,7 +39,7 @@ namespace ValroNex.Cheater
         ,new Cheat
         {
           Name = "Refill Lives",
-          OnClicked = eventLives.RestoreAllLives
+          OnClicked = () => { BuildUp(); eventLives.RestoreAllLives(); }
         }
       };
     }

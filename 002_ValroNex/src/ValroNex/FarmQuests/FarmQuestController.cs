@@ -15,13 +15,16 @@ namespace ValroNex.FarmQuests
     }
 
     /// <summary>The current animal task and building task, in the order of the farm quests settings; saved as "farmQuests".</summary>
-    [InjectableObject(default(InjectableScope), new Type[] { typeof(FarmQuestControllerForUi), typeof(FarmQuestControllerForCheater), typeof(FarmQuestController) }, null)]
-    public class FarmQuestController : DataController<FarmQuestControllerState>, FarmQuestControllerForUi, FarmQuestControllerForCheater
+    [InjectableObject(default(InjectableScope), new Type[] { typeof(FarmQuestControllerForUi), typeof(FarmQuestControllerForCheater), typeof(FarmQuestController), typeof(UIContentUpdater) }, null)]
+    public class FarmQuestController : DataController<FarmQuestControllerState>, FarmQuestControllerForUi, FarmQuestControllerForCheater, UIContentUpdater
     {
         [Dependency] protected FarmQuestsSettings settings;
 
         private AnimalQuest animalQuest;
         private BuildingQuest buildingQuest;
+
+        /// <summary>Called when a quest is done or replaced by the next.</summary>
+        public Action Updated { get; set; }
 
         protected override string componentName
         {
@@ -158,6 +161,7 @@ namespace ValroNex.FarmQuests
                 Data.buildingQuestDone = true;
             }
             Save();
+            NotifyUpdated();
         }
 
         /// <summary>The quest's reward is taken: the next quest of its kind comes.</summary>
@@ -176,6 +180,15 @@ namespace ValroNex.FarmQuests
                 buildingQuest = null;
             }
             Save();
+            NotifyUpdated();
+        }
+
+        private void NotifyUpdated()
+        {
+            if (Updated != null)
+            {
+                Updated();
+            }
         }
 
         public void ResetAnimalQuests_Cheater()

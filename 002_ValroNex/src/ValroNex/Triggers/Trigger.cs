@@ -9,6 +9,7 @@ namespace ValroNex.Triggers
     {
         [fsProperty]
         private int conditionsReady;
+        [fsProperty]
         List<Condition> conditionSequence = new List<Condition>();
         [fsProperty]
         private string key;
@@ -198,6 +199,8 @@ namespace ValroNex.Triggers
         {
             state = saved.state;
             conditionsReady = System.Math.Min(saved.conditionsReady, conditionSequence.Count);
+            if (saved.conditionSequence.Count == conditionSequence.Count)
+                conditionSequence = saved.conditionSequence;
         }
 
         public void ForceReady()

@@ -63,12 +63,12 @@ namespace ValroNex.UI
             Destroy(gameObject);
         }
 
-        protected void NotifySubmit()
+        public void NotifySubmit()
         {
             onSubmit();
         }
 
-        protected void NotifyCancel()
+        public void NotifyCancel()
         {
             onCancel();
         }

@@ -54,6 +54,9 @@ namespace ValroNex.Farm.UI
             currentInteractor = interactor;
             currentWishObject = currentInteractor.GetInteractionPrefab(wishIconSlot);
             currentIcon = CreateWishIcon(currentWishObject, owner);
+            var swipeIcon = currentIcon as Interactions.SwipeInteractionIcon;
+            if (swipeIcon != null)
+                swipeIcon.Init(currentInteractor.InteractionNumber, currentInteractor.Progress);
             levelIndicator.Show();
             levelIndicator.UpdateInteractionProgress(0);
 

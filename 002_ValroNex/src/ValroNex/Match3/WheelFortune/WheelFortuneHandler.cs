@@ -108,9 +108,8 @@ namespace ValroNex.Match3.WheelFortune
         /// Each distinct element counts once, whatever number of sectors it fills. Only the order
         /// of first appearance matters. totalChance starts at 1 so that Next(1, totalChance) rolls
         /// 1 to the sum of chances inclusive. For example, Lose 50, Move 30 and Heart 20 give a
-        /// roll of 1–100. A roll of 49 picks Lose, 50 picks Move, and 100 passes no bound, so the
-        /// first pattern element is kept. If all chances are 0, Next(1, 1) returns 1 and the first
-        /// element wins.
+        /// roll of 1–100. A roll of 50 picks Lose, 51 picks Move, and 100 picks Heart. If all
+        /// chances are 0, Next(1, 1) returns 1 and the first element wins.
         /// </summary>
         private WheelFortuneElementType GetChoiceElement(WheelFortuneElementType[] elements)
         {
@@ -136,7 +135,7 @@ namespace ValroNex.Match3.WheelFortune
             for (var i = 0; i < choiceChances.Count; i++)
             {
                 currentChance += choiceChances[i];
-                if (diceResult < currentChance)
+                if (diceResult <= currentChance)
                 {
                     choise = choiceElements[i];
                     break;

@@ -34,6 +34,7 @@ namespace ValroNex.Farm.MapObjects.Animals
         [Dependency] protected Reference<TerrainGrid> terrain;
         [Dependency] protected GameObjectPool objectPool;
         [Dependency] protected FarmAnimalSettings animalSettings;
+        [Dependency] protected AccessoryGenerator accessoryGenerator;
         [Dependency] protected PhrasesController phrasesController;
 
 
@@ -153,6 +154,7 @@ namespace ValroNex.Farm.MapObjects.Animals
             {
                 Graphics = AnimalGraphics.Generate(Info, levelData, objectPool, transform);
                 Graphics.transform.localPosition = Vector3.zero;
+                accessoryGenerator.SetAccessoryListForAnimal(Info.Type.ToArcheType(), Graphics.SelectableAccessories);
             }
             AnimalAnimator = Graphics != null && Graphics.AnimalAnimator != null ? Graphics.AnimalAnimator : GetComponentInChildren<AnimalAnimator>();
             if (AnimalAnimator != null)

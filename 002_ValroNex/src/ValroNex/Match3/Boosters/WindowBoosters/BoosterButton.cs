@@ -14,8 +14,6 @@ namespace ValroNex.Match3.Boosters.WindowBoosters
         [Dependency]
         protected BoosterInventary boosterInventary;
 
-        [GetComponent(ComponentLocation.Self)]
-        private Button button;
         [GetComponentInChildren(ChildName = "Icon")]
         private Image icon;
         [GetComponentInChildren(ChildName = "Count")]
@@ -30,7 +28,8 @@ namespace ValroNex.Match3.Boosters.WindowBoosters
 
         public void Bind(Action onClick)
         {
-            button.onClick.AddListener(() => onClick());
+            // The bar binds its slots in its own Awake, before theirs.
+            GetComponent<Button>().onClick.AddListener(() => onClick());
         }
 
         public void Show(BoosterType type)

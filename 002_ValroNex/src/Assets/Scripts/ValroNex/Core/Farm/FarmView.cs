@@ -46,6 +46,7 @@ namespace ValroNex.Farm
         [Dependency] protected Reference<TerrainInputHandler> terrainInput;
         [Dependency] protected Reference<FarmZoomHandler> farmZoom;
         [Dependency] protected Reference<FarmViewResourcesHandler> farmResources;
+        [Dependency] protected Reference<ValroNex.Farm.UI.FarmPanel> farmPanel;
         [Dependency] protected ValroNex.UI.UiManager uiManager;
 
         [SerializeField] private GameObject animalPrefab;
@@ -113,6 +114,10 @@ namespace ValroNex.Farm
             if (farmResources.Value != null)
             {
                 farmResources.Value.Activate();
+            }
+            if (farmPanel.Value != null)
+            {
+                farmPanel.Value.Init();
             }
             CheckUpgradeBuildings();
             IsLoaded = true;

@@ -10,6 +10,8 @@ namespace ValroNex.Farm.Aggregator
     {
         [Dependency] protected Reference<AggregatorPanel> panel;
 
+        private AggregatorPanel aggregatorPanel;
+
         private void Awake()
         {
             BuildUp();
@@ -20,9 +22,15 @@ namespace ValroNex.Farm.Aggregator
             }
         }
 
+        // The panel hides itself after its first frame, and hidden it is no longer found: take it now.
+        private void Start()
+        {
+            aggregatorPanel = panel.Value;
+        }
+
         public void Click()
         {
-            panel.Value.Click();
+            aggregatorPanel.Click();
         }
     }
 }

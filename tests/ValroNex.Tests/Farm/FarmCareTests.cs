@@ -1,0 +1,183 @@
+using System;
+using System.Linq;
+using Opencoding.CommandHandlerSystem;
+using UnityEngine;
+using UnityEngine.UI;
+using ValroNex.Farm;
+using ValroNex.Farm.Camera;
+using ValroNex.Farm.Info;
+using ValroNex.Farm.MapObjects.Animals;
+using ValroNex.Farm.Shop;
+using ValroNex.Farm.UI;
+using ValroNex.Farm.UI.Barn;
+using ValroNex.Interactions;
+using ValroNex.Inventories;
+using ValroNex.Triggers;
+using ValroNex.User;
+using ValroNex.Wishes;
+using Xunit;
+
+namespace ValroNex.Tests.Farm
+{
+    // The farm's panels as the player uses them: zoom and care, renaming, accessories, the shop, the barn, the camera.
+    [Collection("HeadlessPlayer")]
+    public class FarmCareTests : IDisposable
+    {
+        private readonly FarmWorld world = new FarmWorld();
+
+        public void Dispose()
+        {
+            world.Dispose();
+        }
+
+        private ResourceInventoryController Barn { get { return world.Get<ResourceInventoryController>(); } }
+
+        private static T Panel<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        private static void Click(Component root, string path)
+        {
+            root.transform.Find(path).GetComponent<Button>().OnPointerClick(null);
+        }
+
+        private AnimalPanel ZoomOn(AnimalView animal)
+        {
+            animal.OnAnimalClicked();
+            world.Run(() => false, 1.5f);
+            Assert.True(animal.IsZoomed);
+            return Panel<AnimalPanel>();
+        }
+
+        [Fact]
+        public void FeedingThroughTheInteractionPanelEvolvesTheZoomedAnimal()
+        {
+            var animal = world.View.Animals[0];
+            var wish = animal.Controller.Wish;
+            Barn.Add(wish.Resource, wish.NeededForWish);
+            var panel = ZoomOn(animal);
+
+            var icon = panel.GetComponentInChildren<SwipeInteractionIcon>();
+            Assert.NotNull(icon);
+            for (var i = 0; i < ((WishInteractor)wish).InteractionNumber; i++)
+            {
+                icon.OnPointerClick(null);
+                world.Run(() => false, 0.6f);
+            }
+
+            Assert.True(world.Run(() => animal.Info.Level == 1, 10f));
+            Assert.Equal(0, Barn[wish.Resource]);
+            Assert.True(world.Run(() =>
+            {
+                Click(panel, "UnlockButton");
+                return !animal.IsZoomed;
+            }, 10f));
+        }
+
+        [Fact]
+        public void RenamingThroughTheNamePanelIsSavedAndABlankNameRefused()
+        {
+            var animal = world.View.Animals[0];
+            var panel = ZoomOn(animal);
+            Click(panel, "ChangeNameButton");
+            var field = panel.transform.Find("ChangeNamePanel/RenameText").GetComponent<InputField>();
+
+            field.text = "  ";
+            Click(panel, "ChangeNamePanel/ConfirmButton");
+            Assert.NotEqual("", animal.Info.Name.Trim());
+
+            field.text = "Dolly";
+            Click(panel, "ChangeNamePanel/ConfirmButton");
+            Assert.Equal("Dolly", animal.Info.Name);
+            Assert.Equal("Dolly", panel.transform.Find("NameText").GetComponent<Text>().text);
+
+            world.Restart();
+            Assert.Equal("Dolly", world.View.Animals[0].Info.Name);
+        }
+
+        [Fact]
+        public void SecondAccessoryCostsDiamondsIsRefusedWhenShortAndIsSaved()
+        {
+            world.View.Animals[0].Controller.CompleteWish();
+            world.View.Animals[0].Controller.CompleteWish(); // accessories are for grown-up animals
+            world.Reload();
+            var animal = world.View.Animals[0];
+            Assert.True(animal.Controller.IsFullyUpgraded);
+            var panel = ZoomOn(animal);
+            var choice = panel.transform.Find("ChooseAccessoryPanel");
+            var ids = world.Get<AccessoryGenerator>().GetAccessoriesByType(animal.Info.Type.ToArcheType(), new[] { AccessoryKeys.A, AccessoryKeys.B, AccessoryKeys.C });
+            var user = world.Get<UserController>();
+
+            Click(panel, "ShowAccessoryButton");
+            Click(choice, "AccessoryButton1/Button");
+            Click(choice, "ConfirmButton");
+            Assert.Equal(ids[1], animal.Info.Accessory);
+
+            user.SpendDiamonds(user.Diamonds - 5, "test");
+            Click(panel, "ShowAccessoryButton");
+            Click(choice, "AccessoryButton2/Button");
+            Click(choice, "ConfirmButton");
+            world.Run(() => false, 1f);
+            Assert.Equal(ids[1], animal.Info.Accessory);
+            Assert.Equal(5, user.Diamonds);
+
+            user.AddDiamonds(10, "test");
+            Click(choice, "ConfirmButton");
+            Assert.Equal(ids[2], animal.Info.Accessory);
+            Assert.Equal(5, user.Diamonds);
+
+            world.Restart();
+            Assert.Equal(ids[2], world.View.Animals[0].Info.Accessory);
+        }
+
+        [Fact]
+        public void ShopButtonOpensTheShopWhoseListBuysAnAnimal()
+        {
+            FarmJobTests.ToLevel(world, 2); // the shop button shows from level 2
+            world.Get<TriggerSystem>().ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
+            world.Reload();
+            Click(Panel<FarmPanel>(), "ShopButton");
+            var shop = Panel<ShopPanel>();
+            var animals = world.Get<ShopItemsInfo>().ShopAnimals;
+            var horse = animals.ToList().FindIndex(a => a.Type == AnimalType.Horse_Red);
+            var list = shop.transform.Find("AnimalsTab/ListView").GetComponent<ListView>();
+            Assert.Equal(animals.Count(), list.Values.Count);
+
+            list.Views[horse].GetComponent<ShopListElement>().OnPointerClick(null);
+            world.Run(() => false, 1f);
+
+            Assert.Equal(2, Barn.HorseShoes);
+            Assert.NotNull(world.View.GetAnimalByType(AnimalType.Horse_Red));
+        }
+
+        [Fact]
+        public void BarnShowsWhatTheInventoryHolds()
+        {
+            Barn.Add(Resource.Apple, 4);
+            var barn = Panel<BarnPanel>();
+            barn.Show();
+
+            var list = barn.transform.Find("SimpleResourcesTab/ListView").GetComponent<ListView>();
+            var index = list.Values.Cast<ValroNex.Farm.Barn.ResourceItem>().ToList().FindIndex(r => r.Resource == Resource.Apple);
+            Assert.True(index >= 0);
+            Assert.Equal("4", list.Views[index].GetElement<Text>("count").text);
+        }
+
+        [Fact]
+        public void AnimateCameraCommandFliesThePathAndReturns()
+        {
+            var controller = Panel<CameraController>();
+            var camera = controller.transform;
+
+            Assert.True(CommandHandlers.Execute("Animate_Camera intro 2 0"));
+            world.Run(() => false, 1f);
+            Assert.True(controller.IsLocking);
+            Assert.True(Vector3.Distance(new Vector3(20f, 30f, 0f), camera.position) < 1f, camera.position.ToString());
+
+            world.Run(() => false, 2f);
+            Assert.False(controller.IsLocking);
+            Assert.True(Vector3.Distance(new Vector3(40f, 20f, 20f), camera.position) > 1f, camera.position.ToString());
+        }
+    }
+}

@@ -1,0 +1,182 @@
+using System;
+using System.Linq;
+using Discord;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using ValroNex.Events;
+using ValroNex.Events.SnowAdventure;
+using ValroNex.Farm;
+using ValroNex.Farm.Aggregator;
+using ValroNex.Farm.DailyBonus;
+using ValroNex.Farm.Info;
+using ValroNex.Farm.MapObjects.Buildings;
+using ValroNex.Farm.UI;
+using ValroNex.FarmQuests;
+using ValroNex.Inventories;
+using ValroNex.Match3;
+using ValroNex.Match3.Boosters;
+using ValroNex.Triggers;
+using ValroNex.Farm.Shop;
+using ValroNex.Tests.Farm;
+using ValroNex.UI;
+using ValroNex.User;
+using ValroNex.Wishes;
+using Xunit;
+
+namespace ValroNex.Tests.FarmFeatures
+{
+    // One test per farm feature, on the farm as the program brings it up.
+    [Collection("HeadlessPlayer")]
+    public class FarmFeatureTests
+    {
+        private class EventDep<T>
+        {
+            [UnityDI.Dependency(SnowAdventureProgress.SceneName)] public T value;
+        }
+
+        private static T Event<T>() { var d = new EventDep<T>(); Core.BuildUp(d); return d.value; }
+
+        private static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+        private static void Click(Component root, string path)
+        {
+            root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        }
+
+        // A player past the farm tutorial: its blocks no longer hold the farm's event queue.
+        private static void PastTheTutorial(FarmWorld world)
+        {
+            var triggers = world.Get<TriggerSystem>();
+            var data = JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(HeadlessPlayer.ResourcesPath, "triggers.json")));
+            foreach (var block in data["blocks"])
+            {
+                triggers.ChangeBlockStatus((string)block["key"], BlockStatus.FINISHED);
+            }
+        }
+
+        [Fact]
+        public void CalendarWindowOffersTheDayRewardOnceADay()
+        {
+            using (var world = new FarmWorld(w => { PastTheTutorial(w); FarmJobTests.ToLevel(w, 2); }))
+            {
+                var user = world.Get<UserController>();
+                var diamonds = user.Diamonds;
+                Assert.True(world.Run(() => Find<DailyBonusCalendarWindow>() != null, 10f), "the calendar was not offered");
+                Click(Find<DailyBonusCalendarWindow>(), "ClaimBtn");
+                Assert.True(world.Run(() => Find<DailyBonusCalendarWindow>() == null, 2f));
+                Assert.Equal(diamonds + 5, user.Diamonds);
+
+                world.Get<DailyBonusCalendar>().ShowCalendarWindow();
+                Assert.True(world.Run(() => Find<DailyBonusCalendarWindow>() != null, 5f));
+                Click(Find<DailyBonusCalendarWindow>(), "ClaimBtn");
+                world.Run(() => false, 1f);
+                Assert.Equal(diamonds + 5, user.Diamonds);
+            }
+        }
+
+        [Fact]
+        public void TaskListShowsTheCurrentCardsAndFollowsTheirQuests()
+        {
+            using (var world = new FarmWorld())
+            {
+                world.Run(() => false, 1f);
+                Find<AggregatorButton>().GetComponent<Button>().onClick.Invoke();
+                var panel = Find<AggregatorPanel>();
+                Assert.True(panel != null && panel.IsShowed);
+                var cards = panel.GetComponentsInChildren<AggregatorPanelCard>();
+                Assert.Equal(world.Get<AggregatorController>().Cards.Sum(c => c.Count()), cards.Length);
+                Assert.Equal(3, cards.Length);
+
+                world.Get<FarmQuestControllerForUi>().AnimalQuest.TakeAction();
+                Assert.Equal(Strings.Get("aggregator_farm_task_complete"), cards[1].transform.Find("Description").GetComponent<Text>().text);
+            }
+        }
+
+        [Fact]
+        public void HintPointsAtTheBlockerReadyToClear()
+        {
+            using (var world = new FarmWorld())
+            {
+                var hint = Find<HintPanel>().GetComponent<CanvasGroup>();
+                world.Run(() => false, 1f);
+                Assert.Equal(0f, hint.alpha);
+
+                world.Get<ResourceInventoryController>().Add(Resource.Toolbox, 3);
+                world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
+
+                Assert.True(world.Run(() => hint.alpha == 1f, 15f), "no hint shown");
+                var blocker = world.View.GetBuildingByType(BuildingType.Blocker_0);
+                Assert.True(hint.transform.Find("Indicator").gameObject.activeSelf || blocker.GetComponentsInChildren<Transform>().Any(t => t.name == "Banner"));
+            }
+        }
+
+        [Fact]
+        public void DogHouseOpensItsDialog()
+        {
+            using (var world = new FarmWorld())
+            {
+                var dogHouse = (DogBuildingView)world.View.GetBuildingByType(BuildingType.DogHouse);
+                var dialog = dogHouse.transform.Find("Dialog");
+                dogHouse.Say("woof");
+                Assert.True(world.Run(() => dialog.GetComponent<CanvasGroup>().alpha == 1f, 2f));
+                Assert.True(dialog.Find("Simple").gameObject.activeSelf);
+                Assert.Equal("woof", dialog.Find("Simple/Text").GetComponent<Text>().text);
+
+                dogHouse.HidePopup();
+                Assert.True(world.Run(() => dialog.GetComponent<CanvasGroup>().alpha == 0f, 2f));
+            }
+        }
+
+        [Fact]
+        public void SnowAdventureLevelWonAdvancesAndPaysItsStageReward()
+        {
+            using (var world = new FarmWorld())
+            {
+                FarmJobTests.ServerTime(world, new DateTime(2026, 12, 20, 12, 0, 0, DateTimeKind.Utc));
+                var loader = world.Get<ValroNex.SceneLoading.SceneLoader>();
+                Func<string, bool> inScene = name => world.Run(() => SceneManager.GetActiveScene().name == name && !loader.IsAnySceneLoadingRightNow, 10f);
+                Assert.True(inScene("Farm"));
+                world.Get<EventsController>().ShowEventEnterWindow();
+                Assert.True(inScene(SnowAdventureProgress.SceneName));
+
+                var progress = Event<EventProgress>();
+                progress.StartLevel(false);
+                Assert.True(inScene("Match"));
+                var user = world.Get<UserController>();
+                var diamonds = user.Diamonds;
+                world.Get<IMatch3Controller>().WinStartedLevel(Event<EventRewardHandler>(), 0, 0, new BoosterController(null), 0);
+
+                Assert.True(inScene(SnowAdventureProgress.SceneName));
+                Assert.Equal(1, progress.Level);
+                Assert.True(progress.GetLastLevelType().HasFlag(EventLevelCompleteType.Stage));
+                Assert.Equal(diamonds + 10, user.Diamonds);
+            }
+        }
+
+        [Fact]
+        public void SnowAdventureKeepsItsOwnLivesAndResources()
+        {
+            using (var world = new FarmWorld())
+            {
+                var lives = Event<IMatch3Lives>();
+                var match3 = world.Get<IMatch3Controller>();
+                var full = lives.Lives;
+                Assert.True(lives.TryLoseLife());
+                Assert.Equal(full - 1, lives.Lives);
+                Assert.Equal(full, match3.Lives);
+                Event<EventResourceController>().AddResource(Resource.Carrot, 2);
+
+                world.Restart();
+                lives = Event<IMatch3Lives>();
+                Assert.Equal(full - 1, lives.Lives);
+                var resources = Event<EventResourceController>();
+                Assert.False(resources.RemoveResource(Resource.Carrot, 3));
+                Assert.True(resources.RemoveResource(Resource.Carrot, 2));
+                Assert.False(resources.RemoveResource(Resource.Carrot, 1));
+                Assert.Equal(0, world.Get<ResourceInventoryController>()[Resource.Carrot]);
+            }
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System.Linq;
+using Opencoding.CommandHandlerSystem;
+using ValroNex.Match3;
+using ValroNex.Tests.Match3View;
+using Xunit;
+
+namespace ValroNex.Tests.Match3Rules
+{
+    public class SwapRulesTests
+    {
+        // On level 1 (tutorial skipped from the console): a swap that lines nothing up goes back and costs no move;
+        // one that lines up three costs a move, clears the line, and the chips falling and spawning fill the board again.
+        [Fact]
+        public void ASwapCountsOnlyWhenItMatchesAndTheBoardRefills()
+        {
+            using (var world = new Match3World())
+            {
+                var game = world.Play(world.OpenLevelWindow());
+                world.Wait(1f); // the tutorial of level 1 has shown its first step
+                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var state = world.Get<GameState>();
+                var field = game.Field;
+                var moves = state.Moves;
+
+                Point from, to;
+                Assert.True(Match3World.FindSwap(field, t => true, out from, out to));
+                Point a, b;
+                Assert.True(Match3World.FindSwap(field, t => true, out a, out b, (p, q) => !Match3World.Matches(field, p, q)));
+                var types = new[] { field.Chips[a].Type, field.Chips[b].Type };
+                world.Swap(game, a, b);
+                Assert.Equal(moves, state.Moves);
+                Assert.Equal(types, new[] { field.Chips[a].Type, field.Chips[b].Type });
+
+                world.Swap(game, from, to);
+                Assert.Equal(moves - 1, state.Moves);
+                var full = true;
+                field.Chips.ForEach((p, c) => full &= c.Exists);
+                Assert.True(full, "the board was not refilled");
+            }
+        }
+
+        // On a board set through the field's own chips, a swap that lines up four makes a line bonus along it, five a
+        // colour bomb, and a row crossing a column (L) an area bomb.
+        [Fact]
+        public void MatchShapesMakeTheirBonuses()
+        {
+            using (var world = new Match3World())
+            {
+                var game = world.Play(world.OpenLevelWindow());
+                world.Wait(1f); // the tutorial of level 1 has shown its first step
+                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var field = game.Field;
+                var goal = world.Get<GameState>().SimpleGoal.ChipType;
+                var colours = new[] { ChipType.Orange, ChipType.Pink, ChipType.Blue, ChipType.Green, ChipType.Red }.OrderBy(t => t == goal ? 0 : 1).ToArray();
+                var marker = colours[4];
+                System.Func<Point[], int> board = marked =>
+                {
+                    // rows alternate two colours, columns cycle four: no line of three and no move
+                    field.Chips.ForEach((p, c) => { c.Type = marked.Contains(p) ? marker : colours[(p.x + 2 * p.y) % 4]; c.BonusType = ChipBonusType.None; });
+                    return 0;
+                };
+                // the bonuses of a kind on the given cells (chips spawning meanwhile may line up elsewhere)
+                System.Func<ChipBonusType, System.Func<Point, bool>, int> count = (bonus, at) => { var n = 0; field.Chips.ForEach((p, c) => n += c.BonusType == bonus && at(p) ? 1 : 0); return n; };
+
+                board(new[] { new Point(3, 0), new Point(3, 1), new Point(3, 3), new Point(2, 2) });
+                world.Swap(game, new Point(2, 2), new Point(3, 2));
+                Assert.Equal(1, count(ChipBonusType.Horizontal, p => p.x == 3));
+
+                board(new[] { new Point(5, 0), new Point(5, 1), new Point(5, 3), new Point(5, 4), new Point(4, 2) });
+                world.Swap(game, new Point(4, 2), new Point(5, 2));
+                Assert.Equal(1, count(ChipBonusType.ColorBomb, p => p.x == 5));
+
+                board(new[] { new Point(0, 6), new Point(1, 6), new Point(2, 4), new Point(2, 5), new Point(3, 6) });
+                world.Swap(game, new Point(3, 6), new Point(2, 6));
+                Assert.Equal(1, count(ChipBonusType.AOEStage1, p => p.x == 2 || p.y == 6));
+            }
+        }
+    }
+}

@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using ValroNex.Bank;
+using ValroNex.Match3;
+using ValroNex.Match3.Animal;
+using ValroNex.Match3.Animal.Animation;
+using ValroNex.Match3.Boosters;
+using ValroNex.Match3.Boosters.BoostersPack;
+using ValroNex.Match3.Boosters.Info;
+using ValroNex.Match3.Settings;
+using ValroNex.Match3.UI;
+using ValroNex.Match3.WheelFortune;
+using ValroNex.Match3.WheelFortune.Info;
+using ValroNex.UI;
+using ValroNex.User;
+using Xunit;
+
+namespace ValroNex.Tests.Match3View
+{
+    // Around a level: the level window's boosters, the booster shop, lives, play-on, the wheel of fortune and the dog.
+    public class AroundLevelTests
+    {
+        private static WindowBehaviour Dialog(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<WindowBehaviour>().FirstOrDefault(w => w.name.StartsWith(name));
+        }
+
+        // The errors the program logs while it lives.
+        private sealed class Errors : IDisposable
+        {
+            public readonly List<string> List = new List<string>();
+
+            public Errors() { Application.logMessageReceived += OnLog; }
+
+            private void OnLog(string message, string stack, LogType type)
+            {
+                if (type == LogType.Error || type == LogType.Exception)
+                    List.Add(message + " " + stack);
+            }
+
+            public override string ToString() { return string.Join("\n", List); }
+
+            public void Dispose() { Application.logMessageReceived -= OnLog; }
+        }
+
+        private static void SetDiamonds(UserController user, int diamonds)
+        {
+            user.SpendDiamonds(user.Diamonds, "test");
+            user.AddDiamonds(diamonds, "test");
+        }
+
+        [Fact]
+        public void PassiveBoosterChosenInLevelWindow_IsSelectedAndSpentWhenTheLevelStarts()
+        {
+            using (var world = new Match3World())
+            {
+                var inventary = world.Get<BoosterInventary>();
+                inventary.AddBooster(BoosterType.PassiveLineBombs, 1, "test");
+                var window = world.OpenLevelWindow();
+
+                Match3World.Click(window.transform, "boosters/Booster1");
+                Assert.Equal(new[] { BoosterType.PassiveLineBombs }, world.Match3.StartedLevel.SelectedBoosters);
+
+                world.Play(window);
+                Assert.True(world.Run(() => inventary.GetBoosterCount(BoosterType.PassiveLineBombs) == 0, 10f), "the chosen booster was not spent");
+            }
+        }
+
+        [Fact]
+        public void BoosterPack_BoughtWithDiamondsAddsStock_WhenShortOpensMiniBankAndSpendsNothing()
+        {
+            using (var world = new Match3World())
+            {
+                var inventary = world.Get<BoosterInventary>();
+                var user = world.Get<UserController>();
+                var price = world.Get<BoosterShop>().GetPrice(BoosterPackType.PassiveLineBombs);
+                SetDiamonds(user, price + 1);
+                var window = world.OpenLevelWindow();
+
+                // An empty slot offers its pack; buying it fills the stock and selects the booster.
+                Match3World.Click(window.transform, "boosters/Booster1");
+                var buy = Dialog(BoosterShop.BuyWindowName);
+                Assert.NotNull(buy);
+                Match3World.Click(buy.transform, "BuyButton");
+                world.Wait(0.5f);
+                Assert.Equal(1, user.Diamonds);
+                Assert.Equal(3, inventary.GetBoosterCount(BoosterType.PassiveLineBombs));
+                Assert.Contains(BoosterType.PassiveLineBombs, world.Match3.StartedLevel.SelectedBoosters);
+                Assert.Null(Dialog(BoosterShop.BuyWindowName));
+
+                Match3World.Click(window.transform, "boosters/Booster2");
+                Match3World.Click(Dialog(BoosterShop.BuyWindowName).transform, "BuyButton");
+                world.Wait(0.5f);
+                Assert.Equal(1, user.Diamonds);
+                Assert.Equal(0, inventary.GetBoosterCount(BoosterType.PassiveAOEBombs));
+                Assert.DoesNotContain(BoosterType.PassiveAOEBombs, world.Match3.StartedLevel.SelectedBoosters);
+                Assert.NotNull(UnityEngine.Object.FindObjectsOfType<BankWindow>().FirstOrDefault(w => w.name.StartsWith("MiniBankWindow")));
+            }
+        }
+
+        [Fact]
+        public void NoLives_PlayOpensNoLivesDialogAndStaysOnTheFarm_BuyingOrWaitingGivesALife()
+        {
+            using (var world = new Match3World())
+            {
+                var lives = world.Get<Match3LivesController>();
+                var user = world.Get<UserController>();
+                lives.Lives = 0;
+                var window = world.OpenLevelWindow();
+
+                Match3World.Click(window.transform, "playButton");
+                world.Wait(2f);
+                Assert.Equal("Farm", SceneManager.GetActiveScene().name);
+                var noLives = Dialog("Match3_NoLives");
+                Assert.NotNull(noLives);
+
+                // Buying a life spends its price.
+                var price = world.Get<Match3Settings>().GetLiveRefillPrice(1);
+                SetDiamonds(user, price);
+                Match3World.Click(noLives.transform, "Buy");
+                world.Wait(0.5f);
+                Assert.Equal(1, lives.Lives);
+                Assert.Equal(0, user.Diamonds);
+                Assert.Null(Dialog("Match3_NoLives"));
+
+                // A missing life comes back once its restore time has passed.
+                lives.TimerData().endTime = DateTime.UtcNow.AddHours(-1);
+                world.Wait(0.2f);
+                Assert.Equal(2, lives.Lives);
+            }
+        }
+
+        [Fact]
+        public void WheelFortune_SpinsOncePerCooldownAndPaysItsRoll_BuyingASpinSpendsDiamonds()
+        {
+            using (var world = new Match3World())
+            {
+                var wheel = world.Get<WheelFortuneController>();
+                var handler = world.Get<WheelFortuneHandler>();
+                var user = world.Get<UserController>();
+                var lives = world.Get<Match3LivesController>();
+                var game = world.Play(world.OpenLevelWindow());
+                game.DebugLose();
+                Assert.True(world.Run(() => Dialog("Match3_PlayOn") != null, 10f), "Match3_PlayOn did not open");
+                var playOn = Dialog("Match3_PlayOn");
+
+                // The first spin is the tutorial's: a free one, that gives moves and closes play-on.
+                var moves = world.Get<GameState>().Moves;
+                Assert.True(handler.CanSpin);
+                Match3World.Click(playOn.transform, "Wheel Fortune Button");
+                Match3World.Click(playOn.transform, "WheelFortune/Spin");
+                Assert.False(handler.CanSpin);
+                Assert.True(world.Run(() => Dialog("Match3_PlayOn") == null, 10f), "play-on did not close after the wheel gave moves");
+                Assert.True(world.Get<GameState>().Moves > moves);
+
+                // Within the tutorial's spins every roll gives moves (its odds: Move 100, the rest 0).
+                for (var i = 0; i < 300; i++)
+                {
+                    int sector;
+                    WheelFortuneElementType type;
+                    handler.GetSpinResult(out sector, out type);
+                    Assert.Equal(WheelFortuneElementType.Move, type);
+                }
+
+                // The cooldown is running: a spin now is bought, and refused when diamonds are short.
+                SetDiamonds(user, 0);
+                var spins = wheel.GetSpinCount();
+                handler.BuySpin(() => handler.Spin());
+                world.Wait(0.2f);
+                Assert.Equal(spins, wheel.GetSpinCount());
+
+                var price = handler.GetSpinPrice();
+                SetDiamonds(user, price + 10);
+                handler.BuySpin(() => handler.Spin());
+                Assert.Equal(spins + 1, wheel.GetSpinCount());
+                Assert.Equal(10, user.Diamonds);
+
+                // Past the tutorial, each roll pays what it names.
+                for (var i = 0; i < 40; i++)
+                {
+                    var diamonds = user.Diamonds;
+                    var life = lives.Lives = 1;
+                    int sector;
+                    WheelFortuneElementType type;
+                    handler.GetSpinResult(out sector, out type);
+                    Assert.Equal(handler.GetPattern().Elements[sector], type);
+                    Assert.Equal(type == WheelFortuneElementType.Diamond ? diamonds + handler.Diamonds : diamonds, user.Diamonds);
+                    Assert.Equal(type == WheelFortuneElementType.Heart ? life + 1 : life, lives.Lives);
+                }
+            }
+        }
+
+        [Fact]
+        public void PlayOn_BuyingMovesWithDiamondsContinuesTheLevel_WhenShortOpensMiniBank()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                var user = world.Get<UserController>();
+                var game = world.Play(world.OpenLevelWindow());
+
+                SetDiamonds(user, 0);
+                game.DebugLose();
+                Assert.True(world.Run(() => Dialog("Match3_PlayOn") != null, 10f), "Match3_PlayOn did not open");
+                Match3World.Click(Dialog("Match3_PlayOn").transform, "Diamond");
+                world.Wait(0.5f);
+                Assert.True(UnityEngine.Object.FindObjectsOfType<BankWindow>().Any(w => w.name.StartsWith("MiniBankWindow")), errors.ToString());
+                Assert.Equal(0, user.Diamonds);
+                Assert.Equal("Match", SceneManager.GetActiveScene().name);
+            }
+            using (var world = new Match3World())
+            {
+                var user = world.Get<UserController>();
+                var game = world.Play(world.OpenLevelWindow());
+                var price = world.Get<BoosterShop>().GetPrice(BoosterPackType.Moves);
+
+                SetDiamonds(user, price);
+                game.DebugLose();
+                Assert.True(world.Run(() => Dialog("Match3_PlayOn") != null, 10f), "Match3_PlayOn did not open");
+                Match3World.Click(Dialog("Match3_PlayOn").transform, "Diamond");
+                world.Wait(1f);
+                Assert.Equal(0, user.Diamonds);
+                Assert.True(world.Get<GameState>().Moves > 0);
+                Assert.Null(Dialog("Match3_PlayOn"));
+                Assert.True(world.Run(() => game.IsFieldIdle, 10f));
+                Assert.Equal("Match", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
+        public void Dog_OnTheFirstLevelBreaksItsThornsWhenGoalChipsAreMatched()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                var game = world.Play(world.OpenLevelWindow());
+                var dog = Match3World.Find<Match3AnimalAnimator>();
+                Assert.Equal(AnimalCondition.StartUpThornsLaunchStatic, dog.CurrentAnimation.State);
+
+                // A match of the level's goal chips.
+                var goals = world.Get<GameState>().ResourseGoals;
+                Point from, to;
+                Assert.True(Match3World.FindSwap(game.Field, type => goals.Any(g => g.ChipType == type), out from, out to));
+                game.TrySwap(from, to);
+                world.Run(() => game.IsFieldIdle, 10f);
+                Assert.True(world.Run(() => dog.CurrentAnimation != null && dog.CurrentAnimation.State == AnimalCondition.StartUpFirstBreak, 5f),
+                    "the dog did not break its thorns: " + (dog.CurrentAnimation == null ? "none" : dog.CurrentAnimation.State.ToString()));
+                Assert.True(errors.List.Count == 0, errors.ToString());
+            }
+        }
+
+        // Leaving a level after a move asks first: closing the question goes on playing, confirming loses the level.
+        [Fact]
+        public void ExitAfterAMove_ConfirmExitCloseGoesOnPlaying_ExitLosesTheLevel()
+        {
+            using (var world = new Match3World())
+            {
+                var game = world.Play(world.OpenLevelWindow());
+                var goals = world.Get<GameState>().ResourseGoals;
+                Point from, to;
+                Assert.True(Match3World.FindSwap(game.Field, type => goals.All(g => g.ChipType != type), out from, out to));
+                game.TrySwap(from, to);
+                world.Run(() => game.IsFieldIdle, 10f);
+                world.Wait(2f); // the loading screen closes
+                var exit = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "ButtonExit");
+
+                exit.onClick.Invoke();
+                Assert.True(world.Run(() => Dialog("Match3_ConfirmExit") != null, 5f), "Match3_ConfirmExit did not open");
+                Match3World.Click(Dialog("Match3_ConfirmExit").transform, "Close");
+                world.Wait(0.5f);
+                Assert.Null(Dialog("Match3_ConfirmExit"));
+                Assert.Equal(0, world.Match3.Attempts);
+
+                exit.onClick.Invoke();
+                Assert.True(world.Run(() => Dialog("Match3_ConfirmExit") != null, 5f), "Match3_ConfirmExit did not open again");
+                Match3World.Click(Dialog("Match3_ConfirmExit").transform, "Exit");
+                world.Wait(0.5f);
+                Assert.Equal(1, world.Match3.Attempts);
+            }
+        }
+    }
+}
