@@ -23,7 +23,7 @@ namespace ValroNex.Tests.Farm
     [Collection("HeadlessPlayer")]
     public class FarmCareTests : IDisposable
     {
-        private readonly FarmWorld world = new FarmWorld();
+        private readonly FarmWorld world = new FarmWorld(FarmWorld.WithSheep);
 
         public void Dispose()
         {

@@ -22,7 +22,7 @@ namespace ValroNex.Tests.Farm
     [Collection("HeadlessPlayer")]
     public class FarmJobTests : IDisposable
     {
-        private readonly FarmWorld world = new FarmWorld();
+        private readonly FarmWorld world = new FarmWorld(FarmWorld.WithSheep);
 
         public void Dispose()
         {
@@ -103,11 +103,12 @@ namespace ValroNex.Tests.Farm
         {
             world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
             Barn.Add(Resource.Toolbox, 3);
-            world.View.GetBuildingByType(BuildingType.Blocker_0).OnClicked();
+            var blocker = world.View.GetBuildingByType(BuildingType.Blocker_0);
+            blocker.OnClicked();
             var dialog = UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>();
             Assert.NotNull(dialog);
             dialog.OnSubmitButton();
-            world.Run(() => world.View.GetBuildingByType(BuildingType.Blocker_0) == null, 10f);
+            Assert.True(world.Run(() => blocker == null, 10f), "the blocker did not play its way out"); // destroyed
 
             Assert.Equal(0, Barn[Resource.Toolbox]);
             Assert.True(world.Farm<FarmControllerAreaHandler>().IsAreaUnlocked("Area_2"));

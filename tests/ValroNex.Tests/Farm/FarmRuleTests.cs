@@ -14,7 +14,7 @@ namespace ValroNex.Tests.Farm
     [Collection("HeadlessPlayer")]
     public class FarmRuleTests : IDisposable
     {
-        private readonly FarmWorld world = new FarmWorld();
+        private readonly FarmWorld world = new FarmWorld(FarmWorld.WithSheep);
 
         public void Dispose()
         {

@@ -39,21 +39,33 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
-        public void FeedingBlockZoomsTheSheepShowsTheWayOutAndIsReadBackFinished()
+        public void FeedingBlockFeedsTheSheepShowsTheWayOutAndIsReadBackFinished()
         {
             var triggers = world.Get<TriggerSystem>();
+            FarmWorld.WithSheep(world);
             FarmJobTests.ToLevel(world, 2);
             triggers.ChangeBlockStatus("tutorial_buy_animal", BlockStatus.FINISHED);
             world.Reload();
             Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
             Assert.Equal(BlockStatus.IN_PROGRESS, triggers.GetBlockStatus("tutorial_feed_animal"));
 
+            // the tutorial gave the sheep its food: zoomed in, the player feeds it
             var sheep = world.View.GetAnimalByType(AnimalType.Sheep_White);
+            var level = sheep.Controller.Info.Level;
             sheep.OnAnimalClicked();
-            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_feed_animal") == BlockStatus.FINISHED, 10f));
-            Assert.True(triggers.IsTriggerDisposed("tutorial_farm_feeding_show_arrow"));
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_start"), 10f));
             var panel = UnityEngine.Object.FindObjectOfType<AnimalPanel>();
+            var icon = panel.GetComponentInChildren<ValroNex.Interactions.SwipeInteractionIcon>();
+            for (var i = 0; i < 10 && !triggers.IsTriggerDisposed("tutorial_farm_feeding_end"); i++)
+            {
+                icon.OnPointerClick(null);
+                world.Run(() => false, 0.6f);
+            }
+            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_feed_animal") == BlockStatus.FINISHED, 10f));
+            Assert.Equal(level + 1, sheep.Controller.Info.Level);
+            Assert.True(triggers.IsTriggerDisposed("tutorial_farm_feeding_show_arrow"));
             Assert.True(panel.transform.Find("UnlockButton/ButtonUnlockAnim").gameObject.activeSelf);
+            world.Run(() => false, 3f); // the sheep's evolution plays
             panel.transform.Find("UnlockButton").GetComponent<Button>().OnPointerClick(null);
             Assert.True(world.Run(() => !sheep.IsZoomed, 5f));
 
@@ -66,6 +78,7 @@ namespace ValroNex.Tests.Farm
         public void CombingBlockHidesTheWayOutUntilTheInteractionEnds()
         {
             var triggers = world.Get<TriggerSystem>();
+            FarmWorld.WithSheep(world);
             triggers.ChangeBlockStatus("tutorial_buy_animal", BlockStatus.FINISHED);
             triggers.ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
             FarmJobTests.ToLevel(world, 3);

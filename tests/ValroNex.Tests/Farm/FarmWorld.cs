@@ -36,6 +36,12 @@ namespace ValroNex.Tests.Farm
 
         public FarmView View { get; private set; }
 
+        // The farm as the buy tutorial leaves it (a new farm has no animals): the white sheep the player bought.
+        public static void WithSheep(FarmWorld w)
+        {
+            w.Farm<FarmControllerAnimalHandler>().AddAnimal(new ValroNex.Farm.Info.AnimalState { Id = ValroNex.Farm.Info.AnimalState.GetNextAnimalId(), Type = ValroNex.Farm.Info.AnimalType.Sheep_White, Name = "Dolly" });
+        }
+
         public T Get<T>() { var d = new Dep<T>(); Core.BuildUp(d); return d.value; }
 
         public T Farm<T>() { var d = new MyFarm<T>(); Core.BuildUp(d); return d.value; }

@@ -97,7 +97,7 @@ namespace ValroNex.Tests.FarmFeatures
         [Fact]
         public void HintPointsAtTheBlockerReadyToClear()
         {
-            using (var world = new FarmWorld())
+            using (var world = new FarmWorld(FarmWorld.WithSheep))
             {
                 var hint = Find<HintPanel>().GetComponent<CanvasGroup>();
                 world.Run(() => false, 1f);
@@ -126,6 +126,65 @@ namespace ValroNex.Tests.FarmFeatures
 
                 dogHouse.HidePopup();
                 Assert.True(world.Run(() => dialog.GetComponent<CanvasGroup>().alpha == 0f, 2f));
+            }
+        }
+
+        [Fact]
+        public void PhotoButtonEntersPhotoModeAndExitLeavesIt()
+        {
+            using (var world = new FarmWorld(PastTheTutorial))
+            {
+                var input = Find<ValroNex.Farm.Terrain.TerrainInputHandler>();
+                var photo = Find<PhotographyPanel>();
+                var farmPanel = Find<FarmPanel>().GetComponent<CanvasGroup>();
+                world.Run(() => false, 1f);
+                Click(Find<FarmPanel>(), "PhotoButton");
+                Assert.Equal(ValroNex.Farm.Terrain.TerrainInputHandler.ExtraInputMode.Photography, input.ExtraMode);
+                Assert.True(photo.transform.Find("ObjActive").gameObject.activeSelf);
+                Assert.True(world.Run(() => farmPanel.alpha == 0f, 2f));
+
+                Click(photo, "ExitButton");
+                Assert.Equal(ValroNex.Farm.Terrain.TerrainInputHandler.ExtraInputMode.None, input.ExtraMode);
+                Assert.False(photo.transform.Find("ObjActive").gameObject.activeSelf);
+                Assert.True(world.Run(() => farmPanel.alpha == 1f, 2f));
+            }
+        }
+
+        [Fact]
+        public void DogDailyBonusGameThrowsTheToyDigsUpTheGiftAndDropsItsReward()
+        {
+            using (var world = new FarmWorld(w =>
+            {
+                PastTheTutorial(w);
+                FarmJobTests.ToLevel(w, 3);
+                w.Get<TriggerSystem>().SetIntParameter(TriggerIntParameters.sessions_count, 2);
+            }))
+            {
+                if (world.Run(() => Find<DailyBonusCalendarWindow>() != null, 4f))
+                {
+                    Click(Find<DailyBonusCalendarWindow>(), "ClaimBtn");
+                }
+                var bonus = world.Get<ValroNex.Farm.DailyBonus.DailyBonusInfo>();
+                Func<int> diamondCoins = () => UnityEngine.Object.FindObjectsOfType<CoinView>().Count(c => c.CurCoinType == CoinView.CoinType.Diamonds);
+                Assert.True(bonus.DailyBonusAvailable);
+                world.View.GetBuildingByType(BuildingType.DogHouse).OnClicked();
+                world.Run(() => false, 2f);
+                Click(Find<ValroNex.DailyQuests.DailyQuestPanel>(), "DailyBonusButton");
+                var view = Find<DailyBonusView>();
+                var panel = Find<DailyBonusPanel>();
+                Assert.True(world.Run(() => view.IsPlaying, 10f), "the dog did not start playing");
+
+                for (var i = 0; i < 10 && panel.ThrowsLeft > 0; i++)
+                {
+                    Click(panel, "ThrowButton");
+                    world.Run(() => false, 1.5f);
+                }
+                Assert.True(world.Run(() => panel.Gift != null, 10f), "the dog dug up no gift");
+                Assert.Equal(ValroNex.Farm.DailyBonus.RewardType.Diamond, panel.Gift.Type);
+                var coins = diamondCoins();
+                Click(panel, "GiftButton");
+                Assert.True(world.Run(() => diamondCoins() > coins, 5f), "the gift dropped no diamonds");
+                Assert.False(bonus.DailyBonusAvailable);
             }
         }
 

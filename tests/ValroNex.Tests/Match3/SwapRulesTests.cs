@@ -1,6 +1,8 @@
 using System.Linq;
 using Opencoding.CommandHandlerSystem;
 using ValroNex.Match3;
+using ValroNex.Match3.FieldMechanics.CreateBonus;
+using ValroNex.Match3.PossibleMoves;
 using ValroNex.Tests.Match3View;
 using Xunit;
 
@@ -40,7 +42,7 @@ namespace ValroNex.Tests.Match3Rules
         }
 
         // On a board set through the field's own chips, a swap that lines up four makes a line bonus along it, five a
-        // colour bomb, and a row crossing a column (L) an area bomb.
+        // colour bomb (which goes off when swapped), and a row crossing a column (L) an area bomb; their effects log no error.
         [Fact]
         public void MatchShapesMakeTheirBonuses()
         {
@@ -49,6 +51,7 @@ namespace ValroNex.Tests.Match3Rules
                 var game = world.Play(world.OpenLevelWindow());
                 world.Wait(1f); // the tutorial of level 1 has shown its first step
                 Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var errors = new Errors();
                 var field = game.Field;
                 var goal = world.Get<GameState>().SimpleGoal.ChipType;
                 var colours = new[] { ChipType.Orange, ChipType.Pink, ChipType.Blue, ChipType.Green, ChipType.Red }.OrderBy(t => t == goal ? 0 : 1).ToArray();
@@ -69,10 +72,45 @@ namespace ValroNex.Tests.Match3Rules
                 board(new[] { new Point(5, 0), new Point(5, 1), new Point(5, 3), new Point(5, 4), new Point(4, 2) });
                 world.Swap(game, new Point(4, 2), new Point(5, 2));
                 Assert.Equal(1, count(ChipBonusType.ColorBomb, p => p.x == 5));
+                var bomb = new Point(5, 0);
+                field.Chips.ForEach((p, c) => bomb = c.BonusType == ChipBonusType.ColorBomb ? p : bomb);
+                world.Swap(game, bomb, new Point(bomb.x - 1, bomb.y)); // the colour bomb goes off
+                Assert.Equal(0, count(ChipBonusType.ColorBomb, p => true));
 
                 board(new[] { new Point(0, 6), new Point(1, 6), new Point(2, 4), new Point(2, 5), new Point(3, 6) });
                 world.Swap(game, new Point(3, 6), new Point(2, 6));
                 Assert.Equal(1, count(ChipBonusType.AOEStage1, p => p.x == 2 || p.y == 6));
+                world.Wait(3f); // the bonuses' effects end
+                errors.Dispose();
+                Assert.True(errors.List.Count == 0, errors.ToString());
+            }
+        }
+
+        // A board of four colours with no possible move (set through the field's own chips) after a swap that goes
+        // back: the game shuffles it instead of losing; the same chips stand with no line and with a move.
+        [Fact]
+        public void ABoardWithNoMoveIsShuffled()
+        {
+            using (var world = new Match3World())
+            {
+                var game = world.Play(world.OpenLevelWindow());
+                world.Wait(1f); // the tutorial of level 1 has shown its first step
+                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var field = game.Field;
+                var colours = new[] { ChipType.Orange, ChipType.Pink, ChipType.Blue, ChipType.Green };
+                field.Chips.ForEach((p, c) => { c.Type = colours[(p.x + 2 * p.y) % 4]; c.BonusType = ChipBonusType.None; });
+                System.Func<string> chips = () => { var l = new System.Collections.Generic.List<ChipType>(); field.Chips.ForEach((p, c) => l.Add(c.Type)); return string.Join(",", l.OrderBy(t => t)); };
+                var before = chips();
+                Assert.True(new PossibleMoveCalculator().FindBestSwap(field).IsEmpty);
+
+                world.Swap(game, new Point(0, 0), new Point(1, 0));
+                Assert.True(world.Run(() => game.IsFieldIdle && !new PossibleMoveCalculator().FindBestSwap(field).IsEmpty, 10f), "the board was not shuffled");
+                Assert.Equal(before, chips());
+                var grid = new MatchGrid(field);
+                var lines = 0;
+                field.Chips.ForEach((p, c) => lines += grid.MatchAt(p).IsEmpty ? 0 : 1);
+                Assert.Equal(0, lines);
+                Assert.Null(Match3World.Find<ValroNex.Match3.UI.Match3RetryWindow>());
             }
         }
     }

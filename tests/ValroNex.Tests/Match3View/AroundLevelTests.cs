@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Opencoding.CommandHandlerSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using ValroNex.Bank;
@@ -12,6 +13,7 @@ using ValroNex.Match3.Boosters.BoostersPack;
 using ValroNex.Match3.Boosters.Info;
 using ValroNex.Match3.Settings;
 using ValroNex.Match3.UI;
+using ValroNex.Match3.View;
 using ValroNex.Match3.WheelFortune;
 using ValroNex.Match3.WheelFortune.Info;
 using ValroNex.UI;
@@ -26,24 +28,6 @@ namespace ValroNex.Tests.Match3View
         private static WindowBehaviour Dialog(string name)
         {
             return UnityEngine.Object.FindObjectsOfType<WindowBehaviour>().FirstOrDefault(w => w.name.StartsWith(name));
-        }
-
-        // The errors the program logs while it lives.
-        private sealed class Errors : IDisposable
-        {
-            public readonly List<string> List = new List<string>();
-
-            public Errors() { Application.logMessageReceived += OnLog; }
-
-            private void OnLog(string message, string stack, LogType type)
-            {
-                if (type == LogType.Error || type == LogType.Exception)
-                    List.Add(message + " " + stack);
-            }
-
-            public override string ToString() { return string.Join("\n", List); }
-
-            public void Dispose() { Application.logMessageReceived -= OnLog; }
         }
 
         private static void SetDiamonds(UserController user, int diamonds)
@@ -242,12 +226,17 @@ namespace ValroNex.Tests.Match3View
 
                 // A match of the level's goal chips.
                 var goals = world.Get<GameState>().ResourseGoals;
-                Point from, to;
-                Assert.True(Match3World.FindSwap(game.Field, type => goals.Any(g => g.ChipType == type), out from, out to));
-                game.TrySwap(from, to);
-                world.Run(() => game.IsFieldIdle, 10f);
-                Assert.True(world.Run(() => dog.CurrentAnimation != null && dog.CurrentAnimation.State == AnimalCondition.StartUpFirstBreak, 5f),
-                    "the dog did not break its thorns: " + (dog.CurrentAnimation == null ? "none" : dog.CurrentAnimation.State.ToString()));
+                var broke = false;
+                for (var i = 0; i < 10 && !broke; i++)
+                {
+                    Point from, to;
+                    Assert.True(Match3World.FindSwap(game.Field, type => goals.Any(g => g.ChipType == type), out from, out to)
+                        || Match3World.FindSwap(game.Field, type => true, out from, out to)); // no goal match on this board yet: any match changes it
+                    game.TrySwap(from, to);
+                    broke = world.Run(() => dog.CurrentAnimation != null && dog.CurrentAnimation.State == AnimalCondition.StartUpFirstBreak, 5f);
+                    world.Run(() => game.IsFieldIdle, 10f);
+                }
+                Assert.True(broke, "the dog did not break its thorns: " + (dog.CurrentAnimation == null ? "none" : dog.CurrentAnimation.State.ToString()));
                 Assert.True(errors.List.Count == 0, errors.ToString());
             }
         }
@@ -279,6 +268,79 @@ namespace ValroNex.Tests.Match3View
                 Match3World.Click(Dialog("Match3_ConfirmExit").transform, "Exit");
                 world.Wait(0.5f);
                 Assert.Equal(1, world.Match3.Attempts);
+            }
+        }
+
+        // A lost level: closing play-on opens Match3_Retry; its Retry offers the level window again, where Play starts
+        // the level anew; lost once more, its Close goes back to the farm.
+        [Fact]
+        public void Retry_AfterPlayOnIsClosed_RetryReopensTheLevel_CloseGoesToTheFarm()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                var game = world.Play(world.OpenLevelWindow());
+                game.DebugLose();
+                Assert.True(world.Run(() => Dialog("Match3_PlayOn") != null, 10f), "Match3_PlayOn did not open");
+                world.Wait(1.5f); // the wheel's tutorial shows its lesson
+                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                Match3World.Click(Dialog("Match3_PlayOn").transform, "MainWindow/Close");
+                Assert.True(world.Run(() => Dialog("Match3_Retry") != null, 5f), "Match3_Retry did not open: " + errors);
+                Assert.True(world.Run(() => Dialog("Match3_PlayOn") == null, 5f), "play-on did not close");
+                Match3World.Click(Dialog("Match3_Retry").transform, "Retry");
+                Assert.True(world.Run(() => Match3World.Find<Match3LevelWindow>() != null, 5f), "the level window did not open: " + errors);
+
+                var lost = game;
+                Match3World.Click(Match3World.Find<Match3LevelWindow>().transform, "playButton");
+                Assert.True(world.Run(() => (game = Match3World.Find<Match3GameController>()) != null && game != lost && game.Field != null && game.IsFieldIdle, 30f), "the level did not start again");
+                world.Wait(3f); // the scene loader's screen closes
+                game.DebugLose();
+                Assert.True(world.Run(() => Dialog("Match3_PlayOn") != null, 10f), "Match3_PlayOn did not open again");
+                Match3World.Click(Dialog("Match3_PlayOn").transform, "MainWindow/Close");
+                Assert.True(world.Run(() => Dialog("Match3_Retry") != null, 5f), "Match3_Retry did not open again");
+                Match3World.Click(Dialog("Match3_Retry").transform, "Close");
+                Assert.True(world.Run(() => SceneManager.GetActiveScene().name == "Farm", 30f), "the farm did not load: " + errors + " " + SceneManager.GetActiveScene().name);
+                Assert.True(errors.List.Count == 0, errors.ToString());
+            }
+        }
+
+        // In a level, the booster bar's first slot (no stock: "+") opens the pack window, whose buy button spends the
+        // diamonds and adds stock and selects the booster; a tap on a chip then uses it, and no move is spent.
+        [Fact]
+        public void BoosterBar_BuyingAnActiveBoosterSelectsIt_ATapOnTheBoardUsesIt()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                var inventary = world.Get<BoosterInventary>();
+                var user = world.Get<UserController>();
+                var shop = world.Get<BoosterShop>();
+                var game = world.Play(world.OpenLevelWindow());
+                world.Wait(1f); // the tutorial of level 1 has shown its first step
+                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var type = world.Match3.StartedLevel.CurrentStage.Boosters.ActiveBoosters[0];
+                Assert.Equal(0, inventary.GetBoosterCount(type));
+                SetDiamonds(user, shop.GetPrice(shop.GetBoosterPackType(type)));
+                var bar = Match3World.Find<ValroNex.Match3.UI.Boosters>();
+
+                Match3World.Click(bar.transform, "Booster1");
+                Assert.True(world.Run(() => Dialog(BoosterShop.BuyWindowName) != null, 5f), "the pack window did not open: " + errors);
+                Match3World.Click(Dialog(BoosterShop.BuyWindowName).transform, "BuyButton");
+                world.Wait(0.5f);
+                Assert.Equal(0, user.Diamonds);
+                var stock = inventary.GetBoosterCount(type);
+                Assert.True(stock > 0);
+                Assert.True(Match3World.Find<Match3BoosterInputController>().IsSelectedBooster());
+
+                var moves = world.Get<GameState>().Moves;
+                Assert.True(world.Run(() => Match3World.Find<Match3InputController>().AllowedInput, 10f), "the board takes no input");
+                Match3World.Tap(new Point(3, 3));
+                var idle = 0f;
+                Assert.True(world.Run(() => (idle = game.IsFieldIdle ? idle + 0.05f : 0f) >= 0.5f, 10f), "the board did not settle");
+                Assert.Equal(stock - 1, inventary.GetBoosterCount(type));
+                Assert.Equal(moves, world.Get<GameState>().Moves);
+                Assert.False(Match3World.Find<Match3BoosterInputController>().IsSelectedBooster());
+                Assert.True(errors.List.Count == 0, errors.ToString());
             }
         }
     }

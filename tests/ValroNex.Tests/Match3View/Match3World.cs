@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -14,6 +15,24 @@ using Xunit;
 
 namespace ValroNex.Tests.Match3View
 {
+    // The errors the program logs while it lives.
+    public sealed class Errors : IDisposable
+    {
+        public readonly List<string> List = new List<string>();
+
+        public Errors() { Application.logMessageReceived += OnLog; }
+
+        private void OnLog(string message, string stack, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+                List.Add(message + " " + stack);
+        }
+
+        public override string ToString() { return string.Join("\n", List); }
+
+        public void Dispose() { Application.logMessageReceived -= OnLog; }
+    }
+
     // The program as it boots (Core, the game server stand-in, the farm), then a level started through IMatch3Controller.
     public sealed class Match3World : IDisposable
     {

@@ -26,6 +26,8 @@ namespace ValroNex.Match3
 		private Reference<UiManager> uiManager;
 		[Dependency]
 		private Reference<Match3LivesController> lives;
+		[Dependency("SnowAdventureEvent")]
+		private Reference<IMatch3Lives> eventLives;
 		[Dependency]
 		private Reference<Match3RewardController> rewards;
 		[Dependency]
@@ -67,6 +69,12 @@ namespace ValroNex.Match3
 			get { return difficulty.Value[StartedLevel]; }
 		}
 
+		// An event level plays on the event's own lives.
+		private IMatch3Lives LevelLives
+		{
+			get { return StartedLevel.Type == LevelType.SnowAdventureEvent ? eventLives.Value : lives.Value; }
+		}
+
 		public int LevelIndex
 		{
 			get { return StartedLevel.Index; }
@@ -91,7 +99,7 @@ namespace ValroNex.Match3
 
 		public void GoToMatch()
 		{
-			var livesController = lives.Value;
+			var livesController = LevelLives;
 			if (!livesController.ShouldLeaveLive() && !livesController.TryLoseLife())
 			{
 				livesController.ShowNoMoreLivesDialog();
@@ -104,8 +112,8 @@ namespace ValroNex.Match3
 
 		public void WinStartedLevel(RewardHandler rewardHandler, int extraCoins, int moves, Boosters.BoosterController boosterController, int shuffleCounter)
 		{
-			if (!lives.Value.ShouldLeaveLive())
-				lives.Value.RestoreLife();
+			if (!LevelLives.ShouldLeaveLive())
+				LevelLives.RestoreLife();
 			kontagent.Value.LogEvent("progression", "level", "complete", "end", moves, new LevelEndInfo
 			{
 				usedBoosters = boosterController.GetUsedBoostersData(),

@@ -5,7 +5,6 @@ using ValroNex.Farm;
 using ValroNex.Match3;
 using ValroNex.Match3.Boosters;
 using ValroNex.Match3.Boosters.Info;
-using ValroNex.Match3.Settings;
 using ValroNex.SceneLoading;
 using ValroNex.User;
 using ValroNex.Wishes.Rewards;
@@ -101,13 +100,24 @@ namespace ValroNex.Events.SnowAdventure
         /// <summary>Plays the event's next level; winning it moves the progress on.</summary>
         public void StartLevel(bool showDialog = true)
         {
-            var level = UnityEngine.Resources.Load<LevelSettings>("Levels/Level" + (Data.level + 1));
-            if (level == null || IsEventFinished())
+            if (IsEventFinished())
             {
                 return;
             }
             match3.SetVictoryCallback(() => SetProgress(Data.level + 1));
-            match3Loader.LoadLevel(level, showDialog);
+            match3.OnLevelLose -= OnLevelLost;
+            match3.OnLevelLose += OnLevelLost;
+            match3Loader.LoadLevel(new Match3LevelParameters { index = Data.level + 1, type = LevelType.SnowAdventureEvent, showLevelDialog = showDialog });
+        }
+
+        /// <summary>A lost event level takes the player back to the stage's checkpoint ("EventProgressRollback"), on the event's map.</summary>
+        private void OnLevelLost()
+        {
+            if (match3.StartedLevel.Type == LevelType.SnowAdventureEvent)
+            {
+                RollbackToCheckpoint();
+                Load();
+            }
         }
 
         public bool IsEventFinished()

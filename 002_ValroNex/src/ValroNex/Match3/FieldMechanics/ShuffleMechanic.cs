@@ -5,7 +5,7 @@ using ValroNex.Match3.PossibleMoves;
 
 namespace ValroNex.Match3.FieldMechanics
 {
-	// Mixes the plain chips (pairs of them trade places) until the board has no match and at
+	// Mixes the plain chips (pairs of them trade places) so that the board has no match and at
 	// least one move.
 	public class ShuffleMechanic : FieldMechanic
 	{
@@ -22,43 +22,56 @@ namespace ValroNex.Match3.FieldMechanics
 			if (positions.Count < 3)
 				return ShuffleResult.NoChips;
 
+			var start = new MatchGrid(field);
 			var grid = new MatchGrid(field);
-			var original = new List<ChipType>();
-			positions.ForEach(p => original.Add(grid[p]));
 			var moves = new PossibleMoveCalculator();
 			for (int attempt = 0; attempt < Attempts; attempt++)
 			{
-				var order = new List<Point>(positions);
-				for (int i = order.Count - 1; i > 0; i--)
+				// Each chip in turn trades places with a random one not yet placed (or stays) so that
+				// neither of the two stands in a line with the chips placed before.
+				positions.ForEach(p => grid.Set(p, ChipType.None));
+				var left = new List<Point>(positions);
+				var pairs = new List<Point>();
+				var stuck = false;
+				while (left.Count > 0 && !stuck)
 				{
-					int j = UnityEngine.Random.Range(0, i + 1);
-					var t = order[i];
-					order[i] = order[j];
-					order[j] = t;
+					var p = left[0];
+					left.RemoveAt(0);
+					var candidates = new List<Point>(left);
+					for (int i = candidates.Count - 1; i > 0; i--)
+					{
+						int j = UnityEngine.Random.Range(0, i + 1);
+						var t = candidates[i];
+						candidates[i] = candidates[j];
+						candidates[j] = t;
+					}
+					candidates.Add(p);
+					stuck = true;
+					foreach (var q in candidates)
+					{
+						grid.Set(p, start[q]);
+						grid.Set(q, start[p]);
+						if (grid.MatchAt(p).IsEmpty && grid.MatchAt(q).IsEmpty)
+						{
+							left.Remove(q);
+							pairs.Add(p);
+							pairs.Add(q);
+							stuck = false;
+							break;
+						}
+						grid.Set(p, ChipType.None);
+						grid.Set(q, ChipType.None);
+					}
 				}
-				for (int i = 0; i + 1 < order.Count; i += 2)
-					grid.Swap(order[i], order[i + 1]);
 
-				if (!HasMatch(grid, positions) && HasMove(field, grid, moves))
+				if (!stuck && HasMove(field, grid, moves))
 				{
-					for (int i = 0; i + 1 < order.Count; i += 2)
-						Modify(new FieldModifications.Shuffle(order[i], order[i + 1]), field);
-					if (order.Count % 2 == 1)
-						Modify(new FieldModifications.Shuffle(order[order.Count - 1], order[order.Count - 1]), field);
+					for (int i = 0; i < pairs.Count; i += 2)
+						Modify(new FieldModifications.Shuffle(pairs[i], pairs[i + 1]), field);
 					return ShuffleResult.Success;
 				}
-				for (int i = 0; i < positions.Count; i++)
-					grid.Set(positions[i], original[i]);
 			}
 			return ShuffleResult.NoMoves;
-		}
-
-		private static bool HasMatch(MatchGrid grid, List<Point> positions)
-		{
-			foreach (var p in positions)
-				if (!grid.MatchAt(p).IsEmpty)
-					return true;
-			return false;
 		}
 
 		// Whether the shuffled colours leave a move: the field's chips are recoloured in a copy.

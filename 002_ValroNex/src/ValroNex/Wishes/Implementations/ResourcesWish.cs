@@ -8,8 +8,8 @@ using UnityEngine;
 namespace ValroNex.Wishes.Implementations
 {
     /// <summary>
-    /// An animal's wish for resources from the barn. It is ready once the barn holds enough; the player
-    /// then feeds (or combs) the animal, and fulfilling spends the resources.
+    /// An animal's wish for resources from the barn. Fulfilling pays the resources (spent from the barn when
+    /// it holds them; the tutorial gives them) and leaves the animal ready for its feeding (or combing).
     /// </summary>
     public class ResourcesWish : ManagedWish, WishInteractor
     {
@@ -36,7 +36,7 @@ namespace ValroNex.Wishes.Implementations
         }
 
         public bool IsRealWish { get { return true; } }
-        public bool ReadyToFulfill { get { return !fulfilled && barn[prototype.resource] >= prototype.count; } }
+        public bool ReadyToFulfill { get { return fulfilled || barn[prototype.resource] >= prototype.count; } }
         public int LeftToFulfill { get { return fulfilled ? 0 : Math.Max(0, prototype.count - barn[prototype.resource]); } }
         public bool IndicatorEnabled { get; set; } = true;
         public bool IsSelectedAnimal { get; set; }
@@ -72,7 +72,7 @@ namespace ValroNex.Wishes.Implementations
             {
                 return;
             }
-            if (!IndicatorEnabled || fulfilled)
+            if (!IndicatorEnabled)
             {
                 indicator.Hide();
             }

@@ -26,17 +26,8 @@ namespace ValroNex.Farm.Settings
         public float gridCellSizeX = 4f;
         public float gridCellSizeY = 4f;
         public List<FarmArea> farmAreas = new List<FarmArea>();
-        /// <summary>Animals and buildings of a new farm.</summary>
-        public List<StartAnimal> startAnimals = new List<StartAnimal>();
+        /// <summary>Buildings of a new farm (it has no animals: the first is bought in the tutorial).</summary>
         public List<StartBuilding> startBuildings = new List<StartBuilding>();
-
-        [Serializable]
-        public class StartAnimal
-        {
-            public AnimalType type;
-            public int level;
-            public string name = string.Empty;
-        }
 
         [Serializable]
         public class StartBuilding

@@ -78,10 +78,6 @@ namespace ValroNex.Farm
         protected override FarmState CreateDefaultState()
         {
             var state = new FarmState();
-            foreach (var animal in farmSettings.startAnimals)
-            {
-                state.animals.Add(new AnimalState { Id = AnimalState.GetNextAnimalId(), Type = animal.type, Level = animal.level, Name = animal.name });
-            }
             foreach (var building in farmSettings.startBuildings)
             {
                 state.buildings.Add(new BaseBuildingState(building.type, new Point(building.x, building.y)) { Level = building.level });
