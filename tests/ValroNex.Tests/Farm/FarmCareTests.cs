@@ -57,6 +57,8 @@ namespace ValroNex.Tests.Farm
             var wish = animal.Controller.Wish;
             Barn.Add(wish.Resource, wish.NeededForWish);
             var panel = ZoomOn(animal);
+            var camera = Panel<CameraController>();
+            Assert.True(world.Run(() => camera.Locked, 2f));
 
             var icon = panel.GetComponentInChildren<SwipeInteractionIcon>();
             Assert.NotNull(icon);
@@ -73,6 +75,7 @@ namespace ValroNex.Tests.Farm
                 Click(panel, "UnlockButton");
                 return !animal.IsZoomed;
             }, 10f));
+            Assert.True(world.Run(() => !camera.Locked && !camera.IsLocking, 3f), camera.Locked + " " + camera.IsLocking);
         }
 
         [Fact]

@@ -59,6 +59,35 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
+        public void AnimalWalksAroundAWallItsPathSearchFound()
+        {
+            var animal = world.View.Animals[0];
+            var start = animal.transform.position;
+            var dir = start.x > 0 ? -1f : 1f; // towards the middle of the graph
+            var wall = new GameObject("Wall").AddComponent<Pathfinding.GraphUpdateScene>();
+            wall.modifyWalkability = true;
+            wall.setWalkability = false;
+            wall.size = new Vector3(1f, 1f, 7f);
+            wall.transform.position = start + new Vector3(2f * dir, 0f, 0f);
+            AstarPath.active.Scan(null);
+            Pathfinding.Path path = null;
+            animal.GetComponent<Pathfinding.Seeker>().pathCallback += p => path = path ?? p;
+
+            var target = start + new Vector3(4f * dir, 0f, 0f);
+            animal.MoveTo(target, false);
+            var crossed = false;
+            Assert.True(world.Run(() =>
+            {
+                crossed |= !AstarPath.active.GetNearest(animal.transform.position, null).node.Walkable;
+                return path != null && Vector3.Distance(target, animal.transform.position) < 0.5f;
+            }, 20f), start + " " + animal.transform.position);
+
+            Assert.False(crossed);
+            Assert.All(path.path, n => Assert.True(n.Walkable));
+            Assert.True(path.path.Count > 5, "the path went straight through the wall");
+        }
+
+        [Fact]
         public void FeedingToCompletionSpendsResourcesAndEvolvesSaved()
         {
             var animal = world.View.Animals[0];

@@ -117,6 +117,7 @@ namespace ValroNex.Tests.Match3Rules
                 var cross = Chips((p, c) => (p.x >= 1 && p.x <= 3) || p.y == 3 || p.y == 4);
                 world.Swap(game, new Point(2, 3), new Point(2, 4));
                 Assert.True(Gone(cross), "the area bomb and the line bonus did not clear three rows and columns");
+                NoErrors();
             }
         }
 
@@ -134,6 +135,7 @@ namespace ValroNex.Tests.Match3Rules
                 Assert.True(world.Run(() => Chips((p, c) => c.BonusType == ChipBonusType.ColorBomb).Count == 1, 10f), "the passive colour bomb is not on the board");
                 Settle();
                 Assert.True(world.Run(() => Match3World.Find<Match3InputController>().AllowedInput, 10f), "the board takes no input");
+                NoErrors();
             }
         }
 
@@ -179,6 +181,7 @@ namespace ValroNex.Tests.Match3Rules
                 Assert.Equal(new[] { pair[1], pair[0] }, new[] { field.Chips[a], field.Chips[b] });
                 Assert.Equal(0, inventary.GetBoosterCount(BoosterType.SwapChips));
                 Assert.Equal(moves, state.Moves);
+                NoErrors();
             }
         }
 
@@ -202,6 +205,7 @@ namespace ValroNex.Tests.Match3Rules
                 Assert.False(iced.HasBarrier, "the ice did not break");
                 Assert.Single(Chips((p, c) => c == iced)); // it falls into the stone's cell
                 Assert.Equal(2, container.ContainerStage); // charged one stage of three
+                NoErrors();
             }
         }
 
@@ -259,6 +263,7 @@ namespace ValroNex.Tests.Match3Rules
                 Func<bool> dropItem = () => Chips((p, c) => c.IsDropItem).Count > 0;
                 game.TrySwap(new Point(1, 3), new Point(0, 3));
                 Assert.True(world.Run(() => (seen |= dropItem()) && !dropItem() && game.IsFieldIdle, 30f), seen ? "the drop item did not leave" : "no drop item came");
+                NoErrors();
             }
         }
 

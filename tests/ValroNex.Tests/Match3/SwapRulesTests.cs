@@ -53,12 +53,14 @@ namespace ValroNex.Tests.Match3Rules
                 Assert.True(CommandHandlers.Execute("SkipTutorial"));
                 var errors = new Errors();
                 var field = game.Field;
-                var goal = world.Get<GameState>().SimpleGoal.ChipType;
-                var colours = new[] { ChipType.Orange, ChipType.Pink, ChipType.Blue, ChipType.Green, ChipType.Red }.OrderBy(t => t == goal ? 0 : 1).ToArray();
+                var goal = world.Get<GameState>().SimpleGoal;
+                var colours = new[] { ChipType.Orange, ChipType.Pink, ChipType.Blue, ChipType.Green, ChipType.Red }.OrderBy(t => t == goal.ChipType ? 1 : 0).ToArray();
                 var marker = colours[4];
                 System.Func<Point[], int> board = marked =>
                 {
-                    // rows alternate two colours, columns cycle four: no line of three and no move
+                    // rows alternate two colours, columns cycle four: no line of three and no move; the marker is the goal's
+                    // colour, whose count starts again, so that no colour bomb wins the level
+                    goal.IncrementCount(-goal.DoneCount);
                     field.Chips.ForEach((p, c) => { c.Type = marked.Contains(p) ? marker : colours[(p.x + 2 * p.y) % 4]; c.BonusType = ChipBonusType.None; });
                     return 0;
                 };

@@ -188,6 +188,7 @@ namespace ValroNex.Farm
 		public void Activate()
 		{
 			BuildUp();
+			this.animalPanel.Value.UnlockBtnClicked += this.UnlockCamera;
 
 			this.triggerSystem.SetBoolParameter(
 				TriggerBoolParameters.is_in_animal_zoom,
@@ -599,7 +600,7 @@ namespace ValroNex.Farm
 
 						AnimalView newAnimal = farmViewAnimals.Value.SelectedAnimal;
 
-						if (!newAnimal.Controller.Wish.IsRealWish)
+						if (newAnimal == null || !newAnimal.Controller.Wish.IsRealWish)
 						{
 							this.farmViewAnimals.Value.SelectAnimalWithWish();
 						}
