@@ -25,19 +25,21 @@ namespace ValroNex.FarmQuests
         [Dependency] protected RewardSequence rewardSequence;
 
         private readonly FarmQuestController controller;
+        private readonly FarmQuestData questData;
 
-        protected FarmQuest(FarmQuestController controller)
+        protected FarmQuest(FarmQuestData questData, FarmQuestController controller)
         {
+            this.questData = questData;
             this.controller = controller;
             Discord.Core.BuildUp(this);
         }
 
-        public abstract AnimalType QuestGiver { get; }
-        public abstract string HeaderKey { get; }
-        public abstract string ObjectiveKeyEnoughResources { get; }
-        public abstract int RewardCount { get; }
-        public abstract string GetDescriptionKey();
-        public abstract string GetObjectiveKey();
+        public AnimalType QuestGiver { get { return questData.questGiver; } }
+        public string HeaderKey { get { return questData.headerKey; } }
+        public string ObjectiveKeyEnoughResources { get { return questData.objectiveEnoughResourcesKey; } }
+        public int RewardCount { get { return questData.reward; } }
+        public string GetDescriptionKey() { return questData.descriptionKey; }
+        public string GetObjectiveKey() { return questData.objectiveKey; }
 
         /// <summary>The resource the objective is paid with, and how much.</summary>
         protected abstract Resource PriceResource { get; }
@@ -112,19 +114,12 @@ namespace ValroNex.FarmQuests
 
         private readonly AnimalQuestData data;
 
-        public AnimalQuest(AnimalQuestData data, FarmQuestController controller) : base(controller)
+        public AnimalQuest(AnimalQuestData data, FarmQuestController controller) : base(data, controller)
         {
             this.data = data;
         }
 
         public AnimalType ObjectiveType { get { return data.animal; } }
-        public override AnimalType QuestGiver { get { return data.questGiver; } }
-        public override string HeaderKey { get { return data.headerKey; } }
-        public override string ObjectiveKeyEnoughResources { get { return data.objectiveEnoughResourcesKey; } }
-        public override int RewardCount { get { return data.reward; } }
-        public override string GetDescriptionKey() { return data.descriptionKey; }
-        public override string GetObjectiveKey() { return data.objectiveKey; }
-
         protected override Resource PriceResource { get { return Resource.Horseshoe; } }
 
         protected override int Price
@@ -158,19 +153,12 @@ namespace ValroNex.FarmQuests
 
         private readonly BuildingQuestData data;
 
-        public BuildingQuest(BuildingQuestData data, FarmQuestController controller) : base(controller)
+        public BuildingQuest(BuildingQuestData data, FarmQuestController controller) : base(data, controller)
         {
             this.data = data;
         }
 
         public BuildingType BuildingType { get { return data.building; } }
-        public override AnimalType QuestGiver { get { return data.questGiver; } }
-        public override string HeaderKey { get { return data.headerKey; } }
-        public override string ObjectiveKeyEnoughResources { get { return data.objectiveEnoughResourcesKey; } }
-        public override int RewardCount { get { return data.reward; } }
-        public override string GetDescriptionKey() { return data.descriptionKey; }
-        public override string GetObjectiveKey() { return data.objectiveKey; }
-
         protected override Resource PriceResource { get { return Resource.Toolbox; } }
 
         private int Level
