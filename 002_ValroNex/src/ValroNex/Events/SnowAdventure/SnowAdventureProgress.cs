@@ -227,29 +227,16 @@ namespace ValroNex.Events.SnowAdventure
 
         private void Pay(SnowAdventureSettings.Stage stage)
         {
-            switch (stage.rewardType)
+            const string boosterPrefix = "Booster_";
+            string name = stage.rewardType.ToString();
+            if (stage.rewardType == RewardType.Diamond)
             {
-                case RewardType.Diamond:
-                    userController.AddDiamonds(stage.rewardCount, "snowadventure");
-                    break;
-                case RewardType.Booster_DeleteChip:
-                    boosterInventary.AddBooster(BoosterType.DeleteChip, stage.rewardCount, "snowadventure");
-                    break;
-                case RewardType.Booster_SwapChips:
-                    boosterInventary.AddBooster(BoosterType.SwapChips, stage.rewardCount, "snowadventure");
-                    break;
-                case RewardType.Booster_ColorBomb:
-                    boosterInventary.AddBooster(BoosterType.ColorBomb, stage.rewardCount, "snowadventure");
-                    break;
-                case RewardType.Booster_PassiveLineBombs:
-                    boosterInventary.AddBooster(BoosterType.PassiveLineBombs, stage.rewardCount, "snowadventure");
-                    break;
-                case RewardType.Booster_PassiveAOEBombs:
-                    boosterInventary.AddBooster(BoosterType.PassiveAOEBombs, stage.rewardCount, "snowadventure");
-                    break;
-                case RewardType.Booster_PassiveColorBombs:
-                    boosterInventary.AddBooster(BoosterType.PassiveColorBombs, stage.rewardCount, "snowadventure");
-                    break;
+                userController.AddDiamonds(stage.rewardCount, "snowadventure");
+            }
+            else if (name.StartsWith(boosterPrefix))
+            {
+                var booster = (BoosterType)Enum.Parse(typeof(BoosterType), name.Substring(boosterPrefix.Length));
+                boosterInventary.AddBooster(booster, stage.rewardCount, "snowadventure");
             }
         }
 
