@@ -59,6 +59,8 @@ namespace ValroNex.Tests.Farm
             var panel = ZoomOn(animal);
             var camera = Panel<CameraController>();
             Assert.True(world.Run(() => camera.Locked, 2f));
+            var look = camera.PointCameraLooksAt - animal.transform.position;
+            Assert.True(new Vector2(look.x, look.z).magnitude < 1f, look.ToString()); // the camera looks at the animal
 
             var icon = panel.GetComponentInChildren<SwipeInteractionIcon>();
             Assert.NotNull(icon);
@@ -158,8 +160,14 @@ namespace ValroNex.Tests.Farm
         public void BarnShowsWhatTheInventoryHolds()
         {
             Barn.Add(Resource.Apple, 4);
+            world.View.GetBuildingByType(BuildingType.Feeder).PlayClickAction();
+            var bubble = Panel<ValroNex.Farm.MapObjects.Buildings.FeederBubble>();
+            Assert.True(world.Run(() => bubble.transform.Find("Bubble").gameObject.activeSelf, 3f), "the feeder's bubble did not show");
             var barn = Panel<BarnPanel>();
-            barn.Show();
+            var opened = false;
+            barn.Opened += () => opened = true;
+            Click(bubble, "Bubble");
+            Assert.True(opened);
 
             var list = barn.transform.Find("SimpleResourcesTab/ListView").GetComponent<ListView>();
             var index = list.Values.Cast<ValroNex.Farm.Barn.ResourceItem>().ToList().FindIndex(r => r.Resource == Resource.Apple);

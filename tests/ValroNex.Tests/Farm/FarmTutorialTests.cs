@@ -44,7 +44,6 @@ namespace ValroNex.Tests.Farm
             var triggers = world.Get<TriggerSystem>();
             FarmWorld.WithSheep(world);
             FarmJobTests.ToLevel(world, 2);
-            triggers.ChangeBlockStatus("tutorial_buy_animal", BlockStatus.FINISHED);
             world.Reload();
             Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
             Assert.Equal(BlockStatus.IN_PROGRESS, triggers.GetBlockStatus("tutorial_feed_animal"));
@@ -79,7 +78,6 @@ namespace ValroNex.Tests.Farm
         {
             var triggers = world.Get<TriggerSystem>();
             FarmWorld.WithSheep(world);
-            triggers.ChangeBlockStatus("tutorial_buy_animal", BlockStatus.FINISHED);
             triggers.ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
             FarmJobTests.ToLevel(world, 3);
             world.Reload();

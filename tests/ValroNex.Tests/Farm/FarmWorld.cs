@@ -40,6 +40,7 @@ namespace ValroNex.Tests.Farm
         public static void WithSheep(FarmWorld w)
         {
             w.Farm<FarmControllerAnimalHandler>().AddAnimal(new ValroNex.Farm.Info.AnimalState { Id = ValroNex.Farm.Info.AnimalState.GetNextAnimalId(), Type = ValroNex.Farm.Info.AnimalType.Sheep_White, Name = "Dolly" });
+            w.Get<ValroNex.Triggers.TriggerSystem>().ChangeBlockStatus("tutorial_buy_animal", ValroNex.Triggers.BlockStatus.FINISHED);
         }
 
         public T Get<T>() { var d = new Dep<T>(); Core.BuildUp(d); return d.value; }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Opencoding.CommandHandlerSystem;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -33,6 +34,8 @@ namespace ValroNex.Tests.Match3View
                 var saga = world.Get<SagaInfo>();
                 var lives = world.Get<Match3LivesController>();
                 var livesBefore = lives.Lives;
+                var barn = world.Get<ValroNex.Inventories.ResourceInventoryController>();
+                var barnBefore = barn.GetAll().Sum(p => p.Value);
                 var errors = new Errors();
                 var game = world.Play(world.OpenLevelWindow());
                 world.Wait(1f); // the tutorial of level 1 has shown its first step
@@ -51,6 +54,13 @@ namespace ValroNex.Tests.Match3View
                 Assert.True(world.Run(() => SceneManager.GetActiveScene().name == "Farm", 120f), "the farm did not load after the win");
                 Assert.Equal(2, saga.ProceedLevel);
                 Assert.Equal(livesBefore, lives.Lives);
+                // the level's order: its resources drop on the farm, fly to the feeder when gathered and are in the barn
+                var terrain = Match3World.Find<ValroNex.Farm.Terrain.TerrainGrid>();
+                Assert.True(world.Run(() => terrain.Resources.Count > 0, 10f), "the reward did not drop on the farm");
+                Assert.True(barn.GetAll().Sum(p => p.Value) > barnBefore);
+                Match3World.Find<ValroNex.Farm.FarmResourcesViewController>().GatherResources();
+                Assert.True(world.Run(() => Match3World.Find<ValroNex.Farm.UI.AnimalResourceScreenView>() != null, 5f), "nothing flew to the feeder");
+                Assert.True(world.Run(() => terrain.Resources.Count == 0, 10f));
             }
         }
 
