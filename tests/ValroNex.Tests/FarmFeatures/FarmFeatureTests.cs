@@ -142,6 +142,11 @@ namespace ValroNex.Tests.FarmFeatures
                 Assert.Equal(ValroNex.Farm.Terrain.TerrainInputHandler.ExtraInputMode.Photography, input.ExtraMode);
                 Assert.True(photo.transform.Find("ObjActive").gameObject.activeSelf);
                 Assert.True(world.Run(() => farmPanel.alpha == 0f, 2f));
+                Click(photo, "TakePhotoButton");
+                var share = GameObject.Find("FacebookFarmLevelUpWindow");
+                Assert.NotNull(share);
+                Click(share.GetComponent<ValroNex.UI.WindowBehaviour>(), "Close");
+                Assert.True(world.Run(() => GameObject.Find("FacebookFarmLevelUpWindow") == null || !GameObject.Find("FacebookFarmLevelUpWindow").activeInHierarchy, 2f));
 
                 Click(photo, "ExitButton");
                 Assert.Equal(ValroNex.Farm.Terrain.TerrainInputHandler.ExtraInputMode.None, input.ExtraMode);
