@@ -53,9 +53,9 @@ namespace ValroNex.Tests.Farm
             Vector3? target = null;
             animal.MovingTo += (a, p) => target = p;
 
-            Assert.True(world.Run(() => target.HasValue && animal.IsStatic, 120f));
+            // a new walk may start in the frame the last one ended: wait for a stop at the latest target
+            Assert.True(world.Run(() => target.HasValue && animal.IsStatic && Vector3.Distance(target.Value, animal.transform.position) < 1f, 120f));
             Assert.NotEqual(start, animal.transform.position);
-            Assert.True(Vector3.Distance(target.Value, animal.transform.position) < 1f);
         }
 
         [Fact]
