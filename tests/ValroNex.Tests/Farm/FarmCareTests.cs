@@ -176,6 +176,17 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
+        public void GatheredResourceAnAnimalWishesForFliesToIt()
+        {
+            var resource = world.View.Animals[0].Controller.Wish.Resource;
+            var drops = Panel<FarmResourcesViewController>();
+            drops.SpawnResourceObjects(Vector3.zero, Vector3.zero, 3f, resource, 1, null, withOverlay: false);
+            world.Run(() => false, 1f);
+            drops.GatherResources();
+            Assert.True(world.Run(() => Panel<AnimalResourceScreenView>() != null, 3f), "nothing flew to the animal");
+        }
+
+        [Fact]
         public void AnimateCameraCommandFliesThePathAndReturns()
         {
             var controller = Panel<CameraController>();

@@ -36,6 +36,7 @@ namespace ValroNex.Farm.MapObjects.Animals
         [Dependency] protected FarmAnimalSettings animalSettings;
         [Dependency] protected AccessoryGenerator accessoryGenerator;
         [Dependency] protected PhrasesController phrasesController;
+        [Dependency] protected ValroNex.Inventories.ResourceInventoryController inventory;
 
 
         private AnimalStateMachine stateMachine;
@@ -124,6 +125,7 @@ namespace ValroNex.Farm.MapObjects.Animals
             {
                 Controller.WishChanged -= InitWish;
             }
+            PlaceOrder(Resource.Nothing);
             if (Graphics != null)
             {
                 AnimalGraphics.Dispose(Graphics, objectPool);
@@ -139,6 +141,30 @@ namespace ValroNex.Farm.MapObjects.Animals
             {
                 wish.Init(this, AnimalIndicator);
             }
+            PlaceOrder(wish != null ? wish.Resource : Resource.Nothing);
+        }
+
+        // The wish is the animal's order: a gathered resource it wishes for flies to it.
+        private Resource orderedResource = Resource.Nothing;
+
+        private void PlaceOrder(Resource resource)
+        {
+            if (orderedResource != Resource.Nothing)
+            {
+                inventory.RemoveOrder(orderedResource, OnOrderArrived);
+            }
+            orderedResource = resource;
+            if (resource != Resource.Nothing)
+            {
+                inventory.AddOrder(resource, OnOrderArrived);
+            }
+        }
+
+        private void OnOrderArrived(Vector3 from)
+        {
+            var view = objectPool.Get<AnimalResourceScreenView>("AnimalResourceScreen");
+            view.Init(orderedResource);
+            view.MoveFrom(from, transform.position);
         }
 
         /// <summary>Puts on the graphics of the animal's current level.</summary>
