@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 
-public class GameServer
+public class GameServer : LocalHttpServer
 {
     private class Session
     {
@@ -20,10 +19,8 @@ public class GameServer
     private readonly HashSet<string> users = new HashSet<string>();
     private readonly Dictionary<string, List<JObject>> mailboxes = new Dictionary<string, List<JObject>>();
     private int lastMessageId;
-    private HttpListener listener;
     private long lastUserId = 1000;
 
-    public string Url { get; private set; }
     public string ServerVersion { get; set; } = "1.0.0";
     // Clients below LatestClientVersion hear of a new version; below MinClientVersion they are outdated.
     public string LatestClientVersion { get; set; }
@@ -31,49 +28,21 @@ public class GameServer
     public List<string> CrashLogs { get; } = new List<string>();
     public List<JToken> Events { get; } = new List<JToken>();
 
-    public void Start(int port)
+    protected override void Answer(HttpListenerContext context)
     {
-        Url = $"http://127.0.0.1:{port}/";
-        listener = new HttpListener();
-        listener.Prefixes.Add(Url);
-        listener.Start();
-        var serving = listener;
-        new Thread(() => Serve(serving)) { IsBackground = true, Name = "GameServer" }.Start();
-    }
-
-    public void Stop()
-    {
-        listener?.Close();
-        listener = null;
-    }
-
-    private void Serve(HttpListener serving)
-    {
-        while (serving.IsListening)
+        try
         {
-            HttpListenerContext context;
-            try
-            {
-                context = serving.GetContext();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            try
-            {
-                string body;
-                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                    body = reader.ReadToEnd();
-                string answer;
-                lock (sync)
-                    answer = Handle(JObject.Parse(body)).ToString(Newtonsoft.Json.Formatting.None);
-                Reply(context, 200, answer);
-            }
-            catch (Exception e)
-            {
-                Reply(context, 400, new JObject { ["error"] = e.Message }.ToString());
-            }
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                body = reader.ReadToEnd();
+            string answer;
+            lock (sync)
+                answer = Handle(JObject.Parse(body)).ToString(Newtonsoft.Json.Formatting.None);
+            Reply(context, 200, answer);
+        }
+        catch (Exception e)
+        {
+            Reply(context, 400, new JObject { ["error"] = e.Message }.ToString());
         }
     }
 

@@ -27,9 +27,7 @@ namespace ValroNex.Tests.Match3Rules
 
         private void Start(Match3LevelWindow window = null, int level = 1)
         {
-            game = world.Play(window ?? world.OpenLevelWindow(level));
-            world.Wait(1f); // the tutorial of level 1 has shown its first step
-            Assert.True(CommandHandlers.Execute("SkipTutorial"));
+            game = world.PlayPastTutorial(window ?? world.OpenLevelWindow(level));
             errors = new Errors();
             field = game.Field;
             var goal = world.Get<GameState>().SimpleGoal.ChipType;

@@ -17,9 +17,7 @@ namespace ValroNex.Tests.Match3Rules
         {
             using (var world = new Match3World())
             {
-                var game = world.Play(world.OpenLevelWindow());
-                world.Wait(1f); // the tutorial of level 1 has shown its first step
-                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var game = world.PlayPastTutorial();
                 var state = world.Get<GameState>();
                 var field = game.Field;
                 var moves = state.Moves;
@@ -48,9 +46,7 @@ namespace ValroNex.Tests.Match3Rules
         {
             using (var world = new Match3World())
             {
-                var game = world.Play(world.OpenLevelWindow());
-                world.Wait(1f); // the tutorial of level 1 has shown its first step
-                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var game = world.PlayPastTutorial();
                 var errors = new Errors();
                 var field = game.Field;
                 var goal = world.Get<GameState>().SimpleGoal;
@@ -95,9 +91,7 @@ namespace ValroNex.Tests.Match3Rules
         {
             using (var world = new Match3World())
             {
-                var game = world.Play(world.OpenLevelWindow());
-                world.Wait(1f); // the tutorial of level 1 has shown its first step
-                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var game = world.PlayPastTutorial();
                 var field = game.Field;
                 var colours = new[] { ChipType.Orange, ChipType.Pink, ChipType.Blue, ChipType.Green };
                 field.Chips.ForEach((p, c) => { c.Type = colours[(p.x + 2 * p.y) % 4]; c.BonusType = ChipBonusType.None; });

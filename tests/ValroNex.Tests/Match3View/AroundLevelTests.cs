@@ -315,9 +315,7 @@ namespace ValroNex.Tests.Match3View
                 var inventary = world.Get<BoosterInventary>();
                 var user = world.Get<UserController>();
                 var shop = world.Get<BoosterShop>();
-                var game = world.Play(world.OpenLevelWindow());
-                world.Wait(1f); // the tutorial of level 1 has shown its first step
-                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var game = world.PlayPastTutorial();
                 var type = world.Match3.StartedLevel.CurrentStage.Boosters.ActiveBoosters[0];
                 Assert.Equal(0, inventary.GetBoosterCount(type));
                 SetDiamonds(user, shop.GetPrice(shop.GetBoosterPackType(type)));

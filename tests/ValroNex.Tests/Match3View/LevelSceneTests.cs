@@ -37,9 +37,7 @@ namespace ValroNex.Tests.Match3View
                 var barn = world.Get<ValroNex.Inventories.ResourceInventoryController>();
                 var barnBefore = barn.GetAll().Sum(p => p.Value);
                 var errors = new Errors();
-                var game = world.Play(world.OpenLevelWindow());
-                world.Wait(1f); // the tutorial of level 1 has shown its first step
-                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var game = world.PlayPastTutorial();
                 var state = world.Get<GameState>();
                 var goal = state.SimpleGoal.ChipType;
                 for (var i = 0; i < 20 && !state.Finished; i++)
@@ -73,9 +71,7 @@ namespace ValroNex.Tests.Match3View
             {
                 var lives = world.Get<Match3LivesController>();
                 var livesBefore = lives.Lives;
-                var game = world.Play(world.OpenLevelWindow());
-                world.Wait(1f); // the tutorial of level 1 has shown its first step
-                Assert.True(CommandHandlers.Execute("SkipTutorial"));
+                var game = world.PlayPastTutorial();
                 var state = world.Get<GameState>();
                 var goal = state.SimpleGoal.ChipType;
                 state.Moves = 1;

@@ -93,6 +93,15 @@ namespace ValroNex.Tests.Match3View
             return game;
         }
 
+        // Level 1 (or the given window's level) played past its tutorial, skipped from the console once its first step has shown.
+        public Match3GameController PlayPastTutorial(Match3LevelWindow window = null)
+        {
+            var game = Play(window ?? OpenLevelWindow());
+            Wait(1f);
+            Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("SkipTutorial"));
+            return game;
+        }
+
         // A tap on a cell through the board's pointer handler, as the screen would send it.
         public static void Tap(Point cell)
         {
