@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace ValroNex.Tests
+{
+    // A player's tap as the event system delivers it: pointer down, up and click to the object under the
+    // pointer (or its nearest parent that handles them), with the hit point of the raycast.
+    public static class Tap
+    {
+        public static void On(GameObject target)
+        {
+            var hit = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
+            var data = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = hit };
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        public static void On(Component root, string path)
+        {
+            On(root.transform.Find(path).gameObject);
+        }
+    }
+}
