@@ -119,6 +119,32 @@ namespace ValroNex.Tests.Match3Rules
             }
         }
 
+        // Two colour bombs swapped together clear the whole board; the view shows their combination (and the dog's jump)
+        // without an error or a missing pool or sound key.
+        [Fact]
+        public void TwoColourBombsClearTheBoard()
+        {
+            using (world)
+            {
+                Start();
+                var missing = new List<string>();
+                Application.LogCallback onLog = (text, trace, type) => { if (text.Contains("not found") || text.Contains("no registered")) missing.Add(text); };
+                Application.logMessageReceived += onLog;
+                Board();
+                foreach (var at in new[] { new Point(4, 3), new Point(4, 4) })
+                {
+                    field.Chips[at].Type = ChipType.ColorBomb;
+                    field.Chips[at].BonusType = ChipBonusType.ColorBomb;
+                }
+                var all = Chips((p, c) => !c.NonExist);
+                world.Swap(game, new Point(4, 3), new Point(4, 4));
+                Application.logMessageReceived -= onLog;
+                Assert.True(Gone(all), "two colour bombs did not clear the board");
+                Assert.Empty(missing);
+                NoErrors();
+            }
+        }
+
         // A passive booster chosen in the level window is placed on the board at the start, which then takes input.
         [Fact]
         public void APassiveBoosterIsPlacedAtTheStart()
