@@ -127,9 +127,6 @@ namespace ValroNex.Tests.Match3Rules
             using (world)
             {
                 Start();
-                var missing = new List<string>();
-                Application.LogCallback onLog = (text, trace, type) => { if (text.Contains("not found") || text.Contains("no registered")) missing.Add(text); };
-                Application.logMessageReceived += onLog;
                 Board();
                 foreach (var at in new[] { new Point(4, 3), new Point(4, 4) })
                 {
@@ -138,9 +135,7 @@ namespace ValroNex.Tests.Match3Rules
                 }
                 var all = Chips((p, c) => !c.NonExist);
                 world.Swap(game, new Point(4, 3), new Point(4, 4));
-                Application.logMessageReceived -= onLog;
                 Assert.True(Gone(all), "two colour bombs did not clear the board");
-                Assert.Empty(missing);
                 NoErrors();
             }
         }

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ValroNex.Tests.Match3View
 {
-    // The errors the program logs while it lives.
+    // The errors the program logs while it lives, and its warnings of a missing key (a sound).
     public sealed class Errors : IDisposable
     {
         public readonly List<string> List = new List<string>();
@@ -24,7 +24,7 @@ namespace ValroNex.Tests.Match3View
 
         private void OnLog(string message, string stack, LogType type)
         {
-            if (type == LogType.Error || type == LogType.Exception)
+            if (type == LogType.Error || type == LogType.Exception || (type == LogType.Warning && message.Contains("was not found")))
                 List.Add(message + " " + stack);
         }
 
