@@ -1,7 +1,7 @@
 /*
  * Exit-confirmation window that shows a dog greeting and the life cost of leaving. With finite
  * lives, the heart label reads "-1" and the standard description key is used. With infinite lives,
- * it shows the infinity sign and the _infinity key. Closing through DoClose also reports a cancel,
+ * it shows the infinity sign and the _infinity key. Closing without a submit reports a cancel,
  * and Close deactivates the dog preview.
  */
 using Discord;
@@ -25,6 +25,7 @@ namespace ValroNex.Match3.UI
         private TextInitializer description;
 
         private const string infinitySymbol = "∞";
+        private bool submitted;
         
         [Dependency]
         protected Reference<DogUIPreview> dogUIPreview;
@@ -39,6 +40,7 @@ namespace ValroNex.Match3.UI
         {
             base.Awake();
             BuildUp();
+            onSubmit += () => submitted = true;
         }
 
         public override void Show()
@@ -66,8 +68,9 @@ namespace ValroNex.Match3.UI
         protected override void DoClose()
         {
             base.DoClose();
-            // Reported after the base close, so listeners see this dismissal as a cancel.
-            NotifyCancel();
+            // Reported after the base close, so listeners see a dismissal without a submit as a cancel.
+            if (!submitted)
+                NotifyCancel();
         }
 
         public override void Close(System.Action onClose = null)
