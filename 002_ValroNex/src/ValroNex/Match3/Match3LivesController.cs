@@ -131,9 +131,11 @@ namespace ValroNex.Match3
 
 		public void ShowNoMoreLivesDialog(Action exit = null)
 		{
-			uiManager.ShowDialogWindow("Match3_NoLives", new WindowOptions { Data = (Action)RestoreLife })
+			var dialog = uiManager.ShowDialogWindow("Match3_NoLives", new WindowOptions { Data = (Action)RestoreLife })
 				.SetOnSubmitCallback(() => DialogBuyLife(exit))
-				.SetOnCancelCallback(exit);
+				.SetOnCancelCallback(exit)
+				.GetBehaviour<ValroNex.User.UI.NoMoreLivesDialog>();
+			dialog.ShowWindow(dialog.NotifySubmit, dialog.NotifyCancel);
 		}
 
 		public bool ShouldLeaveLive()

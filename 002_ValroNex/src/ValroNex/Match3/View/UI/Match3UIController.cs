@@ -102,9 +102,11 @@ namespace ValroNex.Match3.View.UI
 
 		public void ShowNoLivesWindow(Action submit, Action cancel, Action liveRestored)
 		{
-			uiManager.ShowDialogWindow("Match3_NoLives", new WindowOptions() { Data = liveRestored })
+			var dialog = uiManager.ShowDialogWindow("Match3_NoLives", new WindowOptions() { Data = liveRestored })
 				.SetOnSubmitCallback(submit)
-				.SetOnCancelCallback(cancel);
+				.SetOnCancelCallback(cancel)
+				.GetBehaviour<ValroNex.User.UI.NoMoreLivesDialog>();
+			dialog.ShowWindow(dialog.NotifySubmit, dialog.NotifyCancel);
 		}
 		
 		public void ShowWinWindow(Match3RewardSet rewards, Action onSubmit)
