@@ -99,6 +99,8 @@ namespace ValroNex.Match3
 
 		public void GoToMatch()
 		{
+			if (sceneLoader.IsAnySceneLoadingRightNow)
+				return;
 			var livesController = LevelLives;
 			if (!livesController.ShouldLeaveLive() && !livesController.TryLoseLife())
 			{
