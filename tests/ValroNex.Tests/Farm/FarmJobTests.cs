@@ -219,6 +219,35 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
+        public void TapOnThePuppyZoneOpensTheBoosterShop_BuyingSpendsDiamondsRefusedWhenShort()
+        {
+            var user = world.Get<UserController>();
+            var inventary = world.Get<ValroNex.Match3.Boosters.BoosterInventary>();
+            var type = ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.PassiveLineBombs;
+            var price = world.Get<ValroNex.Match3.Boosters.BoosterShop>().GetPrice(type);
+            user.SpendDiamonds(user.Diamonds, "test");
+            user.AddDiamonds(price + 1, "test");
+            var shop = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.UI.BoosterShopPanel>();
+
+            Tap.On(world.View.GetBuildingByType(BuildingType.PuppyHouse).gameObject);
+            Assert.True(shop.IsShown);
+            var buy = shop.GetShopElement(type).transform.Find("Active/BuyButton").gameObject;
+            Tap.On(buy);
+            Assert.Equal(1, user.Diamonds);
+            Assert.Equal(3, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.PassiveLineBombs));
+
+            Tap.On(buy);
+            world.Run(() => false, 0.5f);
+            Assert.Equal(1, user.Diamonds);
+            Assert.Equal(3, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.PassiveLineBombs));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<ValroNex.Bank.BankWindow>(), w => w.name.StartsWith("MiniBankWindow"));
+
+            world.Run(() => false, 2f); // the camera settles on the puppies
+            Tap.On(shop, "Content/Close");
+            Assert.False(shop.IsShown);
+        }
+
+        [Fact]
         public void HeartsAreGeneratedOncePerTimetableSlot()
         {
             ToLevel(world, 3);

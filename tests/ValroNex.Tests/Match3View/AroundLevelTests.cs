@@ -54,6 +54,61 @@ namespace ValroNex.Tests.Match3View
         }
 
         [Fact]
+        public void LevelWindow_ExitButtonClosesIt()
+        {
+            using (var world = new Match3World())
+            {
+                Tap.On(world.OpenLevelWindow(), "exitButton");
+                Assert.True(world.Run(() => Match3World.Find<Match3LevelWindow>() == null, 2f), "the level window did not close");
+            }
+        }
+
+        [Fact]
+        public void ThreePassiveBoostersChosen_AreAllPlacedWhenTheLevelStarts()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                var inventary = world.Get<BoosterInventary>();
+                var types = new[] { BoosterType.PassiveLineBombs, BoosterType.PassiveAOEBombs, BoosterType.PassiveColorBombs };
+                foreach (var type in types)
+                    inventary.AddBooster(type, 1, "test");
+                var window = world.OpenLevelWindow();
+                foreach (var slot in new[] { "Booster1", "Booster2", "Booster3" })
+                    Tap.On(window, "boosters/" + slot);
+                Assert.Equal(types.OrderBy(t => t), world.Match3.StartedLevel.SelectedBoosters.OrderBy(t => t));
+
+                var game = world.Play(window);
+                Assert.True(world.Run(() => types.All(t => inventary.GetBoosterCount(t) == 0), 10f), "the boosters were not spent");
+                world.Wait(5f);
+                var bonuses = 0;
+                game.Field.ForEach((point, chip, cell) => bonuses += chip.IsBonus ? 1 : 0);
+                Assert.True(bonuses >= 6, bonuses + " bonus chips");
+                Assert.True(errors.List.Count == 0, errors.ToString());
+            }
+        }
+
+        // Play while another scene still loads takes no life; once loaded, Play takes one and starts the level.
+        [Fact]
+        public void PlayWhileASceneLoads_TakesNoLife()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                var lives = world.Get<Match3LivesController>();
+                var before = lives.Lives;
+                Assert.True(CommandHandlers.Execute("LoadScene Farm"));
+                Tap.On(world.OpenLevelWindow(), "playButton");
+                Assert.Equal(before, lives.Lives);
+                Assert.True(errors.List.Count == 0, errors.ToString());
+
+                world.Wait(3f);
+                world.Play(world.OpenLevelWindow());
+                Assert.Equal(before - 1, lives.Lives);
+            }
+        }
+
+        [Fact]
         public void BoosterPack_BoughtWithDiamondsAddsStock_WhenShortOpensMiniBankAndSpendsNothing()
         {
             using (var world = new Match3World())
@@ -100,11 +155,21 @@ namespace ValroNex.Tests.Match3View
                 Assert.Equal("Farm", SceneManager.GetActiveScene().name);
                 var noLives = Dialog("Match3_NoLives");
                 Assert.NotNull(noLives);
+                Assert.Equal(Strings.Get("nomore_lifes_dialog_ask"), noLives.transform.Find("Ask/AskText").GetComponent<UnityEngine.UI.Text>().text);
+
+                // Asking friends closes it, and the farm stays.
+                Tap.On(noLives, "Ask");
+                world.Wait(0.1f);
+                Assert.Null(Dialog("Match3_NoLives"));
+                Tap.On(window, "playButton");
+                world.Wait(0.5f);
+                Assert.Equal("Farm", SceneManager.GetActiveScene().name);
+                noLives = Dialog("Match3_NoLives");
 
                 // Buying a life spends its price.
                 var price = world.Get<Match3Settings>().GetLiveRefillPrice(1);
                 SetDiamonds(user, price);
-                Match3World.Click(noLives.transform, "Buy");
+                Tap.On(noLives, "Buy");
                 world.Wait(0.5f);
                 Assert.Equal(1, lives.Lives);
                 Assert.Equal(0, user.Diamonds);
@@ -241,7 +306,8 @@ namespace ValroNex.Tests.Match3View
             }
         }
 
-        // Leaving a level after a move asks first: closing the question goes on playing, confirming loses the level.
+        // Leaving a level after a move asks first: closing the question goes on playing, confirming loses the level
+        // and leaves only the retry window.
         [Fact]
         public void ExitAfterAMove_ConfirmExitCloseGoesOnPlaying_ExitLosesTheLevel()
         {
@@ -254,20 +320,22 @@ namespace ValroNex.Tests.Match3View
                 game.TrySwap(from, to);
                 world.Run(() => game.IsFieldIdle, 10f);
                 world.Wait(2f); // the loading screen closes
-                var exit = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "ButtonExit");
+                var pause = Match3World.Find<Pause>();
 
-                exit.onClick.Invoke();
+                Tap.On(pause, "ButtonPlay");
+                Tap.On(pause, "ButtonExit");
                 Assert.True(world.Run(() => Dialog("Match3_ConfirmExit") != null, 5f), "Match3_ConfirmExit did not open");
-                Match3World.Click(Dialog("Match3_ConfirmExit").transform, "Close");
+                Tap.On(Dialog("Match3_ConfirmExit"), "Close");
                 world.Wait(0.5f);
                 Assert.Null(Dialog("Match3_ConfirmExit"));
                 Assert.Equal(0, world.Match3.Attempts);
 
-                exit.onClick.Invoke();
+                Tap.On(pause, "ButtonExit");
                 Assert.True(world.Run(() => Dialog("Match3_ConfirmExit") != null, 5f), "Match3_ConfirmExit did not open again");
-                Match3World.Click(Dialog("Match3_ConfirmExit").transform, "Exit");
+                Tap.On(Dialog("Match3_ConfirmExit"), "Exit");
                 world.Wait(0.5f);
                 Assert.Equal(1, world.Match3.Attempts);
+                Assert.Equal(new[] { "Match3_Retry" }, UnityEngine.Object.FindObjectsOfType<WindowBehaviour>().Select(w => w.name));
             }
         }
 
