@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
+using UnityDI;
 
 namespace Discord
 {
-    public interface Auth
+    public interface Auth : IDependent
     {
         void Login(string accessToken);
         void ReplaceAccessToken(string newAccessToken);

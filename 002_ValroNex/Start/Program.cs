@@ -82,7 +82,9 @@ namespace ValroNex.Start
             {
                 return null;
             }
-            var server = new GameServer();
+            // The server's users and mailboxes outlive a start, as a real server's do.
+            Directory.CreateDirectory(HeadlessPlayer.DataPath);
+            var server = new GameServer { StateFile = Path.Combine(HeadlessPlayer.DataPath, "game-server.json") };
             try
             {
                 server.Start(url.Port);

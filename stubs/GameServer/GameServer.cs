@@ -1,4 +1,5 @@
-// Stand-in for the game's server: answers the client's RPC calls (JSON over HTTP POST) on 127.0.0.1, state in memory.
+// Stand-in for the game's server: answers the client's RPC calls (JSON over HTTP POST) on 127.0.0.1, state in memory
+// (users, their devices and mailboxes also kept in StateFile when one is set, so that they outlive a restart).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +28,37 @@ public class GameServer : LocalHttpServer
     public string MinClientVersion { get; set; }
     public List<string> CrashLogs { get; } = new List<string>();
     public List<JToken> Events { get; } = new List<JToken>();
+    private string stateFile;
+
+    public string StateFile
+    {
+        get { return stateFile; }
+        set
+        {
+            stateFile = value;
+            if (!File.Exists(value))
+                return;
+            var state = JObject.Parse(File.ReadAllText(value));
+            lastUserId = (long)state["lastUserId"];
+            lastMessageId = (int)state["lastMessageId"];
+            users.UnionWith(state["users"].ToObject<List<string>>());
+            foreach (var p in (JObject)state["usersByDevice"])
+                usersByDevice[p.Key] = (string)p.Value;
+            foreach (var p in (JObject)state["mailboxes"])
+                mailboxes[p.Key] = p.Value.ToObject<List<JObject>>();
+        }
+    }
+
+    private void Save()
+    {
+        if (stateFile == null)
+            return;
+        File.WriteAllText(stateFile, new JObject
+        {
+            ["lastUserId"] = lastUserId, ["lastMessageId"] = lastMessageId, ["users"] = new JArray(users),
+            ["usersByDevice"] = JObject.FromObject(usersByDevice), ["mailboxes"] = JObject.FromObject(mailboxes),
+        }.ToString());
+    }
 
     protected override void Answer(HttpListenerContext context)
     {
@@ -74,6 +106,7 @@ public class GameServer : LocalHttpServer
             var arguments = invocation["arguments"] as JObject ?? new JObject();
             Dispatch(session, (string)invocation["component"], (string)invocation["method"], arguments, (string)request["clientVersion"], answers);
         }
+        Save();
         return new JObject { ["sessionId"] = sessionId, ["invocations"] = answers };
     }
 

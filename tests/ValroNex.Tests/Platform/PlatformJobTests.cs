@@ -165,6 +165,18 @@ namespace ValroNex.Tests.Platform
         }
 
         [Fact]
+        public void SecondStartOnTheSameDataKeepsTheUserIdAndItsMailbox()
+        {
+            var me = world.Get<Discord.LoginInfo>().UserId;
+            world.Get<ValroNex.Email.Email>().Send(me, "gift", null);
+            world.Run(() => false, 1f);
+            world.Restart();
+            Assert.Equal(me, world.Get<Discord.LoginInfo>().UserId);
+            world.Get<ValroNex.Email.Email>().Update();
+            Assert.True(world.Run(() => world.Get<ValroNex.Email.EmailInfo>().GetCount() == 1, 5f));
+        }
+
+        [Fact]
         public void SocialSignInAttachesTheAccountAndPaysTheConnectReward()
         {
             var social = world.Get<SocialController>();
