@@ -219,6 +219,23 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
+        public void HudButtonsOpenTheirWindowsWhichCloseByTheirButtons()
+        {
+            ToLevel(world, 2); // the farm quests button shows from the quests' unlock level
+            Func<string, WindowBehaviour> open = name => UnityEngine.Object.FindObjectsOfType<WindowBehaviour>().FirstOrDefault(w => w.name.StartsWith(name));
+            var hud = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.UI.FarmPanel>();
+            Assert.True(world.Run(() => hud.transform.Find("FarmQuestsPanel/AnimalsButton").gameObject.activeInHierarchy, 2f));
+            foreach (var hop in new[] { "SettingsButton Options Close", "OpenBankButton BankWindow Close", "ExperienceButton FarmUpdateWindow ExitButton", "LivesPanel Match3_NoLives Close", "FarmQuestsPanel/AnimalsButton FarmQuestsWindow closeButton" })
+            {
+                var names = hop.Split(' ');
+                Tap.On(hud, names[0]);
+                Assert.True(world.Run(() => open(names[1]) != null, 5f), names[1] + " did not open");
+                Tap.On(open(names[1]), names[2]);
+                Assert.True(world.Run(() => open(names[1]) == null, 5f), names[1] + " did not close");
+            }
+        }
+
+        [Fact]
         public void HeartsAreGeneratedOncePerTimetableSlot()
         {
             ToLevel(world, 3);
