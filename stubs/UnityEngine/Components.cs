@@ -74,7 +74,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimatorStateMachine
     {
-        [Serializable] public class State { public string name; public float length = 1; public bool loop; public string next; public float speed = 1; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); }
+        [Serializable] public class State { public string name; public float length = 1; public bool loop; public string next; public float speed = 1; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); public List<string> events = new List<string>(); }
         [Serializable] public class Transition { public string from = "*"; public string to; public string trigger; public string parameter; public float value = 1; public bool exitTime; }
         public string defaultState;
         public List<State> states = new List<State>();
@@ -123,7 +123,7 @@ namespace UnityEngine
         [SerializeField] RuntimeAnimatorController m_Controller;
         AnimatorStateMachine.State current;
         int stateHash = 0, pendingHash = 0; float stateTime, stateStart, pendingTime;
-        bool entered;
+        bool entered, ended;
         readonly List<(AnimatorStateMachine.State state, List<StateMachineBehaviour> list)> behaviours = new List<(AnimatorStateMachine.State, List<StateMachineBehaviour>)>();
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set { m_Controller = value; entered = false; current = null; behaviours.Clear(); } }
         public float speed { get; set; } = 1;
@@ -194,7 +194,7 @@ namespace UnityEngine
         void Enter(AnimatorStateMachine.State st, float normalizedTime)
         {
             if (current != null) Each(current, (b, i) => b.OnStateExit(this, i, 0));
-            current = st; stateHash = StringToHash(st.name); stateTime = normalizedTime * st.length;
+            current = st; stateHash = StringToHash(st.name); stateTime = normalizedTime * st.length; ended = false;
             Each(st, (b, i) => b.OnStateEnter(this, i, 0));
         }
         bool Matches(AnimatorStateMachine.Transition t)
@@ -239,6 +239,8 @@ namespace UnityEngine
             if (current.loop && current.length > 0 && stateTime >= current.length * 64) stateTime %= current.length;
             var st = current;
             Each(st, (b, i) => b.OnStateUpdate(this, i, 0));
+            // the state's animation events, sent to the object's behaviours by name as the clip ends
+            if (!st.loop && !ended && stateTime >= st.length) { ended = true; foreach (var e in st.events) gameObject.SendMessage(e); }
         }
     }
     public class StateMachineBehaviour : ScriptableObject

@@ -236,6 +236,24 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
+        public void LevelUpWindowOpensItsExitAsItsAnimationEndsAndPaysItsRewardOnClose()
+        {
+            var user = world.Get<UserController>();
+            var level = world.Get<ValroNex.Farm.Settings.FarmExperience>().GetExperienceLevels(user.NumberFarm)[0];
+            user.AddExperience(level.Experience - user.Experience);
+            user.ShowLevelUpWindow(); // nothing in the program calls it yet
+            LevelUpWindow window = null;
+            Assert.True(world.Run(() => (window = UnityEngine.Object.FindObjectOfType<LevelUpWindow>()) != null, 5f));
+            var diamonds = user.Diamonds;
+            Tap.On(window, "Exit"); // still shut while the window's show animation plays
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<LevelUpWindow>());
+            world.Run(() => false, 2f);
+            Tap.On(window, "Exit");
+            Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<LevelUpWindow>() == null, 5f));
+            Assert.Equal(diamonds + level.RewardDiamonds, user.Diamonds);
+        }
+
+        [Fact]
         public void HeartsAreGeneratedOncePerTimetableSlot()
         {
             ToLevel(world, 3);
