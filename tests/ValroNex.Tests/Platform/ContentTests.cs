@@ -36,6 +36,9 @@ namespace ValroNex.Tests.Platform
             var data = Path.Combine(root, "data");
             var shipped = ShippedResources();
             ContentServer server = null;
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text + stack); };
+            Application.logMessageReceived += log;
             try
             {
                 foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
@@ -64,6 +67,7 @@ namespace ValroNex.Tests.Platform
                 using (var world = new PlatformWorld(data, onBoot))
                 {
                     Assert.Equal(1, server.Requests(Bundle));
+                    Assert.DoesNotContain(exceptions, e => e.Contains("LoaderCard")); // the card game while content loads
                     Assert.NotNull(AssetBundleManager.Instance.ResourceLoad<FarmSettings>("GameDesign/Farm", Bundle));
 
                     world.Restart();
@@ -82,6 +86,7 @@ namespace ValroNex.Tests.Platform
             }
             finally
             {
+                Application.logMessageReceived -= log;
                 server?.Stop();
                 if (Directory.Exists(root))
                 {
