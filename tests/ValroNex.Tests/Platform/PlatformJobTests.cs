@@ -101,6 +101,27 @@ namespace ValroNex.Tests.Platform
         }
 
         [Fact]
+        public void QuitSchedulesEachNotificationOnceAndNoneInThePast()
+        {
+            var saga = world.Get<ValroNex.Saga.SagaModificator>();
+            while (saga.ProceedLevel < 2)
+            {
+                saga.GoToNext(); // daily quests unlocked, none generated yet; the daily bonus never taken
+            }
+            var scheduled = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("Local notification") || type == LogType.Exception) scheduled.Add(text); };
+            Application.logMessageReceived += log;
+            var now = System.DateTime.Now.AddSeconds(-1);
+            Application.Quit();
+            HeadlessPlayer.Frame(0.02f);
+            Application.logMessageReceived -= log;
+
+            var types = scheduled.Select(line => line.Contains('\'') ? line.Split('\'')[1] : line).ToList();
+            Assert.Equal(new[] { "dailybonus_ready", "new_daily_quests" }, types.OrderBy(t => t));
+            Assert.All(scheduled, line => Assert.True(System.DateTime.Parse(line.Substring(line.IndexOf(" for ") + 5)) >= now, line));
+        }
+
+        [Fact]
         public void AudioTogglesAreSavedAndReadBack()
         {
             var audio = world.Get<AudioManager>();

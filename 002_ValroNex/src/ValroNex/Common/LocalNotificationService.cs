@@ -47,7 +47,6 @@ namespace ValroNex.Common
         public void Initialize()
         {
             core.onApplicationPause += Schedule;
-            core.onStop += Schedule;
             core.onApplicationFocus += Deliver;
         }
 

@@ -258,7 +258,7 @@ namespace ValroNex.DailyQuests
         
         TimeSpan GetRemainTimeForNextQuestsGeneration()
         {
-            return Data.timerData.RemainingTimeSpan;
+            return GetRemainingTime();
         }
 
         [CommandHandler]

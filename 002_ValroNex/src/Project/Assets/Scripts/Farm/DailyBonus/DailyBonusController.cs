@@ -360,7 +360,7 @@ namespace ValroNex.Farm.DailyBonus
 			get
 			{
 				var cd = dailyBonusSettings.cooldownHours * 3600;
-				return cd - (int)GetPassedTime().TotalSeconds;
+				return (int)Math.Max(0, cd - GetPassedTime().TotalSeconds);
 			}
 		}
 
