@@ -567,9 +567,17 @@ namespace UnityEngine
         public GUIStyle window { get; set; } = new GUIStyle();
     }
     public class GUILayoutOption { }
-    // IMGUI draws nothing headless: buttons are never pressed, fields return their input.
+    // IMGUI draws nothing headless: fields return their input; a button is pressed only when the host names its label
+    // (HeadlessPlayer.PressGUIButton): the first one drawn with that label in the next OnGUI pass returns true.
     public static class GUI
     {
+        internal static string pressNext, pressing;
+        internal static bool Pressed(string text)
+        {
+            if (pressing == null || (text ?? "") != pressing) return false;
+            pressing = null;
+            return true;
+        }
         static GUISkin skinInstance;
         public static GUISkin skin { get => skinInstance ??= ScriptableObject.Create(typeof(GUISkin)) as GUISkin; set => skinInstance = value; }
         public static bool enabled { get; set; } = true;
@@ -586,10 +594,10 @@ namespace UnityEngine
         public static void Box(Rect r, string text) { }
         public static void Box(Rect r, string text, GUIStyle style) { }
         public static void Box(Rect r, GUIContent content) { }
-        public static bool Button(Rect r, string text) => false;
-        public static bool Button(Rect r, string text, GUIStyle style) => false;
-        public static bool Button(Rect r, GUIContent content) => false;
-        public static bool Button(Rect r, GUIContent content, GUIStyle style) => false;
+        public static bool Button(Rect r, string text) => Pressed(text);
+        public static bool Button(Rect r, string text, GUIStyle style) => Pressed(text);
+        public static bool Button(Rect r, GUIContent content) => Pressed(content?.text);
+        public static bool Button(Rect r, GUIContent content, GUIStyle style) => Pressed(content?.text);
         public static bool Button(Rect r, Texture image) => false;
         public static bool Toggle(Rect r, bool value, string text) => value;
         public static bool Toggle(Rect r, bool value, string text, GUIStyle style) => value;
@@ -614,8 +622,8 @@ namespace UnityEngine
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Label(Texture image, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => false;
+        public static bool Button(string text, params GUILayoutOption[] options) => GUI.Pressed(text);
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Pressed(text);
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
         public static string TextField(string text, params GUILayoutOption[] options) => text;
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => text;

@@ -38,6 +38,8 @@ namespace UnityEngine
         public static void Frame(float deltaTime) => Player.Frame(deltaTime);
         public static void Run() => Player.Run();
         public static void Reset() => Player.Reset();
+        // Presses the immediate-mode button (GUI.Button) with this label in the next OnGUI pass.
+        public static void PressGUIButton(string label) => GUI.pressNext = label;
     }
 
     internal static class Player
@@ -368,7 +370,10 @@ namespace UnityEngine
                 animators.RemoveAll(a => a.destroyed);
                 foreach (var a in animators.ToList()) Safe(() => a.Step(Time.deltaTime));
                 CallAll("LateUpdate");
+                GUI.pressing = GUI.pressNext;
+                GUI.pressNext = null;
                 CallAll("OnGUI");
+                GUI.pressing = null;
                 syncContext.Drain();
                 foreach (var c in coroutines.ToList()) if (!c.done && c.Ready(true)) c.Step();
                 coroutines.RemoveAll(c => c.done);
@@ -457,7 +462,7 @@ namespace UnityEngine
             foreach (var g in Roots().ToList()) Safe(() => DestroyImmediate(g));
             foreach (var so in scriptables.ToList()) Safe(() => DestroyImmediate(so));
             gameObjects.Clear(); behaviours.Clear(); animators.Clear(); cameras.Clear(); scriptables.Clear(); coroutines.Clear(); invokes.Clear(); pollers.Clear();
-            pendingStarts.Clear(); pendingDestroys.Clear(); pendingLoads.Clear(); loadedScenes.Clear();
+            pendingStarts.Clear(); pendingDestroys.Clear(); pendingLoads.Clear(); loadedScenes.Clear(); GUI.pressNext = null;
             ActiveSceneName = ""; loadingScene = null; quitRequested = quitDone = false; fixedAccumulator = 0;
             Time.ResetClock();
             SceneManager.ClearEvents();

@@ -122,6 +122,20 @@ namespace ValroNex.Tests.Platform
         }
 
         [Fact]
+        public void CheatMenuButtonsPressedOnTheFarmRunTheirModule()
+        {
+            var match3 = world.Get<ValroNex.Match3.IMatch3Controller>();
+            var level = world.Get<ValroNex.Saga.SagaInfo>().ProceedLevel;
+            foreach (var label in new[] { "", "Progress", ">", "Set level" }) // the menu's button, a module, its cheats
+            {
+                HeadlessPlayer.PressGUIButton(label);
+                world.Run(() => false, 0.1f);
+            }
+            Assert.True(world.Run(() => Object.FindObjectOfType<ValroNex.Match3.Match3LevelWindow>() != null, 5f));
+            Assert.Equal(level + 1, match3.StartedLevel.Index);
+        }
+
+        [Fact]
         public void AudioTogglesAreSavedAndReadBack()
         {
             var audio = world.Get<AudioManager>();

@@ -56,6 +56,8 @@ namespace ValroNex.Tests.Platform
         private void Start(bool toFarm = true)
         {
             var watch = Stopwatch.StartNew();
+            // Each boot stands for a new process: the loader's first start keeps the cheat menu (DontDestroyOnLoad).
+            typeof(ValroNex.AssetBundles.Loader).GetField("IsFirstStart", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
             while (Server == null)
             {
                 HeadlessPlayer.Reset();
