@@ -88,7 +88,7 @@ namespace Opencoding.CommandHandlerSystem
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogError($"Command '{name}' failed: {e.InnerException}");
+                Debug.LogException(e.InnerException ?? e);
                 return false;
             }
             if (handler.Method.ReturnType != typeof(void))

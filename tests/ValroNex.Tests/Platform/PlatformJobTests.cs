@@ -164,16 +164,16 @@ namespace ValroNex.Tests.Platform
         }
 
         [Fact]
-        public void ExceptionOutsideDeveloperModeIsSentAsCrashLog()
+        public void CommandExceptionOutsideDeveloperModeIsSentAsCrashLog()
         {
             // The shipped config is in developer mode; the listener reads that once, so the test turns it to a release build's.
             var enabled = typeof(ExceptionListener).GetField("enabled", BindingFlags.NonPublic | BindingFlags.Instance);
             enabled.SetValue(ExceptionListener.Instance, true);
             try
             {
-                Debug.LogException(new System.InvalidOperationException("platform test crash"));
+                Assert.False(CommandHandlers.Execute("ThrowException"));
                 Assert.True(world.Run(() => world.Server.CrashLogs.Count > 0, 10f));
-                Assert.Contains("platform test crash", world.Server.CrashLogs[0]);
+                Assert.Contains("Special exception for debugging", world.Server.CrashLogs[0]);
             }
             finally
             {
