@@ -74,7 +74,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimatorStateMachine
     {
-        [Serializable] public class State { public string name; public float length = 1; public bool loop; public string next; public float speed = 1; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); }
+        [Serializable] public class State { public string name; public float length = 1; public bool loop; public string next; public float speed = 1; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); public List<string> events = new List<string>(); }
         [Serializable] public class Transition { public string from = "*"; public string to; public string trigger; public string parameter; public float value = 1; public bool exitTime; }
         public string defaultState;
         public List<State> states = new List<State>();
@@ -123,7 +123,7 @@ namespace UnityEngine
         [SerializeField] RuntimeAnimatorController m_Controller;
         AnimatorStateMachine.State current;
         int stateHash = 0, pendingHash = 0; float stateTime, stateStart, pendingTime;
-        bool entered;
+        bool entered, ended;
         readonly List<(AnimatorStateMachine.State state, List<StateMachineBehaviour> list)> behaviours = new List<(AnimatorStateMachine.State, List<StateMachineBehaviour>)>();
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set { m_Controller = value; entered = false; current = null; behaviours.Clear(); } }
         public float speed { get; set; } = 1;
@@ -194,7 +194,7 @@ namespace UnityEngine
         void Enter(AnimatorStateMachine.State st, float normalizedTime)
         {
             if (current != null) Each(current, (b, i) => b.OnStateExit(this, i, 0));
-            current = st; stateHash = StringToHash(st.name); stateTime = normalizedTime * st.length;
+            current = st; stateHash = StringToHash(st.name); stateTime = normalizedTime * st.length; ended = false;
             Each(st, (b, i) => b.OnStateEnter(this, i, 0));
         }
         bool Matches(AnimatorStateMachine.Transition t)
@@ -239,6 +239,8 @@ namespace UnityEngine
             if (current.loop && current.length > 0 && stateTime >= current.length * 64) stateTime %= current.length;
             var st = current;
             Each(st, (b, i) => b.OnStateUpdate(this, i, 0));
+            // the state's animation events, sent to the object's behaviours by name as the clip ends
+            if (!st.loop && !ended && stateTime >= st.length) { ended = true; foreach (var e in st.events) gameObject.SendMessage(e); }
         }
     }
     public class StateMachineBehaviour : ScriptableObject
@@ -565,9 +567,17 @@ namespace UnityEngine
         public GUIStyle window { get; set; } = new GUIStyle();
     }
     public class GUILayoutOption { }
-    // IMGUI draws nothing headless: buttons are never pressed, fields return their input.
+    // IMGUI draws nothing headless: fields return their input; a button is pressed only when the host names its label
+    // (HeadlessPlayer.PressGUIButton): the first one drawn with that label in the next OnGUI pass returns true.
     public static class GUI
     {
+        internal static string pressNext, pressing;
+        internal static bool Pressed(string text)
+        {
+            if (pressing == null || (text ?? "") != pressing) return false;
+            pressing = null;
+            return true;
+        }
         static GUISkin skinInstance;
         public static GUISkin skin { get => skinInstance ??= ScriptableObject.Create(typeof(GUISkin)) as GUISkin; set => skinInstance = value; }
         public static bool enabled { get; set; } = true;
@@ -584,10 +594,10 @@ namespace UnityEngine
         public static void Box(Rect r, string text) { }
         public static void Box(Rect r, string text, GUIStyle style) { }
         public static void Box(Rect r, GUIContent content) { }
-        public static bool Button(Rect r, string text) => false;
-        public static bool Button(Rect r, string text, GUIStyle style) => false;
-        public static bool Button(Rect r, GUIContent content) => false;
-        public static bool Button(Rect r, GUIContent content, GUIStyle style) => false;
+        public static bool Button(Rect r, string text) => Pressed(text);
+        public static bool Button(Rect r, string text, GUIStyle style) => Pressed(text);
+        public static bool Button(Rect r, GUIContent content) => Pressed(content?.text);
+        public static bool Button(Rect r, GUIContent content, GUIStyle style) => Pressed(content?.text);
         public static bool Button(Rect r, Texture image) => false;
         public static bool Toggle(Rect r, bool value, string text) => value;
         public static bool Toggle(Rect r, bool value, string text, GUIStyle style) => value;
@@ -612,8 +622,8 @@ namespace UnityEngine
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Label(Texture image, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => false;
+        public static bool Button(string text, params GUILayoutOption[] options) => GUI.Pressed(text);
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Pressed(text);
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
         public static string TextField(string text, params GUILayoutOption[] options) => text;
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => text;

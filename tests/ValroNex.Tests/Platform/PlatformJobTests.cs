@@ -101,6 +101,41 @@ namespace ValroNex.Tests.Platform
         }
 
         [Fact]
+        public void QuitSchedulesEachNotificationOnceAndNoneInThePast()
+        {
+            var saga = world.Get<ValroNex.Saga.SagaModificator>();
+            while (saga.ProceedLevel < 2)
+            {
+                saga.GoToNext(); // daily quests unlocked, none generated yet; the daily bonus never taken
+            }
+            var scheduled = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("Local notification") || type == LogType.Exception) scheduled.Add(text); };
+            Application.logMessageReceived += log;
+            var now = System.DateTime.Now.AddSeconds(-1);
+            Application.Quit();
+            HeadlessPlayer.Frame(0.02f);
+            Application.logMessageReceived -= log;
+
+            var types = scheduled.Select(line => line.Contains('\'') ? line.Split('\'')[1] : line).ToList();
+            Assert.Equal(new[] { "dailybonus_ready", "new_daily_quests" }, types.OrderBy(t => t));
+            Assert.All(scheduled, line => Assert.True(System.DateTime.Parse(line.Substring(line.IndexOf(" for ") + 5)) >= now, line));
+        }
+
+        [Fact]
+        public void CheatMenuButtonsPressedOnTheFarmRunTheirModule()
+        {
+            var match3 = world.Get<ValroNex.Match3.IMatch3Controller>();
+            var level = world.Get<ValroNex.Saga.SagaInfo>().ProceedLevel;
+            foreach (var label in new[] { "", "Progress", ">", "Set level" }) // the menu's button, a module, its cheats
+            {
+                HeadlessPlayer.PressGUIButton(label);
+                world.Run(() => false, 0.1f);
+            }
+            Assert.True(world.Run(() => Object.FindObjectOfType<ValroNex.Match3.Match3LevelWindow>() != null, 5f));
+            Assert.Equal(level + 1, match3.StartedLevel.Index);
+        }
+
+        [Fact]
         public void AudioTogglesAreSavedAndReadBack()
         {
             var audio = world.Get<AudioManager>();
@@ -129,16 +164,16 @@ namespace ValroNex.Tests.Platform
         }
 
         [Fact]
-        public void ExceptionOutsideDeveloperModeIsSentAsCrashLog()
+        public void CommandExceptionOutsideDeveloperModeIsSentAsCrashLog()
         {
             // The shipped config is in developer mode; the listener reads that once, so the test turns it to a release build's.
             var enabled = typeof(ExceptionListener).GetField("enabled", BindingFlags.NonPublic | BindingFlags.Instance);
             enabled.SetValue(ExceptionListener.Instance, true);
             try
             {
-                Debug.LogException(new System.InvalidOperationException("platform test crash"));
+                Assert.False(CommandHandlers.Execute("ThrowException"));
                 Assert.True(world.Run(() => world.Server.CrashLogs.Count > 0, 10f));
-                Assert.Contains("platform test crash", world.Server.CrashLogs[0]);
+                Assert.Contains("Special exception for debugging", world.Server.CrashLogs[0]);
             }
             finally
             {
@@ -162,6 +197,18 @@ namespace ValroNex.Tests.Platform
             email.MarkAsRead(1); // a new server numbers the messages it keeps from 1
             Assert.True(world.Run(() => applied != null, 5f));
             Assert.Equal(new object[] { "gift", "heart", 1, me, 0 }, new object[] { applied.text, applied.attach.name, applied.attach.count, applied.from.name, mailbox.GetCount() });
+        }
+
+        [Fact]
+        public void SecondStartOnTheSameDataKeepsTheUserIdAndItsMailbox()
+        {
+            var me = world.Get<Discord.LoginInfo>().UserId;
+            world.Get<ValroNex.Email.Email>().Send(me, "gift", null);
+            world.Run(() => false, 1f);
+            world.Restart();
+            Assert.Equal(me, world.Get<Discord.LoginInfo>().UserId);
+            world.Get<ValroNex.Email.Email>().Update();
+            Assert.True(world.Run(() => world.Get<ValroNex.Email.EmailInfo>().GetCount() == 1, 5f));
         }
 
         [Fact]
