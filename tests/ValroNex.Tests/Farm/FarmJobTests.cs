@@ -62,6 +62,8 @@ namespace ValroNex.Tests.Farm
         public void AnimalWalksAroundAWallItsPathSearchFound()
         {
             var animal = world.View.Animals[0];
+            UnityEngine.Object.FindObjectOfType<FarmAI>().enabled = false; // no random walk of the farm's own takes over
+            Assert.True(world.Run(() => animal.IsStatic, 30f));
             var start = animal.transform.position;
             var dir = start.x > 0 ? -1f : 1f; // towards the middle of the graph
             var wall = new GameObject("Wall").AddComponent<Pathfinding.GraphUpdateScene>();
