@@ -215,6 +215,7 @@ namespace UnityEngine
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
         public static Vector3 mousePosition => Vector3.zero;
+        public static Vector2 mouseScrollDelta => HeadlessPlayer.ScrollDelta;
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
         public static bool GetKey(string name) => false;

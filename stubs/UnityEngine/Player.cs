@@ -36,6 +36,8 @@ namespace UnityEngine
         }
         public static void RegisterScene(string name, Action build) => Player.RegisterScene(name, build);
         public static void Frame(float deltaTime) => Player.Frame(deltaTime);
+        // The scroll wheel's movement that Input reports, as the host's mouse would; the host sets it back to zero.
+        public static Vector2 ScrollDelta { get; set; }
         public static void Run() => Player.Run();
         public static void Reset() => Player.Reset();
     }

@@ -39,12 +39,12 @@ namespace ValroNex.Tests.Farm
 
         private static void Click(Component root, string path)
         {
-            root.transform.Find(path).GetComponent<Button>().OnPointerClick(null);
+            Tap.On(root, path);
         }
 
         private AnimalPanel ZoomOn(AnimalView animal)
         {
-            animal.OnAnimalClicked();
+            Tap.On(animal.gameObject);
             world.Run(() => false, 1.5f);
             Assert.True(animal.IsZoomed);
             return Panel<AnimalPanel>();
@@ -66,7 +66,7 @@ namespace ValroNex.Tests.Farm
             Assert.NotNull(icon);
             for (var i = 0; i < ((WishInteractor)wish).InteractionNumber; i++)
             {
-                icon.OnPointerClick(null);
+                Tap.On(icon.gameObject);
                 world.Run(() => false, 0.6f);
             }
 
@@ -149,7 +149,7 @@ namespace ValroNex.Tests.Farm
             var list = shop.transform.Find("AnimalsTab/ListView").GetComponent<ListView>();
             Assert.Equal(animals.Count(), list.Values.Count);
 
-            list.Views[horse].GetComponent<ShopListElement>().OnPointerClick(null);
+            Tap.On(list.Views[horse].gameObject);
             world.Run(() => false, 1f);
 
             Assert.Equal(2, Barn.HorseShoes);
@@ -160,7 +160,7 @@ namespace ValroNex.Tests.Farm
         public void BarnShowsWhatTheInventoryHolds()
         {
             Barn.Add(Resource.Apple, 4);
-            world.View.GetBuildingByType(BuildingType.Feeder).PlayClickAction();
+            Tap.On(world.View.GetBuildingByType(BuildingType.Feeder), "Graphics/Collider");
             var bubble = Panel<ValroNex.Farm.MapObjects.Buildings.FeederBubble>();
             Assert.True(world.Run(() => bubble.transform.Find("Bubble").gameObject.activeSelf, 3f), "the feeder's bubble did not show");
             var barn = Panel<BarnPanel>();
@@ -184,6 +184,21 @@ namespace ValroNex.Tests.Farm
             world.Run(() => false, 1f);
             drops.GatherResources();
             Assert.True(world.Run(() => Panel<AnimalResourceScreenView>() != null, 3f), "nothing flew to the animal");
+        }
+
+        [Fact]
+        public void ScrollWheelZoomsTheCameraIn()
+        {
+            var camera = Panel<CameraController>();
+            world.Run(() => !camera.IsLocking, 3f);
+            var zoom = camera.ZoomFactor;
+
+            HeadlessPlayer.ScrollDelta = new Vector2(0f, 1f);
+            world.Run(() => false, 0.05f);
+            HeadlessPlayer.ScrollDelta = Vector2.zero;
+            world.Run(() => false, 0.5f);
+
+            Assert.True(camera.ZoomFactor < zoom, zoom + " " + camera.ZoomFactor);
         }
 
         [Fact]

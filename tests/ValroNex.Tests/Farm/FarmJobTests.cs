@@ -133,10 +133,10 @@ namespace ValroNex.Tests.Farm
             world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
             Barn.Add(Resource.Toolbox, 3);
             var blocker = world.View.GetBuildingByType(BuildingType.Blocker_0);
-            blocker.OnClicked();
+            Tap.On(blocker, "Graphics/Collider");
             var dialog = UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>();
             Assert.NotNull(dialog);
-            dialog.OnSubmitButton();
+            Tap.On(dialog, "SubmitBtn");
             Assert.True(world.Run(() => blocker == null, 10f), "the blocker did not play its way out"); // destroyed
 
             Assert.Equal(0, Barn[Resource.Toolbox]);

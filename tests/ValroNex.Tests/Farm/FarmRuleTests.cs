@@ -26,8 +26,8 @@ namespace ValroNex.Tests.Farm
         {
             var barn = world.Get<ResourceInventoryController>();
             barn.Add(Resource.Toolbox, 3);
-            world.View.GetBuildingByType(BuildingType.Blocker_0).OnClicked();
-            UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>().OnSubmitButton();
+            Tap.On(world.View.GetBuildingByType(BuildingType.Blocker_0), "Graphics/Collider");
+            Tap.On(UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>(), "SubmitBtn");
             world.Run(() => false, 2f);
 
             Assert.Equal(3, barn[Resource.Toolbox]);
@@ -72,7 +72,7 @@ namespace ValroNex.Tests.Farm
             var horse = world.Get<ValroNex.Farm.Shop.ShopItemsInfo>().ShopAnimals.ToList().FindIndex(a => a.Type == AnimalType.Horse_Red);
             var list = shop.transform.Find("AnimalsTab/ListView").GetComponent<ListView>();
 
-            list.Views[horse].GetComponent<ValroNex.Farm.UI.ShopListElement>().OnPointerClick(null);
+            Tap.On(list.Views[horse].gameObject);
             world.Run(() => false, 1f);
 
             Assert.Equal(7, barn.HorseShoes);

@@ -21,43 +21,60 @@ namespace ValroNex.Tests.Farm
             world.Dispose();
         }
 
+        // A new game played by taps: the pointed buy button buys the sheep, its name is confirmed, a tap zooms out,
+        // the pointed match-3 button opens the level; back from the level the shop button shows again.
         [Fact]
-        public void FreshFarmTutorialOpensTheShopAtTheBuyButton()
+        public void NewGameIsPlayedByTapsThroughTheBuyTutorial()
         {
             var triggers = world.Get<TriggerSystem>();
-            var shop = UnityEngine.Object.FindObjectOfType<ShopPanel>();
-            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_buy_animal") == BlockStatus.IN_PROGRESS, 5f));
-            var list = shop.GetComponent<TutorialObjectContainer>().GetObject<ListView>("shop_list_view");
-            var text = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>().transform.Find("Content/TextPopup/Text").GetComponent<Text>();
-            Assert.True(world.Run(() => list.Views.Count > 0 && text.text == Strings.Get("farm_tutorial_animal_buy_1"), 10f));
-            Assert.True(triggers.IsTriggerDisposed("tutorial_buy_animal_0"));
-
-            // the player taps the pointed buy button: the step closes
+            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var zone = tutorial.GetComponentInChildren<TutorialInteractionZone>(true).gameObject;
+            var text = tutorial.transform.Find("Content/TextPopup/Text").GetComponent<Text>();
+            Assert.True(world.Run(() => text.text == Strings.Get("farm_tutorial_animal_buy_1"), 10f));
             world.Run(() => false, 0.5f);
-            UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>().GetComponentInChildren<TutorialInteractionZone>().OnPointerClick(null);
-            Assert.True(triggers.IsTriggerDisposed("tutorial_buy_animal_0_complete"));
+
+            Tap.On(zone);
+            Assert.True(world.Run(() => world.View.GetAnimalByType(AnimalType.Sheep_White) != null, 3f), "no sheep bought");
+            var panel = UnityEngine.Object.FindObjectOfType<AnimalPanel>();
+            var overlay = UnityEngine.Object.FindObjectOfType<EventInterceptionOverlay>();
+            Assert.True(world.Run(() => panel.transform.Find("ChangeNamePanel").GetComponent<CanvasGroup>().alpha == 1f && !overlay.IsShowing, 5f), "no name panel");
+            Tap.On(panel, "ChangeNamePanel/ConfirmButton");
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_buy_animal_1"), 5f), "the purchase did not finish");
+            world.Run(() => false, 2.5f);
+            Tap.On(overlay, "Blocker");
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_buy_animal_2"), 10f), "no zoom out");
+            world.Run(() => false, 0.5f);
+            Tap.On(zone);
+            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_buy_animal") == BlockStatus.FINISHED, 10f));
+
+            FarmJobTests.ToLevel(world, 2); // the level won
+            world.Reload();
+            var shop = UnityEngine.Object.FindObjectOfType<FarmPanel>().transform.Find("ShopButton").GetComponent<CanvasGroup>();
+            Assert.True(world.Run(() => shop.alpha == 1f && shop.interactable, 5f));
         }
 
         [Fact]
         public void FeedingBlockFeedsTheSheepShowsTheWayOutAndIsReadBackFinished()
         {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                FarmJobTests.ToLevel(w, 2);
+            });
             var triggers = world.Get<TriggerSystem>();
-            FarmWorld.WithSheep(world);
-            FarmJobTests.ToLevel(world, 2);
-            world.Reload();
             Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
             Assert.Equal(BlockStatus.IN_PROGRESS, triggers.GetBlockStatus("tutorial_feed_animal"));
 
             // the tutorial gave the sheep its food: zoomed in, the player feeds it
             var sheep = world.View.GetAnimalByType(AnimalType.Sheep_White);
             var level = sheep.Controller.Info.Level;
-            sheep.OnAnimalClicked();
+            Tap.On(sheep.gameObject);
             Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_start"), 10f));
             var panel = UnityEngine.Object.FindObjectOfType<AnimalPanel>();
             var icon = panel.GetComponentInChildren<ValroNex.Interactions.SwipeInteractionIcon>();
             for (var i = 0; i < 10 && !triggers.IsTriggerDisposed("tutorial_farm_feeding_end"); i++)
             {
-                icon.OnPointerClick(null);
+                Tap.On(icon.gameObject);
                 world.Run(() => false, 0.6f);
             }
             Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_feed_animal") == BlockStatus.FINISHED, 10f));
@@ -65,7 +82,7 @@ namespace ValroNex.Tests.Farm
             Assert.True(triggers.IsTriggerDisposed("tutorial_farm_feeding_show_arrow"));
             Assert.True(panel.transform.Find("UnlockButton/ButtonUnlockAnim").gameObject.activeSelf);
             world.Run(() => false, 3f); // the sheep's evolution plays
-            panel.transform.Find("UnlockButton").GetComponent<Button>().OnPointerClick(null);
+            Tap.On(panel, "UnlockButton");
             Assert.True(world.Run(() => !sheep.IsZoomed, 5f));
 
             world.Restart();
@@ -76,23 +93,25 @@ namespace ValroNex.Tests.Farm
         [Fact]
         public void CombingBlockHidesTheWayOutUntilTheInteractionEnds()
         {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                w.Get<TriggerSystem>().ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
+                FarmJobTests.ToLevel(w, 3);
+            });
             var triggers = world.Get<TriggerSystem>();
-            FarmWorld.WithSheep(world);
-            triggers.ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
-            FarmJobTests.ToLevel(world, 3);
-            world.Reload();
             var sheep = world.View.GetAnimalByType(AnimalType.Sheep_White);
             var wish = sheep.Controller.Wish;
             world.Get<ValroNex.Inventories.ResourceInventoryController>().Add(wish.Resource, wish.NeededForWish);
 
-            sheep.OnAnimalClicked();
+            Tap.On(sheep.gameObject);
             var panel = UnityEngine.Object.FindObjectOfType<AnimalPanel>();
             var unlock = panel.transform.Find("UnlockButton").GetComponent<Image>();
             Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_comb_animal") == BlockStatus.IN_PROGRESS && !unlock.enabled, 5f));
             var icon = panel.GetComponentInChildren<ValroNex.Interactions.SwipeInteractionIcon>();
             for (var i = 0; i < ((ValroNex.Wishes.WishInteractor)wish).InteractionNumber; i++)
             {
-                icon.OnPointerClick(null);
+                Tap.On(icon.gameObject);
                 world.Run(() => false, 0.6f);
             }
 

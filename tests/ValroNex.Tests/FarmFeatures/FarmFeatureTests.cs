@@ -172,7 +172,7 @@ namespace ValroNex.Tests.FarmFeatures
                 var bonus = world.Get<ValroNex.Farm.DailyBonus.DailyBonusInfo>();
                 Func<int> diamondCoins = () => UnityEngine.Object.FindObjectsOfType<CoinView>().Count(c => c.CurCoinType == CoinView.CoinType.Diamonds);
                 Assert.True(bonus.DailyBonusAvailable);
-                world.View.GetBuildingByType(BuildingType.DogHouse).OnClicked();
+                Tap.On(world.View.GetBuildingByType(BuildingType.DogHouse), "Graphics/Collider");
                 world.Run(() => false, 2f);
                 Click(Find<ValroNex.DailyQuests.DailyQuestPanel>(), "DailyBonusButton");
                 var view = Find<DailyBonusView>();

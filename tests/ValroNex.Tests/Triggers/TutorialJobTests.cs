@@ -88,7 +88,7 @@ namespace ValroNex.Tests.Triggers
             Assert.True(world.Triggers.IsTriggerDisposed("tutorial_take_photo_0"));
             Assert.True(block.IsBlockFinished);
             world.Run(() => false, 0.5f);
-            panel.OnPointerClick(null); // the block's panel closes on click
+            Tap.On(panel.gameObject); // the block's panel closes on click
             Assert.True(world.Run(() => !panel.IsShowing));
         }
 
@@ -141,7 +141,7 @@ namespace ValroNex.Tests.Triggers
 
         private static void Click(Component window, string button)
         {
-            window.transform.Find(button).GetComponent<Button>().OnPointerClick(null);
+            Tap.On(window, button);
         }
 
         [Fact]

@@ -39,6 +39,8 @@ namespace ValroNex.Tutorial
             var button = Target != null ? Target.GetComponent<UnityEngine.UI.Button>() : null;
             if (button != null)
                 button.onClick.Invoke();
+            else if (Target != null)
+                ExecuteEvents.Execute(Target, eventData, ExecuteEvents.pointerClickHandler);
             onInteraction();
         }
     }

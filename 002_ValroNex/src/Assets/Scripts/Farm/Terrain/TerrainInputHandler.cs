@@ -6,8 +6,8 @@ using UnityEngine.EventSystems;
 namespace ValroNex.Farm.Terrain
 {
     /// <summary>
-    /// Pointer input over the farm ground: a tap reports the point, a drag moves the camera; the
-    /// camera also listens for zoom.
+    /// Pointer input over the farm ground: a tap reports the point, a drag moves the camera, the
+    /// scroll wheel or two pointers zoom it.
     /// </summary>
     [InjectableSceneObject]
     public class TerrainInputHandler : BaseMonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
@@ -41,6 +41,39 @@ namespace ValroNex.Farm.Terrain
         public event Action<Vector3> TerrainClicked = delegate { };
 
         private bool dragging;
+        private float pinchStartDistance;
+
+        /// <summary>Zoom from the scroll wheel or two pointers on the ground.</summary>
+        private void Update()
+        {
+            if (Mode != InputMode.Normal)
+            {
+                return;
+            }
+            if (Input.touchCount == 2)
+            {
+                var distance = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
+                if (pinchStartDistance <= 0f)
+                {
+                    pinchStartDistance = distance;
+                    OnZoomStarted();
+                }
+                OnZoom(distance / pinchStartDistance);
+                return;
+            }
+            if (pinchStartDistance > 0f)
+            {
+                pinchStartDistance = 0f;
+                OnZoomFinished();
+            }
+            var scroll = Input.mouseScrollDelta.y;
+            if (scroll != 0f)
+            {
+                OnZoomStarted();
+                OnZoom(1f + scroll * 0.1f);
+                OnZoomFinished();
+            }
+        }
 
         public void OnPointerDown(PointerEventData eventData)
         {

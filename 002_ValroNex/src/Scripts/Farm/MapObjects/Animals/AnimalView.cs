@@ -6,6 +6,7 @@ using ValroNex.Farm.Animals;
 using ValroNex.Farm.Info;
 using ValroNex.Farm.MapObjects.Animals.Args;
 using ValroNex.Farm.MapObjects.Animals.States;
+using ValroNex.Farm.MapObjects.Buildings;
 using ValroNex.Farm.MapObjects.Buildings.SlotInteractors;
 using ValroNex.Farm.Pathfinding;
 using ValroNex.Farm.Settings;
@@ -115,6 +116,11 @@ namespace ValroNex.Farm.MapObjects.Animals
             }
             controller.WishChanged += InitWish;
             InitWish();
+            var reader = GetComponent<BuildingInputReader>();
+            if (reader != null)
+            {
+                reader.Clicked += data => OnAnimalClicked();
+            }
             stateMachine = new AnimalStateMachine(this);
             stateMachine.PlayDefaultState();
         }

@@ -160,7 +160,7 @@ namespace ValroNex.Farm
             {
                 RemoveAnimalView(view);
             }
-            bool added = false;
+            AnimalView added = null;
             foreach (var controller in controllers)
             {
                 if (animals.Any(v => controller.Equals(v.Controller)))
@@ -169,12 +169,16 @@ namespace ValroNex.Farm
                 }
                 var view = CreateAnimalView(controller);
                 animals.Add(view);
-                added = true;
+                added = view;
             }
-            if (added)
+            if (added != null)
             {
                 wishController.SetAllAnimalsWishes(animals.Select(a => a.Controller.Wish).ToList());
                 AnimalAdded();
+                if (IsLoaded)
+                {
+                    farmZoom.Value.PerformBuyZoom(added, null);
+                }
             }
         }
 
