@@ -4,6 +4,7 @@ using Opencoding.CommandHandlerSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using ValroNex.Farm;
+using ValroNex.Farm.Aggregator;
 using ValroNex.Farm.Camera;
 using ValroNex.Farm.Info;
 using ValroNex.Farm.MapObjects.Animals;
@@ -50,6 +51,18 @@ namespace ValroNex.Tests.Farm
             return Panel<AnimalPanel>();
         }
 
+        private void Feed(AnimalPanel panel, WishInteractor wish)
+        {
+            var icon = panel.GetComponentInChildren<SwipeInteractionIcon>();
+            Assert.NotNull(icon);
+            for (var i = 0; i < wish.InteractionNumber; i++)
+            {
+                Tap.On(icon.gameObject);
+                world.Run(() => false, 0.6f);
+            }
+        }
+
+        // Fed by taps the sheep grows a level per wish; grown up, the accessory choice shows (the first one is free).
         [Fact]
         public void FeedingThroughTheInteractionPanelEvolvesTheZoomedAnimal()
         {
@@ -62,13 +75,7 @@ namespace ValroNex.Tests.Farm
             var look = camera.PointCameraLooksAt - animal.transform.position;
             Assert.True(new Vector2(look.x, look.z).magnitude < 1f, look.ToString()); // the camera looks at the animal
 
-            var icon = panel.GetComponentInChildren<SwipeInteractionIcon>();
-            Assert.NotNull(icon);
-            for (var i = 0; i < ((WishInteractor)wish).InteractionNumber; i++)
-            {
-                Tap.On(icon.gameObject);
-                world.Run(() => false, 0.6f);
-            }
+            Feed(panel, (WishInteractor)wish);
 
             Assert.True(world.Run(() => animal.Info.Level == 1, 10f));
             Assert.Equal(0, Barn[wish.Resource]);
@@ -78,6 +85,12 @@ namespace ValroNex.Tests.Farm
                 return !animal.IsZoomed;
             }, 10f));
             Assert.True(world.Run(() => !camera.Locked && !camera.IsLocking, 3f), camera.Locked + " " + camera.IsLocking);
+
+            wish = animal.Controller.Wish;
+            Assert.True(CommandHandlers.Execute("Add " + wish.Resource + " " + wish.NeededForWish));
+            Feed(ZoomOn(animal), (WishInteractor)wish);
+            Assert.True(world.Run(() => animal.Info.Level == 2, 10f));
+            Assert.True(world.Run(() => panel.transform.Find("ChooseAccessoryPanel").GetComponent<CanvasGroup>().alpha == 1f, 10f));
         }
 
         [Fact]
@@ -173,6 +186,28 @@ namespace ValroNex.Tests.Farm
             var index = list.Values.Cast<ValroNex.Farm.Barn.ResourceItem>().ToList().FindIndex(r => r.Resource == Resource.Apple);
             Assert.True(index >= 0);
             Assert.Equal("4", list.Views[index].GetElement<Text>("count").text);
+        }
+
+        // Locked task-list cards say when they open and have no button; an open card's button shows its quest's window.
+        [Fact]
+        public void TaskListCardsTellWhenTheyOpenAndAnOpenCardShowsItsQuest()
+        {
+            world.Run(() => false, 1f);
+            Tap.On(Panel<AggregatorButton>().gameObject);
+            var card = Panel<AggregatorPanel>().GetComponentsInChildren<AggregatorPanelCard>()[1];
+            var text = card.transform.Find("Description").GetComponent<Text>().text;
+            Assert.Equal(string.Format(Strings.Get("aggregator_calendar_locked"), 1), text);
+            Assert.DoesNotContain("aggregator", text);
+            Assert.False(card.transform.Find("buttonGo").gameObject.activeSelf);
+
+            FarmJobTests.ToLevel(world, 2);
+            world.Get<TriggerSystem>().ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
+            world.Reload();
+            world.Run(() => false, 1f);
+            Tap.On(Panel<AggregatorButton>().gameObject);
+            card = Panel<AggregatorPanel>().GetComponentsInChildren<AggregatorPanelCard>()[1];
+            Tap.On(card, "buttonGo");
+            Assert.True(world.Run(() => Panel<ValroNex.FarmQuests.FarmQuestsWindow>() != null, 3f));
         }
 
         [Fact]

@@ -27,7 +27,10 @@ namespace ValroNex.Tests.Farm
             var barn = world.Get<ResourceInventoryController>();
             barn.Add(Resource.Toolbox, 3);
             Tap.On(world.View.GetBuildingByType(BuildingType.Blocker_0), "Graphics/Collider");
-            Tap.On(UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>(), "SubmitBtn");
+            var dialog = UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>();
+            Assert.Equal(string.Format(Strings.Get("clear_blocker_insufficient_level"), 1, 2), dialog.transform.Find("DescriptionText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.NotEqual("clear_blocker_insufficient_level", Strings.Get("clear_blocker_insufficient_level"));
+            Tap.On(dialog, "SubmitBtn");
             world.Run(() => false, 2f);
 
             Assert.Equal(3, barn[Resource.Toolbox]);
