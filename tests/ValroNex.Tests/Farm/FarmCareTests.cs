@@ -4,6 +4,7 @@ using Opencoding.CommandHandlerSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using ValroNex.Farm;
+using ValroNex.Farm.Aggregator;
 using ValroNex.Farm.Camera;
 using ValroNex.Farm.Info;
 using ValroNex.Farm.MapObjects.Animals;
@@ -39,17 +40,29 @@ namespace ValroNex.Tests.Farm
 
         private static void Click(Component root, string path)
         {
-            root.transform.Find(path).GetComponent<Button>().OnPointerClick(null);
+            Tap.On(root, path);
         }
 
         private AnimalPanel ZoomOn(AnimalView animal)
         {
-            animal.OnAnimalClicked();
+            Tap.On(animal.gameObject);
             world.Run(() => false, 1.5f);
             Assert.True(animal.IsZoomed);
             return Panel<AnimalPanel>();
         }
 
+        private void Feed(AnimalPanel panel, WishInteractor wish)
+        {
+            var icon = panel.GetComponentInChildren<SwipeInteractionIcon>();
+            Assert.NotNull(icon);
+            for (var i = 0; i < wish.InteractionNumber; i++)
+            {
+                Tap.On(icon.gameObject);
+                world.Run(() => false, 0.6f);
+            }
+        }
+
+        // Fed by taps the sheep grows a level per wish; grown up, the accessory choice shows (the first one is free).
         [Fact]
         public void FeedingThroughTheInteractionPanelEvolvesTheZoomedAnimal()
         {
@@ -62,13 +75,7 @@ namespace ValroNex.Tests.Farm
             var look = camera.PointCameraLooksAt - animal.transform.position;
             Assert.True(new Vector2(look.x, look.z).magnitude < 1f, look.ToString()); // the camera looks at the animal
 
-            var icon = panel.GetComponentInChildren<SwipeInteractionIcon>();
-            Assert.NotNull(icon);
-            for (var i = 0; i < ((WishInteractor)wish).InteractionNumber; i++)
-            {
-                icon.OnPointerClick(null);
-                world.Run(() => false, 0.6f);
-            }
+            Feed(panel, (WishInteractor)wish);
 
             Assert.True(world.Run(() => animal.Info.Level == 1, 10f));
             Assert.Equal(0, Barn[wish.Resource]);
@@ -78,6 +85,12 @@ namespace ValroNex.Tests.Farm
                 return !animal.IsZoomed;
             }, 10f));
             Assert.True(world.Run(() => !camera.Locked && !camera.IsLocking, 3f), camera.Locked + " " + camera.IsLocking);
+
+            wish = animal.Controller.Wish;
+            Assert.True(CommandHandlers.Execute("Add " + wish.Resource + " " + wish.NeededForWish));
+            Feed(ZoomOn(animal), (WishInteractor)wish);
+            Assert.True(world.Run(() => animal.Info.Level == 2, 10f));
+            Assert.True(world.Run(() => panel.transform.Find("ChooseAccessoryPanel").GetComponent<CanvasGroup>().alpha == 1f, 10f));
         }
 
         [Fact]
@@ -149,7 +162,7 @@ namespace ValroNex.Tests.Farm
             var list = shop.transform.Find("AnimalsTab/ListView").GetComponent<ListView>();
             Assert.Equal(animals.Count(), list.Values.Count);
 
-            list.Views[horse].GetComponent<ShopListElement>().OnPointerClick(null);
+            Tap.On(list.Views[horse].gameObject);
             world.Run(() => false, 1f);
 
             Assert.Equal(2, Barn.HorseShoes);
@@ -160,7 +173,7 @@ namespace ValroNex.Tests.Farm
         public void BarnShowsWhatTheInventoryHolds()
         {
             Barn.Add(Resource.Apple, 4);
-            world.View.GetBuildingByType(BuildingType.Feeder).PlayClickAction();
+            Tap.On(world.View.GetBuildingByType(BuildingType.Feeder), "Graphics/Collider");
             var bubble = Panel<ValroNex.Farm.MapObjects.Buildings.FeederBubble>();
             Assert.True(world.Run(() => bubble.transform.Find("Bubble").gameObject.activeSelf, 3f), "the feeder's bubble did not show");
             var barn = Panel<BarnPanel>();
@@ -175,6 +188,28 @@ namespace ValroNex.Tests.Farm
             Assert.Equal("4", list.Views[index].GetElement<Text>("count").text);
         }
 
+        // Locked task-list cards say when they open and have no button; an open card's button shows its quest's window.
+        [Fact]
+        public void TaskListCardsTellWhenTheyOpenAndAnOpenCardShowsItsQuest()
+        {
+            world.Run(() => false, 1f);
+            Tap.On(Panel<AggregatorButton>().gameObject);
+            var card = Panel<AggregatorPanel>().GetComponentsInChildren<AggregatorPanelCard>()[1];
+            var text = card.transform.Find("Description").GetComponent<Text>().text;
+            Assert.Equal(string.Format(Strings.Get("aggregator_calendar_locked"), 1), text);
+            Assert.DoesNotContain("aggregator", text);
+            Assert.False(card.transform.Find("buttonGo").gameObject.activeSelf);
+
+            FarmJobTests.ToLevel(world, 2);
+            world.Get<TriggerSystem>().ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
+            world.Reload();
+            world.Run(() => false, 1f);
+            Tap.On(Panel<AggregatorButton>().gameObject);
+            card = Panel<AggregatorPanel>().GetComponentsInChildren<AggregatorPanelCard>()[1];
+            Tap.On(card, "buttonGo");
+            Assert.True(world.Run(() => Panel<ValroNex.FarmQuests.FarmQuestsWindow>() != null, 3f));
+        }
+
         [Fact]
         public void GatheredResourceAnAnimalWishesForFliesToIt()
         {
@@ -184,6 +219,21 @@ namespace ValroNex.Tests.Farm
             world.Run(() => false, 1f);
             drops.GatherResources();
             Assert.True(world.Run(() => Panel<AnimalResourceScreenView>() != null, 3f), "nothing flew to the animal");
+        }
+
+        [Fact]
+        public void ScrollWheelZoomsTheCameraIn()
+        {
+            var camera = Panel<CameraController>();
+            world.Run(() => !camera.IsLocking, 3f);
+            var zoom = camera.ZoomFactor;
+
+            HeadlessPlayer.ScrollDelta = new Vector2(0f, 1f);
+            world.Run(() => false, 0.05f);
+            HeadlessPlayer.ScrollDelta = Vector2.zero;
+            world.Run(() => false, 0.5f);
+
+            Assert.True(camera.ZoomFactor < zoom, zoom + " " + camera.ZoomFactor);
         }
 
         [Fact]
