@@ -105,6 +105,13 @@ namespace ValroNex.Tests.FarmFeatures
 
                 world.Get<ResourceInventoryController>().Add(Resource.Toolbox, 3);
                 world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
+                // the purchase zooms on the horse: the player names it and taps to zoom out
+                var panel = Find<AnimalPanel>();
+                var overlay = Find<EventInterceptionOverlay>();
+                Assert.True(world.Run(() => panel.transform.Find("ChangeNamePanel").GetComponent<CanvasGroup>().alpha == 1f && !overlay.IsShowing, 5f));
+                Tap.On(panel, "ChangeNamePanel/ConfirmButton");
+                world.Run(() => false, 2.5f);
+                Tap.On(overlay, "Blocker");
 
                 Assert.True(world.Run(() => hint.alpha == 1f, 15f), "no hint shown");
                 var blocker = world.View.GetBuildingByType(BuildingType.Blocker_0);

@@ -40,7 +40,8 @@ namespace ValroNex.Tests.Match3View
                 var game = world.PlayPastTutorial();
                 var state = world.Get<GameState>();
                 var goal = state.SimpleGoal.ChipType;
-                for (var i = 0; i < 20 && !state.Finished; i++)
+                state.Moves = 40; // a random board may give few swaps of the goal's colour
+                for (var i = 0; i < 40 && !state.Finished; i++)
                 {
                     Point from, to;
                     Assert.True(Match3World.FindSwap(game.Field, t => t == goal, out from, out to) || Match3World.FindSwap(game.Field, t => true, out from, out to));
