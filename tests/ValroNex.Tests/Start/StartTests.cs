@@ -36,6 +36,20 @@ namespace ValroNex.Tests.Start
                 Thread.Sleep(1);
             }
             Assert.Equal("Farm", SceneManager.GetActiveScene().name);
+
+            // a new game: the buy tutorial's first tap buys the sheep
+            ValroNex.Farm.FarmView farm = null;
+            GameObject zone = null;
+            while ((zone == null || !zone.activeInHierarchy) && watch.Elapsed.TotalSeconds < 90)
+            {
+                HeadlessPlayer.Frame(1 / 30f);
+                farm = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.FarmView>();
+                zone = UnityEngine.Object.FindObjectOfType<ValroNex.Tutorial.TutorialInteractionZone>()?.gameObject;
+            }
+            for (var i = 0; i < 30; i++) HeadlessPlayer.Frame(1 / 30f);
+            Tap.On(zone);
+            for (var i = 0; i < 90 && farm.Animals.Count == 0; i++) HeadlessPlayer.Frame(1 / 30f);
+            Assert.Single(farm.Animals);
         }
     }
 }
