@@ -42,7 +42,7 @@ namespace ValroNex.Tests.FarmFeatures
 
         private static void Click(Component root, string path)
         {
-            root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+            Tap.On(root, path);
         }
 
         // A player past the farm tutorial: its blocks no longer hold the farm's event queue.

@@ -161,7 +161,7 @@ namespace ValroNex.Tests.Match3View
         {
             var child = root.Find(path);
             Assert.True(child != null, path + " not found under " + root.name);
-            child.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            ValroNex.Tests.Tap.On(child.gameObject);
         }
 
         public void Dispose()

@@ -41,7 +41,7 @@ namespace ValroNex.Tests.Platform
             {
                 return false;
             }
-            button.onClick.Invoke();
+            Tap.On(button.gameObject);
             return true;
         }
 

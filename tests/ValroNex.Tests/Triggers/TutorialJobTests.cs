@@ -124,7 +124,7 @@ namespace ValroNex.Tests.Triggers
             Assert.NotNull(behaviour);
             Assert.True(ui.HasActiveDialogs);
 
-            behaviour.transform.Find("Submit").GetComponent<Button>().onClick.Invoke();
+            Tap.On(behaviour, "Submit");
             world.Run(() => false, 0.5f);
 
             Assert.True(submitted);
