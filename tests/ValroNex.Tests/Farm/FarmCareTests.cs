@@ -63,9 +63,11 @@ namespace ValroNex.Tests.Farm
         }
 
         // Fed by taps the sheep grows a level per wish; grown up, the accessory choice shows (the first one is free).
+        // No error and no missing sound key is logged on the way (the match tests' rule).
         [Fact]
         public void FeedingThroughTheInteractionPanelEvolvesTheZoomedAnimal()
         {
+            var errors = new ValroNex.Tests.Match3View.Errors();
             var animal = world.View.Animals[0];
             var wish = animal.Controller.Wish;
             Barn.Add(wish.Resource, wish.NeededForWish);
@@ -91,6 +93,8 @@ namespace ValroNex.Tests.Farm
             Feed(ZoomOn(animal), (WishInteractor)wish);
             Assert.True(world.Run(() => animal.Info.Level == 2, 10f));
             Assert.True(world.Run(() => panel.transform.Find("ChooseAccessoryPanel").GetComponent<CanvasGroup>().alpha == 1f, 10f));
+            errors.Dispose();
+            Assert.True(errors.List.Count == 0, errors.ToString());
         }
 
         [Fact]

@@ -65,17 +65,22 @@ namespace ValroNex.Tests.Farm
             UnityEngine.Object.FindObjectOfType<FarmAI>().enabled = false; // no random walk of the farm's own takes over
             Assert.True(world.Run(() => animal.IsStatic, 30f));
             var start = animal.transform.position;
-            var dir = start.x > 0 ? -1f : 1f; // towards the middle of the graph
+            // a target four steps away on open ground (buildings and trees stand on the farm), the wall half way
+            var dir = new[] { Vector3.right, Vector3.left, Vector3.forward, Vector3.back }.First(d =>
+            {
+                var node = AstarPath.active.GetNearest(start + 4f * d, null).node;
+                return node.Walkable && Vector3.Distance((Vector3)node.position, start + 4f * d) < 0.5f;
+            });
             var wall = new GameObject("Wall").AddComponent<Pathfinding.GraphUpdateScene>();
             wall.modifyWalkability = true;
             wall.setWalkability = false;
-            wall.size = new Vector3(1f, 1f, 7f);
-            wall.transform.position = start + new Vector3(2f * dir, 0f, 0f);
+            wall.size = dir.x != 0f ? new Vector3(1f, 1f, 7f) : new Vector3(7f, 1f, 1f);
+            wall.transform.position = start + 2f * dir;
             AstarPath.active.Scan(null);
             Pathfinding.Path path = null;
             animal.GetComponent<Pathfinding.Seeker>().pathCallback += p => path = path ?? p;
 
-            var target = start + new Vector3(4f * dir, 0f, 0f);
+            var target = start + 4f * dir;
             animal.MoveTo(target, false);
             var crossed = false;
             Assert.True(world.Run(() =>

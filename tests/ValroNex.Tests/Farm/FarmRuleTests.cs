@@ -3,6 +3,7 @@ using System.Linq;
 using ValroNex.DailyQuests;
 using ValroNex.Farm;
 using ValroNex.Farm.Info;
+using ValroNex.Farm.Shop;
 using ValroNex.Inventories;
 using ValroNex.UI;
 using ValroNex.Wishes;
@@ -36,6 +37,21 @@ namespace ValroNex.Tests.Farm
             Assert.Equal(3, barn[Resource.Toolbox]);
             Assert.False(world.Farm<FarmControllerAreaHandler>().IsAreaUnlocked("Area_2"));
             Assert.NotNull(world.View.GetBuildingByType(BuildingType.Blocker_0));
+        }
+
+        // With animals enough the window shows the toolboxes had and needed; with too few, the level that brings more.
+        [Fact]
+        public void BlockerWindowShowsTheToolboxGoalAndTheLevelThatBringsMore()
+        {
+            world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
+            world.Get<ResourceInventoryController>().Add(Resource.Toolbox, 1);
+            Tap.On(world.View.GetBuildingByType(BuildingType.Blocker_0), "Graphics/Collider");
+            var dialog = UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>();
+
+            Assert.Equal("Toolboxes: 1/3", dialog.transform.Find("RequirementPanel/GoalText").GetComponent<UnityEngine.UI.Text>().text);
+            var level = dialog.transform.Find("LevelPanel");
+            Assert.True(level.gameObject.activeSelf);
+            Assert.Equal("Win level 2 to get more toolboxes!", level.Find("LevelTitle").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         [Fact]
