@@ -9,6 +9,7 @@ using ValroNex.Events;
 using ValroNex.Events.SnowAdventure;
 using ValroNex.Farm;
 using ValroNex.Farm.Aggregator;
+using ValroNex.Farm.Camera;
 using ValroNex.Farm.DailyBonus;
 using ValroNex.Farm.Info;
 using ValroNex.Farm.MapObjects.Buildings;
@@ -114,8 +115,10 @@ namespace ValroNex.Tests.FarmFeatures
                 Tap.On(overlay, "Blocker");
 
                 Assert.True(world.Run(() => hint.alpha == 1f, 15f), "no hint shown");
+                // the dog house can be upgraded too; the hint takes the target nearest the camera's point
                 var blocker = world.View.GetBuildingByType(BuildingType.Blocker_0);
-                Assert.True(hint.transform.Find("Indicator").gameObject.activeSelf || blocker.GetComponentsInChildren<Transform>().Any(t => t.name == "Banner"));
+                world.Get<CameraController>().CenterCamera(blocker.Graphics.CenteringPointObject.position);
+                Assert.True(world.Run(() => hint.alpha == 1f && blocker.GetComponentsInChildren<Transform>().Any(t => t.name == "Banner"), 5f), "the hint is not on the blocker");
             }
         }
 

@@ -47,6 +47,7 @@ namespace ValroNex.Tests.Match3Rules
             using (var world = new Match3World())
             {
                 var game = world.PlayPastTutorial();
+                UnityEngine.Random.InitState(1); // chips spawned by the swaps follow a fixed seed: no cascade makes another bonus
                 var errors = new Errors();
                 var field = game.Field;
                 var goal = world.Get<GameState>().SimpleGoal;
