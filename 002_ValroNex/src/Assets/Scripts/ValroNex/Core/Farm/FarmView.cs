@@ -48,6 +48,8 @@ namespace ValroNex.Farm
         [Dependency] protected Reference<FarmViewResourcesHandler> farmResources;
         [Dependency] protected Reference<ValroNex.Farm.UI.FarmPanel> farmPanel;
         [Dependency] protected ValroNex.UI.UiManager uiManager;
+        [Dependency] protected Reference<ValroNex.Farm.Camera.CameraController> cameraController;
+        [Dependency] protected ValroNex.Triggers.TriggerSystem triggerSystem;
 
         [SerializeField] private GameObject animalPrefab;
         [SerializeField] private Transform animalsContainer;
@@ -262,6 +264,8 @@ namespace ValroNex.Farm
                 Destroy(blocker.gameObject);
                 RescanGraph();
                 BuildingUnlocked();
+                cameraController.Value.UnlockCamera();
+                triggerSystem.NotifyEventHappened(ValroNex.Triggers.TriggerEvents.blocker_cleared, 1);
             });
         }
 
