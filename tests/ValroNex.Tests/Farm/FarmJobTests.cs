@@ -137,8 +137,7 @@ namespace ValroNex.Tests.Farm
         [Fact]
         public void ClearingABlockerSpendsToolboxesAndUnlocksTheArea()
         {
-            world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
-            Barn.Add(Resource.Toolbox, 3);
+            Barn.Add(Resource.Toolbox, 1);
             var blocker = world.View.GetBuildingByType(BuildingType.Blocker_0);
             Tap.On(blocker, "Graphics/Collider");
             var dialog = UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>();

@@ -27,9 +27,11 @@ namespace ValroNex.Tests.Farm
         {
             var barn = world.Get<ResourceInventoryController>();
             barn.Add(Resource.Toolbox, 3);
+            var animals = world.Farm<FarmControllerAnimalHandler>();
+            animals.RemoveAnimal(animals.FarmAnimals[0].Info);
             Tap.On(world.View.GetBuildingByType(BuildingType.Blocker_0), "Graphics/Collider");
             var dialog = UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>();
-            Assert.Equal(string.Format(Strings.Get("clear_blocker_insufficient_level"), 1, 2), dialog.transform.Find("DescriptionText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(string.Format(Strings.Get("clear_blocker_insufficient_level"), 0, 1), dialog.transform.Find("DescriptionText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.NotEqual("clear_blocker_insufficient_level", Strings.Get("clear_blocker_insufficient_level"));
             Tap.On(dialog, "SubmitBtn");
             world.Run(() => false, 2f);
@@ -43,12 +45,10 @@ namespace ValroNex.Tests.Farm
         [Fact]
         public void BlockerWindowShowsTheToolboxGoalAndTheLevelThatBringsMore()
         {
-            world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
-            world.Get<ResourceInventoryController>().Add(Resource.Toolbox, 1);
             Tap.On(world.View.GetBuildingByType(BuildingType.Blocker_0), "Graphics/Collider");
             var dialog = UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>();
 
-            Assert.Equal("Toolboxes: 1/3", dialog.transform.Find("RequirementPanel/GoalText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Toolboxes: 0/1", dialog.transform.Find("RequirementPanel/GoalText").GetComponent<UnityEngine.UI.Text>().text);
             var level = dialog.transform.Find("LevelPanel");
             Assert.True(level.gameObject.activeSelf);
             Assert.Equal("Win level 2 to get more toolboxes!", level.Find("LevelTitle").GetComponent<UnityEngine.UI.Text>().text);

@@ -53,6 +53,40 @@ namespace ValroNex.Tests.Farm
             Assert.True(world.Run(() => shop.alpha == 1f && shop.interactable, 5f));
         }
 
+        // Saga 4 as levels 1-3 leave it (the sheep, the toolbox of level 2): the arrow at the blocker, a tap opens its
+        // window, the pointed submit clears it, the dog's phrase, a tap starts the level; back on the farm it is free.
+        [Fact]
+        public void MainAreaTutorialClearsTheBlockerByTapsAndLeavesTheFarmFree()
+        {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                w.Get<ValroNex.Inventories.ResourceInventoryController>().Add(ValroNex.Wishes.Resource.Toolbox, 1);
+                FarmJobTests.ToLevel(w, 4);
+            });
+            var triggers = world.Get<TriggerSystem>();
+            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var zone = tutorial.GetComponentInChildren<TutorialInteractionZone>(true).gameObject;
+            var text = tutorial.transform.Find("Content/TextPopup/Text").GetComponent<Text>();
+            Assert.True(world.Run(() => tutorial.IsShowing && text.text == Strings.Get("farm_tutorial_game_start_3"), 10f), "no arrow at the blocker");
+            world.Run(() => false, 0.5f);
+            Tap.On(tutorial.gameObject);
+            Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>() != null && zone.activeInHierarchy, 5f), "no hand on the window's submit");
+            Tap.On(zone);
+            Assert.True(world.Run(() => world.View.GetBuildingByType(BuildingType.Blocker_0) == null, 10f), "the blocker was not cleared");
+            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_unlock_main_area") == BlockStatus.FINISHED && tutorial.IsShowing, 10f), "no closing phrase");
+            world.Run(() => false, 2.5f);
+            Tap.On(tutorial.gameObject);
+            Assert.True(world.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Match", 30f), "the level did not start");
+
+            world.Reload();
+            var farmPanel = UnityEngine.Object.FindObjectOfType<FarmPanel>();
+            Assert.True(world.Run(() => !tutorial.IsShowing && farmPanel.transform.Find("Match3Button").GetComponent<CanvasGroup>().alpha == 1f, 5f));
+            Assert.False(world.Get<ValroNex.Farm.Camera.CameraController>().Locked);
+            Tap.On(farmPanel, "Match3Button");
+            Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<ValroNex.Match3.Match3LevelWindow>() != null, 5f), "the play button did not open the level window");
+        }
+
         [Fact]
         public void FeedingBlockFeedsTheSheepShowsTheWayOutAndIsReadBackFinished()
         {

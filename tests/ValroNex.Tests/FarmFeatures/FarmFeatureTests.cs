@@ -104,7 +104,7 @@ namespace ValroNex.Tests.FarmFeatures
                 world.Run(() => false, 1f);
                 Assert.Equal(0f, hint.alpha);
 
-                world.Get<ResourceInventoryController>().Add(Resource.Toolbox, 3);
+                world.Get<ResourceInventoryController>().Add(Resource.Toolbox, 1);
                 world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
                 // the purchase zooms on the horse: the player names it and taps to zoom out
                 var panel = Find<AnimalPanel>();

@@ -67,8 +67,6 @@ namespace ValroNex.Tutorial
             {
                 this.farmPanel.Value.SetBankLocked(true);
 
-                this.triggerSystem.DisposeTrigger(Tutorial_UnlockMainArea_0);
-
                 this.triggerSystem.ChangeBlockStatus(BlockId, BlockStatus.IN_PROGRESS);
 
                 var dogHouse = this.farmViewBuildings.Value.GetBuildingByType(BuildingType.DogHouse);
@@ -121,6 +119,8 @@ namespace ValroNex.Tutorial
 
             if (this.triggerSystem.IsTriggerReady(Tutorial_UnlockMainArea_1))
             {
+                this.triggerSystem.DisposeTrigger(Tutorial_UnlockMainArea_1);
+
                 var builder = this.tutorialPanel.CreateBuilder();
                 builder.SetMode(FarmTutorialPanel.Mode.Empty).SetCloseOnClick(false).SetCloseOnInteraction(false).Show();
 
