@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ValroNex.Farm.Info;
@@ -85,6 +86,39 @@ namespace ValroNex.Tests.Farm
             Assert.False(world.Get<ValroNex.Farm.Camera.CameraController>().Locked);
             Tap.On(farmPanel, "Match3Button");
             Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<ValroNex.Match3.Match3LevelWindow>() != null, 5f), "the play button did not open the level window");
+        }
+
+        // Saga 5 with what levels 1-4 leave (the sheep bought, the horseshoes of levels 1 and 3): the arrow at the shop
+        // button opens the shop, the hand on the first animal on sale buys the horse, which is named and zoomed out of.
+        [Fact]
+        public void SecondAnimalTutorialBuysTheHorseByTaps()
+        {
+            world.Restart(w =>
+            {
+                w.Get<ValroNex.Farm.Shop.ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Sheep_White).TryBuy();
+                w.Get<TriggerSystem>().ChangeBlockStatus("tutorial_buy_animal", BlockStatus.FINISHED);
+                w.Get<TriggerSystem>().ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
+                w.Get<ValroNex.Inventories.ResourceInventoryController>().Add(ValroNex.Wishes.Resource.Horseshoe, 2);
+                FarmJobTests.ToLevel(w, 5);
+            });
+            var triggers = world.Get<TriggerSystem>();
+            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var zone = tutorial.GetComponentInChildren<TutorialInteractionZone>(true).gameObject;
+            var text = tutorial.transform.Find("Content/TextPopup/Text").GetComponent<Text>();
+            Assert.True(world.Run(() => zone.activeInHierarchy && text.text == Strings.Get("farm_tutorial_animal_buy_again"), 10f), "no arrow at the shop button");
+            world.Run(() => false, 0.5f);
+            Tap.On(zone);
+            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_buy_second_animal") == BlockStatus.FINISHED && zone.activeInHierarchy, 5f), "no hand on a buy button");
+            world.Run(() => false, 0.5f);
+            Tap.On(zone);
+            Assert.True(world.Run(() => world.View.GetAnimalByType(AnimalType.Horse_Red) != null, 3f), "no horse bought");
+            var panel = UnityEngine.Object.FindObjectOfType<AnimalPanel>();
+            var overlay = UnityEngine.Object.FindObjectOfType<EventInterceptionOverlay>();
+            Assert.True(world.Run(() => panel.transform.Find("ChangeNamePanel").GetComponent<CanvasGroup>().alpha == 1f && !overlay.IsShowing, 5f), "no name panel");
+            Tap.On(panel, "ChangeNamePanel/ConfirmButton");
+            world.Run(() => false, 2.5f);
+            Tap.On(overlay, "Blocker");
+            Assert.True(world.Run(() => !world.View.GetAnimalByType(AnimalType.Horse_Red).IsZoomed && !tutorial.IsShowing, 10f), "no zoom out");
         }
 
         [Fact]

@@ -661,9 +661,9 @@ namespace ValroNex.Triggers
                 switch (comparisonType)
                 {
                     case ComparisonType.Equals:
-                        return value.Equals(target);
+                        return value == target;
                     case ComparisonType.NotEquals:
-                        return !value.Equals(target);
+                        return value != target;
                 }
                 return false;
             }

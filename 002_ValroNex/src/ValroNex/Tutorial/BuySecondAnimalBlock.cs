@@ -1,6 +1,7 @@
 using Discord;
 using ValroNex.Farm;
 using ValroNex.Farm.Camera;
+using ValroNex.Farm.Shop;
 using ValroNex.Farm.UI;
 using ValroNex.Triggers;
 using ValroNex.UI;
@@ -108,7 +109,8 @@ namespace ValroNex.Tutorial
 					tutorialPanel.Hide(false);
 
 					var shopContainer = shopPanel.Value.GetComponent<TutorialObjectContainer>();
-					var firstBuyButton = shopContainer.GetObject<ListView>("shop_list_view").Views[0];
+					var shopList = shopContainer.GetObject<ListView>("shop_list_view");
+					var firstBuyButton = shopList.Views[shopList.Values.FindIndex(a => !((BaseShopController.ShopAnimal)a).LockStatus.HardLocked())];
 					var arrowPosition = new Vector2(gameSize.x / 2, gameSize.y * 0.5f);
 					var lastBuyButtonRect = firstBuyButton.GetComponent<TutorialObjectContainer>().GetObject<RectTransform>("buy_button");
 					var lastBuyButtonOverlayCenter = mainCamera.WorldToScreenPoint(lastBuyButtonRect.transform.position);
