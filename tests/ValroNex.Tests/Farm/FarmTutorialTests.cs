@@ -121,6 +121,38 @@ namespace ValroNex.Tests.Farm
             Assert.True(world.Run(() => !world.View.GetAnimalByType(AnimalType.Horse_Red).IsZoomed && !tutorial.IsShowing, 10f), "no zoom out");
         }
 
+        // Saga 8: the arrow at the dog house opens its daily quests, the hand on the panel's button leaves them; the
+        // farm's queue goes on and the tutorial is not shown again.
+        [Fact]
+        public void DailyQuestTutorialOpensTheQuestsAndLeavesThemByTaps()
+        {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                foreach (var block in new[] { "tutorial_feed_animal", "tutorial_unlock_main_area", "tutorial_buy_second_animal" })
+                    w.Get<TriggerSystem>().ChangeBlockStatus(block, BlockStatus.FINISHED);
+                FarmJobTests.ToLevel(w, 8);
+            });
+            var triggers = world.Get<TriggerSystem>();
+            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var zone = tutorial.GetComponentInChildren<TutorialInteractionZone>(true).gameObject;
+            var text = tutorial.transform.Find("Content/TextPopup/Text").GetComponent<Text>();
+            var quests = UnityEngine.Object.FindObjectOfType<ValroNex.DailyQuests.DailyQuestPanel>();
+            Assert.True(world.Run(() => zone.activeInHierarchy && text.text == Strings.Get("farm_tutorial_daily_quest_0"), 10f), "no arrow at the dog house");
+            world.Run(() => false, 0.5f);
+            Tap.On(zone);
+            Assert.True(world.Run(() => quests.IsShown && zone.activeInHierarchy && text.text == Strings.Get("farm_tutorial_daily_quest_1"), 5f), "no hand on the quests");
+            world.Run(() => false, 0.5f);
+            Tap.On(zone);
+            var camera = world.Get<ValroNex.Farm.Camera.CameraController>();
+            Assert.True(world.Run(() => !quests.IsShown && !camera.Locked && !tutorial.IsShowing, 5f), "the quests were not left");
+            Assert.Equal(BlockStatus.FINISHED, triggers.GetBlockStatus("tutorial_daily_quest"));
+
+            world.Reload();
+            world.Run(() => false, 2f);
+            Assert.False(UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>().IsShowing);
+        }
+
         [Fact]
         public void FeedingBlockFeedsTheSheepShowsTheWayOutAndIsReadBackFinished()
         {

@@ -596,6 +596,7 @@ namespace ValroNex.DailyQuests
         public void ShowDailyQuestPanel(bool fromDailyBonus)
         {
             dailyQuestPanel.Value.Show(fromDailyBonus);
+            triggerSystem.NotifyEventHappened(TriggerEvents.daily_quest_opened);
             farmPanel.Value.SetLocked(true);
             dogBuildingView.HideIconBubble();
             dogBuildingView.ChangeAllowingState(Farm.UI.Dog.Type.Simple, false);

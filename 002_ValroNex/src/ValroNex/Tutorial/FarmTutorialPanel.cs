@@ -81,8 +81,11 @@ namespace ValroNex.Tutorial
         {
             if (!IsShowing || UnityEngine.Time.time < inputEnabledTime)
                 return;
-            if (current.closeOnInteraction)
-                Close(current);
+            var builder = current;
+            if (builder.onClick != null)
+                builder.onClick();
+            if (builder.closeOnInteraction)
+                Close(builder);
         }
 
         private void Close(Builder builder)

@@ -34,7 +34,7 @@ namespace ValroNex.Tutorial
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if ((CurrentMode & Mode.Click) == 0)
+            if (CurrentMode == Mode.None)
                 return;
             var button = Target != null ? Target.GetComponent<UnityEngine.UI.Button>() : null;
             if (button != null)
