@@ -153,6 +153,31 @@ namespace ValroNex.Tests.Farm
             Assert.False(UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>().IsShowing);
         }
 
+        // The first quest window: the dog's text, a tap, the hand on the quest's confirm button; its tap finishes the tutorial.
+        [Fact]
+        public void BuildingQuestTutorialFinishesByTheConfirmButtonsTap()
+        {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                w.Get<TriggerSystem>().ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
+                FarmJobTests.ToLevel(w, 3);
+            });
+            var triggers = world.Get<TriggerSystem>();
+            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var zone = tutorial.GetComponentInChildren<TutorialInteractionZone>(true).gameObject;
+            var text = tutorial.transform.Find("Content/TextPopup/Text").GetComponent<Text>();
+            var hud = UnityEngine.Object.FindObjectOfType<FarmPanel>();
+            Assert.True(world.Run(() => hud.transform.Find("FarmQuestsPanel/BuildingsButton").gameObject.activeInHierarchy, 3f));
+            Tap.On(hud, "FarmQuestsPanel/BuildingsButton");
+            Assert.True(world.Run(() => tutorial.IsShowing && text.text == Strings.Get("tutorial_farm_quest_building_0"), 5f), "no text of the dog");
+            Tap.On(tutorial.gameObject);
+            Assert.True(world.Run(() => zone.activeInHierarchy && triggers.IsTriggerDisposed("tutorial_farm_quest_building_1"), 5f), "no hand on the confirm button");
+            world.Run(() => false, 0.5f);
+            Tap.On(zone);
+            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_farm_quest_building") == BlockStatus.FINISHED && !tutorial.IsShowing, 5f));
+        }
+
         [Fact]
         public void FeedingBlockFeedsTheSheepShowsTheWayOutAndIsReadBackFinished()
         {
