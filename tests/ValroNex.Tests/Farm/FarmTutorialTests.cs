@@ -215,32 +215,62 @@ namespace ValroNex.Tests.Farm
             Assert.True(world.Get<TriggerSystem>().IsTriggerDisposed("tutorial_farm_feeding_show_arrow"));
         }
 
+        // At saga 3 the horse's feeding zoom leaves the way out; its next wish, combing, starts the tutorial: the way
+        // out hides, the swipe hand closes on a tap, combing brings the way out back.
         [Fact]
-        public void CombingBlockHidesTheWayOutUntilTheInteractionEnds()
+        public void CombingBlockStartsOnACombingWishAndHidesTheWayOutUntilTheInteractionEnds()
         {
             world.Restart(w =>
             {
                 FarmWorld.WithSheep(w);
-                w.Get<TriggerSystem>().ChangeBlockStatus("tutorial_feed_animal", BlockStatus.FINISHED);
+                w.Farm<ValroNex.Farm.FarmControllerAnimalHandler>().AddAnimal(new ValroNex.Farm.Info.AnimalState { Id = ValroNex.Farm.Info.AnimalState.GetNextAnimalId(), Type = AnimalType.Horse_Red, Name = "Red" });
+                foreach (var block in new[] { "tutorial_feed_animal", "tutorial_exit_animal_panel" })
+                    w.Get<TriggerSystem>().ChangeBlockStatus(block, BlockStatus.FINISHED);
                 FarmJobTests.ToLevel(w, 3);
             });
             var triggers = world.Get<TriggerSystem>();
-            var sheep = world.View.GetAnimalByType(AnimalType.Sheep_White);
-            var wish = sheep.Controller.Wish;
-            world.Get<ValroNex.Inventories.ResourceInventoryController>().Add(wish.Resource, wish.NeededForWish);
-
-            Tap.On(sheep.gameObject);
+            var barn = world.Get<ValroNex.Inventories.ResourceInventoryController>();
             var panel = UnityEngine.Object.FindObjectOfType<AnimalPanel>();
             var unlock = panel.transform.Find("UnlockButton").GetComponent<Image>();
-            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_comb_animal") == BlockStatus.IN_PROGRESS && !unlock.enabled, 5f));
-            var icon = panel.GetComponentInChildren<ValroNex.Interactions.SwipeInteractionIcon>();
-            for (var i = 0; i < ((ValroNex.Wishes.WishInteractor)wish).InteractionNumber; i++)
+            var horse = world.View.GetAnimalByType(AnimalType.Horse_Red);
+            Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<ValroNex.Farm.DailyBonus.DailyBonusCalendarWindow>() != null, 10f), "no calendar");
+            Tap.On(UnityEngine.Object.FindObjectOfType<ValroNex.Farm.DailyBonus.DailyBonusCalendarWindow>(), "Exit");
+            Func<ValroNex.Wishes.WishInteractor> zoom = () =>
             {
-                Tap.On(icon.gameObject);
-                world.Run(() => false, 0.6f);
-            }
+                var wish = horse.Controller.Wish;
+                barn.Add(wish.Resource, wish.NeededForWish);
+                Tap.On(horse.gameObject);
+                Assert.True(world.Run(() => horse.IsZoomed, 5f), "no zoom");
+                world.Run(() => false, 1f);
+                return (ValroNex.Wishes.WishInteractor)wish;
+            };
+            Action<ValroNex.Wishes.WishInteractor> interact = wish =>
+            {
+                var icon = panel.GetComponentInChildren<ValroNex.Interactions.SwipeInteractionIcon>();
+                for (var i = 0; i < wish.InteractionNumber; i++)
+                {
+                    Tap.On(icon.gameObject);
+                    world.Run(() => false, 0.6f);
+                }
+            };
 
-            Assert.True(world.Run(() => unlock.enabled, 10f));
+            interact(zoom());
+            Assert.True(triggers.GetBlockStatus("tutorial_comb_animal") != BlockStatus.IN_PROGRESS && unlock.enabled, "combing tutorial on feeding");
+            world.Run(() => false, 3f); // the evolution plays
+            Tap.On(panel, "UnlockButton");
+            Assert.True(world.Run(() => !horse.IsZoomed, 5f), "the zoom was not left");
+            world.Run(() => false, 2f);
+
+            var combing = zoom();
+            Assert.Equal(ValroNex.Wishes.Resource.Comb, combing.Resource);
+            var zone = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>().GetComponentInChildren<TutorialInteractionZone>(true);
+            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_comb_animal") == BlockStatus.IN_PROGRESS && !unlock.enabled, 5f), "no combing tutorial");
+            Assert.True(world.Run(() => zone.gameObject.activeInHierarchy && zone.CurrentMode == TutorialInteractionZone.Mode.Drag, 3f), "no swipe hand");
+            world.Run(() => false, 0.5f);
+            Tap.On(zone.gameObject);
+            Assert.True(world.Run(() => !zone.gameObject.activeInHierarchy, 2f), "the swipe hand did not close");
+            interact(combing);
+            Assert.True(world.Run(() => unlock.enabled, 10f), "no way out");
             Assert.False(triggers.IsTriggerDisposed("tutorial_combing_start")); // rolled back for the next zoom
         }
     }
