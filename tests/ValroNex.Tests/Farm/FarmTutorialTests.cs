@@ -91,6 +91,58 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
+        public void FeedingTheSheepToItsFirstUpgradeShowsTheGrownText()
+        {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                FarmJobTests.ToLevel(w, 2);
+            });
+            var triggers = world.Get<TriggerSystem>();
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
+            var sheep = world.View.GetAnimalByType(AnimalType.Sheep_White);
+            var level = sheep.Controller.Info.Level;
+            Tap.On(sheep.gameObject);
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_start"), 10f));
+            var icon = UnityEngine.Object.FindObjectOfType<AnimalPanel>().GetComponentInChildren<ValroNex.Interactions.SwipeInteractionIcon>();
+            for (var i = 0; i < 10 && sheep.Controller.Info.Level == level; i++)
+            {
+                Tap.On(icon.gameObject);
+                world.Run(() => false, 0.6f);
+            }
+            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var text = tutorial.transform.Find("Content/TextPopup/Text").GetComponent<Text>();
+            Assert.True(world.Run(() => tutorial.IsShowing && text.text == Strings.Get("tutorial_animal_upgraded_first_time"), 5f));
+        }
+
+        // The reminder's hand comes when the fed sheep waits for taps, goes with a tap on it, and comes again
+        // when the player taps the sheep instead of its wish icon.
+        [Fact]
+        public void TapReminderShowsAgainWhenItsMomentComesAgain()
+        {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                FarmJobTests.ToLevel(w, 2);
+            });
+            var triggers = world.Get<TriggerSystem>();
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
+            Tap.On(world.View.GetAnimalByType(AnimalType.Sheep_White).gameObject);
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_start"), 10f));
+            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var hand = tutorial.transform.Find("Content/Hand").gameObject;
+            var zone = tutorial.GetComponentInChildren<TutorialInteractionZone>(true).gameObject;
+            Assert.True(world.Run(() => tutorial.IsShowing && hand.activeInHierarchy, 8f), "no reminder");
+            world.Run(() => false, 0.5f);
+            Tap.On(zone);
+            Assert.True(world.Run(() => !tutorial.IsShowing, 2f), "the reminder stays");
+
+            world.Run(() => false, 2.5f);
+            Tap.On(UnityEngine.Object.FindObjectOfType<AnimalPanel>(), "SwipeHandler");
+            Assert.True(world.Run(() => tutorial.IsShowing && hand.activeInHierarchy, 3f), "no second reminder");
+        }
+
+        [Fact]
         public void CombingBlockHidesTheWayOutUntilTheInteractionEnds()
         {
             world.Restart(w =>

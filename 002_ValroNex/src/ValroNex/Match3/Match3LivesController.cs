@@ -25,6 +25,8 @@ namespace ValroNex.Match3
 		private UiManager uiManager;
 		[Dependency]
 		private Reference<IMatch3Controller> match3Controller;
+		[Dependency]
+		private Triggers.TriggerSystem triggerSystem;
 
 		private TimerData restoreTimer;
 
@@ -68,6 +70,7 @@ namespace ValroNex.Match3
 				Data.lives = Math.Max(0, Math.Min(value, MaxLives));
 				UpdateRestoring();
 				Save();
+				triggerSystem.SetIntParameter(Triggers.TriggerIntParameters.match3_lives, Data.lives.Value);
 			}
 		}
 

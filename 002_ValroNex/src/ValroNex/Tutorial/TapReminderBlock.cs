@@ -39,7 +39,7 @@ namespace ValroNex.Tutorial
 
         protected override void InitImpl()
         {
-            this.BlockId = "tutorial_feed_animal";
+            this.BlockId = Tutorial_Tap_Reminder;
             this.CheckIfActive(this.BlockId);
 
             this.farmView = FindObjectOfType<FarmView>();
@@ -68,16 +68,22 @@ namespace ValroNex.Tutorial
                         return;
                     }
 
-                    this.reminderShown = true;
-
                     var animalPanel = FindObjectOfType<AnimalPanel>();
                     var dailyBonusPanel = FindObjectOfType<DailyBonusPanel>();
-                    wishSlot = animalPanel.GetComponent<TutorialObjectContainer>().GetObject<RectTransform>("wish_icon_slot");
+                    var dailyBonusSlots = dailyBonusPanel != null ? dailyBonusPanel.GetComponent<TutorialObjectContainer>() : null;
+                    if (animalPanel == null && dailyBonusSlots == null)
+                    {
+                        return; // the zoom was left: no wish icon to point at
+                    }
+
+                    this.reminderShown = true;
+
+                    wishSlot = animalPanel != null ? animalPanel.GetComponent<TutorialObjectContainer>().GetObject<RectTransform>("wish_icon_slot") : null;
                     var isUsingDailyBonusSlot = false;
                     if (wishSlot == null)
                     {
                         isUsingDailyBonusSlot = true;
-                        wishSlot = dailyBonusPanel.GetComponent<TutorialObjectContainer>().GetObject<RectTransform>("wish_icon_slot");
+                        wishSlot = dailyBonusSlots.GetObject<RectTransform>("wish_icon_slot");
                     }
                     
                     var wishIconCenter = this.wishSlot.position;

@@ -38,6 +38,7 @@ namespace ValroNex.Farm.MapObjects.Animals
         [Dependency] protected AccessoryGenerator accessoryGenerator;
         [Dependency] protected PhrasesController phrasesController;
         [Dependency] protected ValroNex.Inventories.ResourceInventoryController inventory;
+        [Dependency] protected ValroNex.Triggers.TriggerSystem triggerSystem;
 
 
         private AnimalStateMachine stateMachine;
@@ -473,7 +474,11 @@ namespace ValroNex.Farm.MapObjects.Animals
                 return;
             }
             IsInteracting = false;
-            Controller.CompleteWish();
+            var level = Info.Level;
+            if (Controller.CompleteWish() > level)
+            {
+                triggerSystem.NotifyEventHappened(Controller.IsFullyUpgraded ? ValroNex.Triggers.TriggerEvents.animal_upgraded_full : ValroNex.Triggers.TriggerEvents.animal_upgraded, 1);
+            }
             stateMachine.EventHandler(AnimalStateMachineEvent.CompleteInteractions, new InteractionsCompletionEventArgs());
         }
 

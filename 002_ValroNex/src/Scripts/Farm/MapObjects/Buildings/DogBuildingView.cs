@@ -346,6 +346,7 @@ namespace ValroNex.Farm.MapObjects.Buildings
 
 		public void AskForNewAnimal(System.Action onShown = null)
 		{
+			triggerSystem.NotifyEventHappened(TriggerEvents.ask_for_new_animal, 1);
 			if ((bool)dialog)
 			{
 				dialog.ShowDialog(Type.NewAnimals, new NewAnimalsDialog(onShown));

@@ -182,6 +182,7 @@ namespace ValroNex.Farm
                     farmZoom.Value.PerformBuyZoom(added, null);
                 }
             }
+            triggerSystem.SetIntParameter(ValroNex.Triggers.TriggerIntParameters.farm_animals_count, animals.Count);
         }
 
         private AnimalView CreateAnimalView(AnimalController controller)
@@ -297,9 +298,10 @@ namespace ValroNex.Farm
             var area = GetArea(cell);
             if (area == null || !areaHandler.IsAreaUnlocked(area.Name))
             {
-                selectedAnimal.TryToSayPhraseAfterDelay(selectedAnimal.Info.Type, AnimalPhrases.PhraseType.Click_Out_Terrain);
+                triggerSystem.NotifyEventHappened(ValroNex.Triggers.TriggerEvents.clicked_out_terrain, 1);
                 return;
             }
+            triggerSystem.NotifyEventHappened(ValroNex.Triggers.TriggerEvents.clicked_on_terrain, 1);
             selectedAnimal.MoveTo(point, true);
         }
 
