@@ -42,11 +42,11 @@ namespace ValroNex.Tests.Triggers
             var ready = new List<string>();
             triggers.TriggerReady += ready.Add;
 
-            triggers.NotifyEventHappened(TriggerEvents.animal_zoomed);
-            Assert.DoesNotContain("tutorial_exit_animal_panel_0", ready); // needs 2
-            triggers.NotifyEventHappened(TriggerEvents.animal_zoomed);
-            Assert.Contains("tutorial_exit_animal_panel_0", ready);
-            Assert.True(triggers.IsTriggerReady("tutorial_exit_animal_panel_0"));
+            triggers.NotifyEventHappened(TriggerEvents.animal_upgraded);
+            Assert.DoesNotContain("trigger_zoom_out_after_upgrade", ready); // needs the zoom out too
+            triggers.NotifyEventHappened(TriggerEvents.animal_zoomed_out);
+            Assert.Contains("trigger_zoom_out_after_upgrade", ready);
+            Assert.True(triggers.IsTriggerReady("trigger_zoom_out_after_upgrade"));
 
             triggers.SetIntParameter(TriggerIntParameters.saga_level, 7);
             Assert.False(triggers.IsTriggerReady("tutorial_daily_quest_start")); // saga_level >= 8
@@ -57,7 +57,7 @@ namespace ValroNex.Tests.Triggers
         [Fact]
         public void ProgressAndParametersAreSavedAndReadBackByNewCore()
         {
-            world.Triggers.NotifyEventHappened(TriggerEvents.animal_zoomed); // 1 of 2
+            world.Triggers.NotifyEventHappened(TriggerEvents.animal_upgraded); // 1 of 2
             world.Triggers.DisposeTrigger("tutorial_comb_reminder");
             world.Triggers.SetIntParameter(TriggerIntParameters.last_dog_meeting_anim, 5);
 
@@ -66,9 +66,9 @@ namespace ValroNex.Tests.Triggers
             var triggers = world.Triggers;
             Assert.True(triggers.IsTriggerDisposed("tutorial_comb_reminder"));
             Assert.Equal(5, triggers.GetIntParameter(TriggerIntParameters.last_dog_meeting_anim));
-            Assert.False(triggers.IsTriggerReady("tutorial_exit_animal_panel_0"));
-            triggers.NotifyEventHappened(TriggerEvents.animal_zoomed);
-            Assert.True(triggers.IsTriggerReady("tutorial_exit_animal_panel_0"));
+            Assert.False(triggers.IsTriggerReady("trigger_zoom_out_after_upgrade"));
+            triggers.NotifyEventHappened(TriggerEvents.animal_zoomed_out);
+            Assert.True(triggers.IsTriggerReady("trigger_zoom_out_after_upgrade"));
         }
 
         [Fact]
@@ -173,12 +173,12 @@ namespace ValroNex.Tests.Triggers
         public void ConsoleTriggerCommandsDriveTriggers()
         {
             var triggers = world.Triggers;
-            const string trigger = "tutorial_exit_animal_panel_0";
-            Assert.True(CommandHandlers.Execute("NotifyEventHappened animal_zoomed 2"));
+            const string trigger = "tutorial_take_photo_0";
+            Assert.True(CommandHandlers.Execute("NotifyEventHappened photography_panel_opened 1"));
             Assert.True(triggers.IsTriggerReady(trigger));
             Assert.True(CommandHandlers.Execute("DisposeTrigger " + trigger));
             Assert.True(triggers.IsTriggerDisposed(trigger));
-            Assert.True(CommandHandlers.Execute("ResetBlock tutorial_exit_animal_panel"));
+            Assert.True(CommandHandlers.Execute("ResetBlock tutorial_take_photo"));
             Assert.False(triggers.IsTriggerDisposed(trigger) || triggers.IsTriggerReady(trigger));
             Assert.True(CommandHandlers.Execute("ForceTriggerReady " + trigger));
             Assert.True(triggers.IsTriggerReady(trigger));
