@@ -138,6 +138,15 @@ namespace ValroNex.Tests.Farm
         public void ClearingABlockerSpendsToolboxesAndUnlocksTheArea()
         {
             world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
+            // the purchase zooms on the horse: the player names it and taps to zoom out
+            var panel = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.UI.AnimalPanel>();
+            var overlay = UnityEngine.Object.FindObjectOfType<EventInterceptionOverlay>();
+            Assert.True(world.Run(() => panel.transform.Find("ChangeNamePanel").GetComponent<CanvasGroup>().alpha == 1f && !overlay.IsShowing, 5f));
+            Tap.On(panel, "ChangeNamePanel/ConfirmButton");
+            world.Run(() => false, 2.5f);
+            Tap.On(overlay, "Blocker");
+            var camera = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.Camera.CameraController>();
+            Assert.True(world.Run(() => !camera.IsLocking, 5f));
             Barn.Add(Resource.Toolbox, 3);
             var blocker = world.View.GetBuildingByType(BuildingType.Blocker_0);
             Tap.On(blocker, "Graphics/Collider");
@@ -149,6 +158,32 @@ namespace ValroNex.Tests.Farm
             Assert.Equal(0, Barn[Resource.Toolbox]);
             Assert.True(world.Farm<FarmControllerAreaHandler>().IsAreaUnlocked("Area_2"));
             Assert.Null(world.View.GetBuildingByType(BuildingType.Blocker_0));
+
+            // the farm is as free as before: the camera is released, a drag moves it, a tap on the puppies opens their shop
+            Assert.True(world.Run(() => !camera.IsLocking && !camera.Locked, 5f), camera.IsLocking + " " + camera.Locked);
+            var position = camera.transform.position;
+            Drag(UnityEngine.Object.FindObjectOfType<ValroNex.Farm.Terrain.TerrainInputHandler>().gameObject, new Vector2(300f, 500f), new Vector2(200f, 300f));
+            Assert.NotEqual(position, camera.transform.position);
+            Tap.On(world.View.GetBuildingByType(BuildingType.PuppyHouse).gameObject);
+            Assert.True(UnityEngine.Object.FindObjectOfType<ValroNex.Farm.UI.BoosterShopPanel>().IsShown);
+        }
+
+        // A finger dragged over the ground as the event system delivers it: down, begin, a few moves a frame apart, end, up.
+        private static void Drag(GameObject target, Vector2 from, Vector2 to)
+        {
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = from };
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
+            for (var i = 1; i <= 5; i++)
+            {
+                var next = Vector2.Lerp(from, to, i / 5f);
+                data.delta = next - data.position;
+                data.position = next;
+                UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.dragHandler);
+                HeadlessPlayer.Frame(0.02f);
+            }
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
         }
 
         [Fact]
