@@ -339,6 +339,38 @@ namespace ValroNex.Tests.Match3View
             }
         }
 
+        // Level 3 won from the farm's play button: back on the farm the reward window shows the DeleteChip, and its Close
+        // puts it in the stock; on the next return to the farm the window comes no more.
+        [Fact]
+        public void BoosterWonOnLevel3_ItsWindowClosesByItsButtonIntoTheStock_AndComesNoMore()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                var inventary = world.Get<BoosterInventary>();
+                world.BuyTheSheep();
+                for (var level = 1; level <= 3; level++)
+                {
+                    world.WinFromTheFarm();
+                }
+                Assert.True(world.Run(() => Dialog("EpicReward") != null, 10f), "the reward window did not show: " + errors);
+                Assert.Equal("1", Dialog("EpicReward").transform.Find("countText").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal(0, inventary.GetBoosterCount(BoosterType.DeleteChip));
+
+                Match3World.Click(Dialog("EpicReward").transform, "Close");
+                Assert.True(world.Run(() => Dialog("EpicReward") == null, 5f), "the reward window did not close");
+                world.Wait(1f);
+                Assert.Equal(1, inventary.GetBoosterCount(BoosterType.DeleteChip));
+                Assert.True(CommandHandlers.Execute("LoadScene Farm")); // the next return to the farm
+                world.Wait(1f);
+                Assert.True(world.Run(() => SceneManager.GetActiveScene().name == "Farm" && Match3World.Find<ValroNex.Farm.FarmView>().IsLoaded, 30f), "the farm did not load");
+                world.Wait(3f);
+                Assert.Null(Dialog("EpicReward"));
+                Assert.Equal(1, inventary.GetBoosterCount(BoosterType.DeleteChip));
+                Assert.True(errors.List.Count == 0, errors.ToString());
+            }
+        }
+
         // A lost level: closing play-on opens Match3_Retry; its Retry offers the level window again, where Play starts
         // the level anew; lost once more, its Close goes back to the farm.
         [Fact]

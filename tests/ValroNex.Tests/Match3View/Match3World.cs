@@ -93,6 +93,35 @@ namespace ValroNex.Tests.Match3View
             return game;
         }
 
+        // A new game's buy tutorial by taps: its zone buys the sheep, the name is confirmed, a tap zooms out.
+        public void BuyTheSheep()
+        {
+            Assert.True(Run(() => Find<ValroNex.Tutorial.TutorialInteractionZone>() != null && Find<ValroNex.Tutorial.TutorialInteractionZone>().gameObject.activeInHierarchy, 10f), "no buy tutorial");
+            Wait(1f);
+            ValroNex.Tests.Tap.On(Find<ValroNex.Tutorial.TutorialInteractionZone>().gameObject);
+            var panel = Find<ValroNex.Farm.UI.AnimalPanel>();
+            var overlay = Find<EventInterceptionOverlay>();
+            Assert.True(Run(() => panel.transform.Find("ChangeNamePanel").GetComponent<CanvasGroup>().alpha == 1f && !overlay.IsShowing, 10f), "the name panel did not show");
+            Click(panel.transform, "ChangeNamePanel/ConfirmButton");
+            Wait(2.5f);
+            Click(overlay.transform, "Blocker");
+            Wait(2f);
+        }
+
+        // The level the farm's play button offers, won: Play in its window, the console's Match3Win, back on the farm.
+        public void WinFromTheFarm()
+        {
+            var button = Array.Find(UnityEngine.Object.FindObjectsOfType<ValroNex.Farm.UI.PlayMatch3Button>(), b => b.transform.parent.name == "FarmPanel");
+            ValroNex.Tests.Tap.On(button.gameObject);
+            Assert.True(Run(() => Find<Match3LevelWindow>() != null, 5f), "Match3LevelWindow did not open");
+            Play(Find<Match3LevelWindow>());
+            Wait(3f); // the level's goals show
+            Opencoding.CommandHandlerSystem.CommandHandlers.Execute("SkipTutorial");
+            Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("Match3Win"));
+            Assert.True(Run(() => SceneManager.GetActiveScene().name == "Farm", 30f), "the farm did not load");
+            Wait(3f); // the scene loader's screen closes
+        }
+
         // Level 1 (or the given window's level) played past its tutorial, skipped from the console once its first step has shown.
         public Match3GameController PlayPastTutorial(Match3LevelWindow window = null)
         {

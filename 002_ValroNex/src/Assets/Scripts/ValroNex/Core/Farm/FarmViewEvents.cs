@@ -113,10 +113,11 @@ namespace ValroNex.Farm
         }
     }
 
-    /// <summary>Shows the booster won on a level.</summary>
+    /// <summary>Shows the booster won on a level and puts it in the stock; a puppy then brings a pack opened on that level.</summary>
     public class BoosterRewardEvent : FarmViewEvent
     {
         [Dependency] protected DefaultRewardController rewardController;
+        [Dependency] protected Reference<FarmViewBuildingsHandler> buildings;
 
         private readonly BoosterRewardSequence.Item item;
 
@@ -133,6 +134,18 @@ namespace ValroNex.Farm
             bool closed = false;
             rewardController.ShowDialogBoosterReward(item, () => closed = true);
             while (!closed)
+            {
+                yield return null;
+            }
+            rewardController.ApplyBoosterReward();
+            var puppyZone = buildings.Value.GetBuildingByType(BuildingType.PuppyHouse) as PuppyZoneView;
+            if (puppyZone == null)
+            {
+                yield break;
+            }
+            bool exited = false;
+            puppyZone.AnimatePuppyEnter(item, () => exited = true);
+            while (!exited)
             {
                 yield return null;
             }

@@ -127,6 +127,8 @@ namespace ValroNex.Farm.MapObjects.Buildings
 				RunInPuppy(puppyGraphics.Puppy3, puppyGraphics.CenteringPuppy3, newBoosterType.Value);
 			else if (newBoosterType.HasValue)
 				PlayHappyAnimation(newBoosterType.Value);
+			else if (onExit != null)
+				onExit();
 		}
 
 		void PlayHappyAnimation(BoosterPackType boosterType)
@@ -170,6 +172,9 @@ namespace ValroNex.Farm.MapObjects.Buildings
 							farmViewZoom.Value.OnZoomOutBuilding();
 							farmPanel.Value.SetLocked(false);
 							puppyGraphics.Puppy1.SetShopModeEnabled(false);
+
+							if (onExitCallback != null)
+								onExitCallback();
 						});
 
 						boosterShopPanel.Value.CanBeHidden = true;
