@@ -260,12 +260,13 @@ namespace ValroNex.Tests.Farm
             Assert.NotSame(quest, world.Get<FarmQuestControllerForUi>().AnimalQuest);
         }
 
+        // A pack not yet open shows the level it opens at.
         [Fact]
         public void TapOnThePuppyZoneOpensTheBoosterShop_BuyingSpendsDiamondsRefusedWhenShort()
         {
             var user = world.Get<UserController>();
             var inventary = world.Get<ValroNex.Match3.Boosters.BoosterInventary>();
-            var type = ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.PassiveLineBombs;
+            var type = ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.Moves; // the one pack open from the start
             var price = world.Get<ValroNex.Match3.Boosters.BoosterShop>().GetPrice(type);
             user.SpendDiamonds(user.Diamonds, "test");
             user.AddDiamonds(price + 1, "test");
@@ -273,15 +274,18 @@ namespace ValroNex.Tests.Farm
 
             Tap.On(world.View.GetBuildingByType(BuildingType.PuppyHouse).gameObject);
             Assert.True(shop.IsShown);
+            var locked = shop.GetShopElement(ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.PassiveLineBombs).transform;
+            Assert.True(locked.Find("Inactive").gameObject.activeSelf);
+            Assert.Equal("Opens at level 24", locked.Find("Inactive/Message").GetComponent<UnityEngine.UI.Text>().text);
             var buy = shop.GetShopElement(type).transform.Find("Active/BuyButton").gameObject;
             Tap.On(buy);
             Assert.Equal(1, user.Diamonds);
-            Assert.Equal(3, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.PassiveLineBombs));
+            Assert.Equal(1, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.Moves));
 
             Tap.On(buy);
             world.Run(() => false, 0.5f);
             Assert.Equal(1, user.Diamonds);
-            Assert.Equal(3, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.PassiveLineBombs));
+            Assert.Equal(1, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.Moves));
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<ValroNex.Bank.BankWindow>(), w => w.name.StartsWith("MiniBankWindow"));
 
             world.Run(() => false, 2f); // the camera settles on the puppies
