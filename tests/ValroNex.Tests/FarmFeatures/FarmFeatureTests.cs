@@ -122,6 +122,45 @@ namespace ValroNex.Tests.FarmFeatures
             }
         }
 
+        // Back on the farm after level 24, at which the three-lines pack opens: the reward window, then the first puppy
+        // runs in; a tap opens the shop with that pack free and the hand on its buy button; a tap there adds the pack to
+        // the stock, and closing the shop frees the farm.
+        [Fact]
+        public void PuppyRunsInWithThePackOpenedOnTheLevelWon()
+        {
+            using (var world = new FarmWorld(w => { FarmWorld.WithSheep(w); PastTheTutorial(w); FarmJobTests.ToLevel(w, 24); }))
+            {
+                var stock = world.Get<ValroNex.Match3.Boosters.BoosterInventary>();
+                var lines = ValroNex.Match3.Boosters.Info.BoosterType.PassiveLineBombs;
+                world.Get<ValroNex.Wishes.Rewards.RewardController>().NotifyMatch3Won();
+                FarmJobTests.ToLevel(world, 25);
+                world.Reload();
+                Func<WindowBehaviour> reward = () => UnityEngine.Object.FindObjectsOfType<WindowBehaviour>().FirstOrDefault(w => w.name.StartsWith("EpicReward"));
+                Assert.True(world.Run(() => reward() != null, 10f), "the reward window did not show");
+                Click(reward(), "Close");
+                var puppy = Find<PuppyZoneView>().transform.Find("Graphics/Puppy1").gameObject;
+                var overlay = Find<EventInterceptionOverlay>();
+                Assert.True(world.Run(() => puppy.activeSelf && overlay.IsShowing, 10f), "no puppy ran in");
+                world.Run(() => false, 2.5f);
+                Click(overlay, "Blocker");
+                var shop = Find<BoosterShopPanel>();
+                Assert.True(world.Run(() => shop.IsShown, 5f), "the shop did not open");
+                var element = shop.GetShopElement(ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.PassiveLineBombs).transform;
+                Assert.Equal("Free", element.Find("Active/Price").GetComponent<Text>().text);
+                ValroNex.Tutorial.TutorialInteractionZone zone = null;
+                Assert.True(world.Run(() => (zone = Find<ValroNex.Tutorial.TutorialInteractionZone>()) != null && zone.gameObject.activeInHierarchy, 5f), "no hand on the buy button");
+                var diamonds = world.Get<UserController>().Diamonds;
+                Tap.On(zone.gameObject);
+                Assert.Equal(4, stock.GetBoosterCount(lines)); // the reward's one and the pack's three
+                Assert.Equal(diamonds, world.Get<UserController>().Diamonds);
+                world.Run(() => false, 2f);
+                Click(shop, "Content/Close");
+                var camera = Find<CameraController>();
+                Assert.True(world.Run(() => !shop.IsShown && !camera.IsLocking && !camera.Locked, 5f), "the farm is not free");
+                Assert.True(Find<ValroNex.Farm.Terrain.TerrainInputHandler>().enabled);
+            }
+        }
+
         [Fact]
         public void DogHouseOpensItsDialog()
         {
