@@ -138,6 +138,15 @@ namespace ValroNex.Tests.Farm
         public void ClearingABlockerSpendsToolboxesAndUnlocksTheArea()
         {
             world.Get<ShopItemsInfo>().ShopAnimals.First(a => a.Type == AnimalType.Horse_Red).TryBuy();
+            // the purchase zooms on the horse: the player names it and taps to zoom out
+            var panel = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.UI.AnimalPanel>();
+            var overlay = UnityEngine.Object.FindObjectOfType<EventInterceptionOverlay>();
+            Assert.True(world.Run(() => panel.transform.Find("ChangeNamePanel").GetComponent<CanvasGroup>().alpha == 1f && !overlay.IsShowing, 5f));
+            Tap.On(panel, "ChangeNamePanel/ConfirmButton");
+            world.Run(() => false, 2.5f);
+            Tap.On(overlay, "Blocker");
+            var camera = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.Camera.CameraController>();
+            Assert.True(world.Run(() => !camera.IsLocking, 5f));
             Barn.Add(Resource.Toolbox, 3);
             var blocker = world.View.GetBuildingByType(BuildingType.Blocker_0);
             Tap.On(blocker, "Graphics/Collider");
@@ -149,6 +158,32 @@ namespace ValroNex.Tests.Farm
             Assert.Equal(0, Barn[Resource.Toolbox]);
             Assert.True(world.Farm<FarmControllerAreaHandler>().IsAreaUnlocked("Area_2"));
             Assert.Null(world.View.GetBuildingByType(BuildingType.Blocker_0));
+
+            // the farm is as free as before: the camera is released, a drag moves it, a tap on the puppies opens their shop
+            Assert.True(world.Run(() => !camera.IsLocking && !camera.Locked, 5f), camera.IsLocking + " " + camera.Locked);
+            var position = camera.transform.position;
+            Drag(UnityEngine.Object.FindObjectOfType<ValroNex.Farm.Terrain.TerrainInputHandler>().gameObject, new Vector2(300f, 500f), new Vector2(200f, 300f));
+            Assert.NotEqual(position, camera.transform.position);
+            Tap.On(world.View.GetBuildingByType(BuildingType.PuppyHouse).gameObject);
+            Assert.True(UnityEngine.Object.FindObjectOfType<ValroNex.Farm.UI.BoosterShopPanel>().IsShown);
+        }
+
+        // A finger dragged over the ground as the event system delivers it: down, begin, a few moves a frame apart, end, up.
+        private static void Drag(GameObject target, Vector2 from, Vector2 to)
+        {
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = from };
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
+            for (var i = 1; i <= 5; i++)
+            {
+                var next = Vector2.Lerp(from, to, i / 5f);
+                data.delta = next - data.position;
+                data.position = next;
+                UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.dragHandler);
+                HeadlessPlayer.Frame(0.02f);
+            }
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(target, data, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
         }
 
         [Fact]
@@ -225,12 +260,13 @@ namespace ValroNex.Tests.Farm
             Assert.NotSame(quest, world.Get<FarmQuestControllerForUi>().AnimalQuest);
         }
 
+        // A pack not yet open shows the level it opens at.
         [Fact]
         public void TapOnThePuppyZoneOpensTheBoosterShop_BuyingSpendsDiamondsRefusedWhenShort()
         {
             var user = world.Get<UserController>();
             var inventary = world.Get<ValroNex.Match3.Boosters.BoosterInventary>();
-            var type = ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.PassiveLineBombs;
+            var type = ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.Moves; // the one pack open from the start
             var price = world.Get<ValroNex.Match3.Boosters.BoosterShop>().GetPrice(type);
             user.SpendDiamonds(user.Diamonds, "test");
             user.AddDiamonds(price + 1, "test");
@@ -238,15 +274,18 @@ namespace ValroNex.Tests.Farm
 
             Tap.On(world.View.GetBuildingByType(BuildingType.PuppyHouse).gameObject);
             Assert.True(shop.IsShown);
+            var locked = shop.GetShopElement(ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.PassiveLineBombs).transform;
+            Assert.True(locked.Find("Inactive").gameObject.activeSelf);
+            Assert.Equal("Opens at level 24", locked.Find("Inactive/Message").GetComponent<UnityEngine.UI.Text>().text);
             var buy = shop.GetShopElement(type).transform.Find("Active/BuyButton").gameObject;
             Tap.On(buy);
             Assert.Equal(1, user.Diamonds);
-            Assert.Equal(3, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.PassiveLineBombs));
+            Assert.Equal(1, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.Moves));
 
             Tap.On(buy);
             world.Run(() => false, 0.5f);
             Assert.Equal(1, user.Diamonds);
-            Assert.Equal(3, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.PassiveLineBombs));
+            Assert.Equal(1, inventary.GetBoosterCount(ValroNex.Match3.Boosters.Info.BoosterType.Moves));
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<ValroNex.Bank.BankWindow>(), w => w.name.StartsWith("MiniBankWindow"));
 
             world.Run(() => false, 2f); // the camera settles on the puppies
