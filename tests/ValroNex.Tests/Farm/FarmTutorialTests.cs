@@ -88,6 +88,32 @@ namespace ValroNex.Tests.Farm
             Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<ValroNex.Match3.Match3LevelWindow>() != null, 5f), "the play button did not open the level window");
         }
 
+        // The blocker cleared before saga 4 (by its window or the dog's building quest): the main-area tutorial ends
+        // at once and leaves the play button.
+        [Fact]
+        public void MainAreaTutorialEndsWhenTheBlockerIsAlreadyClearedAndLeavesThePlayButton()
+        {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                w.Get<ValroNex.Inventories.ResourceInventoryController>().Add(ValroNex.Wishes.Resource.Toolbox, 1);
+                FarmJobTests.ToLevel(w, 3);
+            });
+            Tap.On(world.View.GetBuildingByType(BuildingType.Blocker_0), "Graphics/Collider");
+            Tap.On(UnityEngine.Object.FindObjectOfType<ClearBlockerDialog>(), "SubmitBtn");
+            Assert.True(world.Run(() => world.View.GetBuildingByType(BuildingType.Blocker_0) == null, 10f), "the blocker was not cleared");
+            FarmJobTests.ToLevel(world, 4);
+            world.Reload();
+
+            var triggers = world.Get<TriggerSystem>();
+            Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_unlock_main_area") == BlockStatus.FINISHED, 10f), "the tutorial did not end");
+            world.Run(() => false, 2f);
+            var farmPanel = UnityEngine.Object.FindObjectOfType<FarmPanel>();
+            Assert.Equal(1f, farmPanel.transform.Find("Match3Button").GetComponent<CanvasGroup>().alpha);
+            Tap.On(farmPanel, "Match3Button");
+            Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<ValroNex.Match3.Match3LevelWindow>() != null, 5f), "the play button did not open the level window");
+        }
+
         // Saga 5 with what levels 1-4 leave (the sheep bought, the horseshoes of levels 1 and 3): the arrow at the shop
         // button opens the shop, the hand on the first animal on sale buys the horse, which is named and zoomed out of.
         [Fact]

@@ -339,8 +339,8 @@ namespace ValroNex.Tests.Match3View
             }
         }
 
-        // Level 3 won from the farm's play button: back on the farm the reward window shows the DeleteChip, and its Close
-        // puts it in the stock; on the next return to the farm the window comes no more.
+        // Level 3 won from the farm's play button: back on the farm the reward window shows the DeleteChip, which is in
+        // the stock once shown, and its Close closes it; on the next return to the farm the window comes no more.
         [Fact]
         public void BoosterWonOnLevel3_ItsWindowClosesByItsButtonIntoTheStock_AndComesNoMore()
         {
@@ -355,7 +355,7 @@ namespace ValroNex.Tests.Match3View
                 }
                 Assert.True(world.Run(() => Dialog("EpicReward") != null, 10f), "the reward window did not show: " + errors);
                 Assert.Equal("1", Dialog("EpicReward").transform.Find("countText").GetComponent<UnityEngine.UI.Text>().text);
-                Assert.Equal(0, inventary.GetBoosterCount(BoosterType.DeleteChip));
+                Assert.Equal(1, inventary.GetBoosterCount(BoosterType.DeleteChip)); // in the stock once shown: a tutorial may leave the farm first
 
                 Match3World.Click(Dialog("EpicReward").transform, "Close");
                 Assert.True(world.Run(() => Dialog("EpicReward") == null, 5f), "the reward window did not close");

@@ -113,6 +113,9 @@ namespace ValroNex.Tutorial
 
                         this.farmPanel.Value.ShopButtonElement.Show(false);
                         this.farmPanel.Value.Match3ButtonElement.Show(false);
+
+                        this.triggerSystem.DisposeTrigger(Tutorial_UnlockMainArea_0);
+                        this.triggerSystem.ChangeBlockStatus(BlockId, BlockStatus.FINISHED);
                     }
                 }
             }

@@ -133,11 +133,11 @@ namespace ValroNex.Farm
             Core.BuildUp(this);
             bool closed = false;
             rewardController.ShowDialogBoosterReward(item, () => closed = true);
+            rewardController.ApplyBoosterReward();
             while (!closed)
             {
                 yield return null;
             }
-            rewardController.ApplyBoosterReward();
             var puppyZone = buildings.Value.GetBuildingByType(BuildingType.PuppyHouse) as PuppyZoneView;
             if (puppyZone == null)
             {
