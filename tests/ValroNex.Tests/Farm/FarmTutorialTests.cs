@@ -207,20 +207,10 @@ namespace ValroNex.Tests.Farm
         [Fact]
         public void FeedingBlockFeedsTheSheepShowsTheWayOutAndIsReadBackFinished()
         {
-            world.Restart(w =>
-            {
-                FarmWorld.WithSheep(w);
-                FarmJobTests.ToLevel(w, 2);
-            });
-            var triggers = world.Get<TriggerSystem>();
-            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
-            Assert.Equal(BlockStatus.IN_PROGRESS, triggers.GetBlockStatus("tutorial_feed_animal"));
-
-            // the tutorial gave the sheep its food: zoomed in, the player feeds it
+            // the tutorial gave the sheep its food: zoomed in, the player feeds it; its first upgrade has its text
+            var triggers = StartTheFeedingTutorial();
             var sheep = world.View.GetAnimalByType(AnimalType.Sheep_White);
             var level = sheep.Controller.Info.Level;
-            Tap.On(sheep.gameObject);
-            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_start"), 10f));
             var panel = UnityEngine.Object.FindObjectOfType<AnimalPanel>();
             var icon = panel.GetComponentInChildren<ValroNex.Interactions.SwipeInteractionIcon>();
             for (var i = 0; i < 10 && !triggers.IsTriggerDisposed("tutorial_farm_feeding_end"); i++)
@@ -230,6 +220,9 @@ namespace ValroNex.Tests.Farm
             }
             Assert.True(world.Run(() => triggers.GetBlockStatus("tutorial_feed_animal") == BlockStatus.FINISHED, 10f));
             Assert.Equal(level + 1, sheep.Controller.Info.Level);
+            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
+            var text = tutorial.transform.Find("Content/TextPopup/Text").GetComponent<Text>();
+            Assert.True(world.Run(() => tutorial.IsShowing && text.text == Strings.Get("tutorial_animal_upgraded_first_time"), 5f), "no text for the first upgrade");
             Assert.True(triggers.IsTriggerDisposed("tutorial_farm_feeding_show_arrow"));
             Assert.True(panel.transform.Find("UnlockButton/ButtonUnlockAnim").gameObject.activeSelf);
             world.Run(() => false, 3f); // the sheep's evolution plays
@@ -241,45 +234,12 @@ namespace ValroNex.Tests.Farm
             Assert.True(world.Get<TriggerSystem>().IsTriggerDisposed("tutorial_farm_feeding_show_arrow"));
         }
 
-        [Fact]
-        public void FeedingTheSheepToItsFirstUpgradeShowsTheGrownText()
-        {
-            world.Restart(w =>
-            {
-                FarmWorld.WithSheep(w);
-                FarmJobTests.ToLevel(w, 2);
-            });
-            var triggers = world.Get<TriggerSystem>();
-            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
-            var sheep = world.View.GetAnimalByType(AnimalType.Sheep_White);
-            var level = sheep.Controller.Info.Level;
-            Tap.On(sheep.gameObject);
-            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_start"), 10f));
-            var icon = UnityEngine.Object.FindObjectOfType<AnimalPanel>().GetComponentInChildren<ValroNex.Interactions.SwipeInteractionIcon>();
-            for (var i = 0; i < 10 && sheep.Controller.Info.Level == level; i++)
-            {
-                Tap.On(icon.gameObject);
-                world.Run(() => false, 0.6f);
-            }
-            var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
-            var text = tutorial.transform.Find("Content/TextPopup/Text").GetComponent<Text>();
-            Assert.True(world.Run(() => tutorial.IsShowing && text.text == Strings.Get("tutorial_animal_upgraded_first_time"), 5f));
-        }
-
         // The reminder's hand comes when the fed sheep waits for taps, goes with a tap on it, and comes again
         // when the player taps the sheep instead of its wish icon.
         [Fact]
         public void TapReminderShowsAgainWhenItsMomentComesAgain()
         {
-            world.Restart(w =>
-            {
-                FarmWorld.WithSheep(w);
-                FarmJobTests.ToLevel(w, 2);
-            });
-            var triggers = world.Get<TriggerSystem>();
-            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
-            Tap.On(world.View.GetAnimalByType(AnimalType.Sheep_White).gameObject);
-            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_start"), 10f));
+            StartTheFeedingTutorial();
             var tutorial = UnityEngine.Object.FindObjectOfType<FarmTutorialPanel>();
             var hand = tutorial.transform.Find("Content/Hand").gameObject;
             var zone = tutorial.GetComponentInChildren<TutorialInteractionZone>(true).gameObject;
@@ -291,6 +251,22 @@ namespace ValroNex.Tests.Farm
             world.Run(() => false, 2.5f);
             Tap.On(UnityEngine.Object.FindObjectOfType<AnimalPanel>(), "SwipeHandler");
             Assert.True(world.Run(() => tutorial.IsShowing && hand.activeInHierarchy, 3f), "no second reminder");
+        }
+
+        // Saga 2 with the sheep: the feeding tutorial zooms on it, and a tap on the sheep starts the feeding.
+        private TriggerSystem StartTheFeedingTutorial()
+        {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                FarmJobTests.ToLevel(w, 2);
+            });
+            var triggers = world.Get<TriggerSystem>();
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_auto_zoom_to_animal"), 10f));
+            Assert.Equal(BlockStatus.IN_PROGRESS, triggers.GetBlockStatus("tutorial_feed_animal"));
+            Tap.On(world.View.GetAnimalByType(AnimalType.Sheep_White).gameObject);
+            Assert.True(world.Run(() => triggers.IsTriggerDisposed("tutorial_farm_feeding_start"), 10f));
+            return triggers;
         }
 
         // At saga 3 the horse's feeding zoom leaves the way out; its next wish, combing, starts the tutorial: the way
