@@ -73,6 +73,7 @@ namespace ValroNex.Tests.Match3Rules
                 Assert.Equal(1, count(ChipBonusType.ColorBomb, p => p.x == 5));
                 var bomb = new Point(5, 0);
                 field.Chips.ForEach((p, c) => bomb = c.BonusType == ChipBonusType.ColorBomb ? p : bomb);
+                UnityEngine.Random.InitState(1); // again, just before the swap whose refill must not line up five
                 world.Swap(game, bomb, new Point(bomb.x - 1, bomb.y)); // the colour bomb goes off
                 Assert.Equal(0, count(ChipBonusType.ColorBomb, p => true));
 

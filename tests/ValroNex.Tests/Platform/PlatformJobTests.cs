@@ -190,12 +190,12 @@ namespace ValroNex.Tests.Platform
             email.Send("no such user", "lost", null);
             email.Send(me, "gift", new ValroNex.Email.Attach { count = 1, name = "heart", type = "heart" });
             email.Update();
-            Assert.True(world.Run(() => mailbox.GetCount() == 1, 5f));
+            Assert.True(world.Run(() => mailbox.GetCount() == 1, 30f)); // frames run faster than the server's real replies
 
             ValroNex.Email.MessageInfo applied = null;
             email.applyMessage += message => applied = message;
             email.MarkAsRead(1); // a new server numbers the messages it keeps from 1
-            Assert.True(world.Run(() => applied != null, 5f));
+            Assert.True(world.Run(() => applied != null, 30f));
             Assert.Equal(new object[] { "gift", "heart", 1, me, 0 }, new object[] { applied.text, applied.attach.name, applied.attach.count, applied.from.name, mailbox.GetCount() });
         }
 
