@@ -205,7 +205,12 @@ namespace ValroNex.Tests.Farm
         [Fact]
         public void CalendarBonusIsClaimedOnceADay()
         {
-            ToLevel(world, 2);
+            world.Restart(w =>
+            {
+                ToLevel(w, 7); // the calendar's level; the farm tutorials passed on the way are over
+                foreach (var block in new[] { "tutorial_unlock_main_area", "tutorial_buy_second_animal" })
+                    w.Get<ValroNex.Triggers.TriggerSystem>().ChangeBlockStatus(block, ValroNex.Triggers.BlockStatus.FINISHED);
+            });
             var calendar = world.Get<DailyBonusCalendar>();
             var user = world.Get<UserController>();
             var diamonds = user.Diamonds;

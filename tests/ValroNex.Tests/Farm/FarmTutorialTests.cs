@@ -287,8 +287,6 @@ namespace ValroNex.Tests.Farm
             var panel = UnityEngine.Object.FindObjectOfType<AnimalPanel>();
             var unlock = panel.transform.Find("UnlockButton").GetComponent<Image>();
             var horse = world.View.GetAnimalByType(AnimalType.Horse_Red);
-            Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<ValroNex.Farm.DailyBonus.DailyBonusCalendarWindow>() != null, 10f), "no calendar");
-            Tap.On(UnityEngine.Object.FindObjectOfType<ValroNex.Farm.DailyBonus.DailyBonusCalendarWindow>(), "Exit");
             Func<ValroNex.Wishes.WishInteractor> zoom = () =>
             {
                 var wish = horse.Controller.Wish;
@@ -326,6 +324,29 @@ namespace ValroNex.Tests.Farm
             interact(combing);
             Assert.True(world.Run(() => unlock.enabled, 10f), "no way out");
             Assert.False(triggers.IsTriggerDisposed("tutorial_combing_start")); // rolled back for the next zoom
+        }
+
+        // The calendar opens at level 7: locked on the session's first farm load, it is shown by its tutorial on the
+        // return to the farm at level 7, closes by its button, and the tutorial is over.
+        [Fact]
+        public void CalendarTutorialShowsTheCalendarOnTheReturnItOpensOn()
+        {
+            world.Restart(w =>
+            {
+                FarmWorld.WithSheep(w);
+                FarmJobTests.ToLevel(w, 6);
+                foreach (var block in new[] { "tutorial_buy_animal", "tutorial_feed_animal", "tutorial_exit_animal_panel", "tutorial_unlock_main_area", "tutorial_buy_second_animal" })
+                    w.Get<TriggerSystem>().ChangeBlockStatus(block, BlockStatus.FINISHED);
+            });
+            Func<ValroNex.Farm.DailyBonus.DailyBonusCalendarWindow> calendar = UnityEngine.Object.FindObjectOfType<ValroNex.Farm.DailyBonus.DailyBonusCalendarWindow>;
+            Assert.False(world.Run(() => calendar() != null, 4f), "the calendar shows before it opens");
+
+            FarmJobTests.ToLevel(world, 7); // the level won
+            world.Reload();
+            Assert.True(world.Run(() => calendar() != null, 10f), "no calendar");
+            Tap.On(calendar(), "Exit");
+            Assert.True(world.Run(() => calendar() == null, 2f), "the calendar stays");
+            Assert.Equal(BlockStatus.FINISHED, world.Get<TriggerSystem>().GetBlockStatus("tutorial_calendar_window"));
         }
     }
 }

@@ -60,7 +60,7 @@ namespace ValroNex.Tests.FarmFeatures
         [Fact]
         public void CalendarWindowOffersTheDayRewardOnceADay()
         {
-            using (var world = new FarmWorld(w => { PastTheTutorial(w); FarmJobTests.ToLevel(w, 2); }))
+            using (var world = new FarmWorld(w => { PastTheTutorial(w); FarmJobTests.ToLevel(w, 7); }))
             {
                 var user = world.Get<UserController>();
                 var diamonds = user.Diamonds;

@@ -116,7 +116,7 @@ namespace ValroNex.Farm.DailyBonus
 			base.OnInjected();
 			notificationService.RegisterService(this, GetType().Name);
 
-			sceneLoader.NextSceneLoaded += OnSceneLoaded;
+			sceneLoader.OnLoadScene += OnSceneLoaded;
 			OnSceneLoaded(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
 			CommandHandlers.RegisterCommandHandlers(this);
@@ -157,7 +157,12 @@ namespace ValroNex.Farm.DailyBonus
 					return;
 
 				if (farmWasLoadedAtLeastOnce)
+				{
+					// the calendar opened since the session's first farm load: its tutorial shows it
+					if (IsCalendarAvailable)
+						triggerSystem.NotifyEventHappened(Triggers.TriggerEvents.calendar_window_opened);
 					return;
+				}
 
 				farmWasLoadedAtLeastOnce = true;
 
