@@ -7,10 +7,10 @@ namespace ValroNex.Tests
     // pointer (or its nearest parent that handles them), with the hit point of the raycast.
     public static class Tap
     {
-        public static void On(GameObject target)
+        public static void On(GameObject target, Vector2 screenPosition = default(Vector2))
         {
-            var hit = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
-            var data = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = hit };
+            var hit = new RaycastResult { gameObject = target, worldPosition = target.transform.position, screenPosition = screenPosition };
+            var data = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = hit, position = screenPosition };
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
@@ -19,6 +19,13 @@ namespace ValroNex.Tests
         public static void On(Component root, string path)
         {
             On(root.transform.Find(path).gameObject);
+        }
+
+        // A tap at `target`'s place while the event overlay (`EventInterceptionOverlay`) covers the screen: the
+        // overlay takes it, with the screen point.
+        public static void Through(Component overlay, Transform target)
+        {
+            On(overlay.transform.Find("Blocker").gameObject, Camera.main.WorldToScreenPoint(target.position));
         }
     }
 }

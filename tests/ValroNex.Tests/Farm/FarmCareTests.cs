@@ -81,11 +81,13 @@ namespace ValroNex.Tests.Farm
 
             Assert.True(world.Run(() => animal.Info.Level == 1, 10f));
             Assert.Equal(0, Barn[wish.Resource]);
+            var overlay = UnityEngine.Object.FindObjectOfType<ValroNex.UI.EventInterceptionOverlay>();
             Assert.True(world.Run(() =>
             {
-                Click(panel, "UnlockButton");
+                Tap.Through(overlay, panel.transform.Find("UnlockButton")); // the evolution's overlay leaves the unlock button
                 return !animal.IsZoomed;
             }, 10f));
+            Assert.False(overlay.IsShowing);
             Assert.True(world.Run(() => !camera.Locked && !camera.IsLocking, 3f), camera.Locked + " " + camera.IsLocking);
 
             wish = animal.Controller.Wish;

@@ -225,9 +225,10 @@ namespace ValroNex.Tests.Farm
             Assert.True(world.Run(() => tutorial.IsShowing && text.text == Strings.Get("tutorial_animal_upgraded_first_time"), 5f), "no text for the first upgrade");
             Assert.True(triggers.IsTriggerDisposed("tutorial_farm_feeding_show_arrow"));
             Assert.True(panel.transform.Find("UnlockButton/ButtonUnlockAnim").gameObject.activeSelf);
-            world.Run(() => false, 3f); // the sheep's evolution plays
-            Tap.On(panel, "UnlockButton");
-            Assert.True(world.Run(() => !sheep.IsZoomed, 5f));
+            world.Run(() => false, 3f); // the sheep's evolution plays, under the event overlay
+            var overlay = UnityEngine.Object.FindObjectOfType<EventInterceptionOverlay>();
+            Tap.Through(overlay, panel.transform.Find("UnlockButton"));
+            Assert.True(world.Run(() => !sheep.IsZoomed && !overlay.IsShowing, 5f));
 
             world.Restart();
             Assert.Equal(BlockStatus.FINISHED, world.Get<TriggerSystem>().GetBlockStatus("tutorial_feed_animal"));
@@ -309,7 +310,7 @@ namespace ValroNex.Tests.Farm
             interact(zoom());
             Assert.True(triggers.GetBlockStatus("tutorial_comb_animal") != BlockStatus.IN_PROGRESS && unlock.enabled, "combing tutorial on feeding");
             world.Run(() => false, 3f); // the evolution plays
-            Tap.On(panel, "UnlockButton");
+            Tap.Through(UnityEngine.Object.FindObjectOfType<EventInterceptionOverlay>(), panel.transform.Find("UnlockButton"));
             Assert.True(world.Run(() => !horse.IsZoomed, 5f), "the zoom was not left");
             world.Run(() => false, 2f);
 

@@ -72,7 +72,7 @@ namespace ValroNex.UI
         {
             if (!IsShowing || !clickable)
                 return;
-            var field = fields.Find(x => x.Rect.Contains(eventData.position));
+            var field = FieldAt(eventData.position);
             if (field != null)
             {
                 if (field.OnClick != null)
@@ -91,9 +91,18 @@ namespace ValroNex.UI
         {
             if (!IsShowing || !clickable)
                 return;
-            var field = fields.Find(x => x.Rect.Contains(eventData.position));
+            var field = FieldAt(eventData.position);
             if (field != null && field.OnSwipe != null)
                 field.OnSwipe();
+        }
+
+        // The fields' rects are in the main canvas' pixels (CameraUtils.GetCanvasPoint), as their owners build them.
+        private OverlayField FieldAt(Vector2 screenPosition)
+        {
+            if (fields.Count == 0)
+                return null;
+            var point = CameraUtils.GetCanvasPoint(screenPosition);
+            return fields.Find(x => x.Rect.Contains(point));
         }
 
         private void SetShowing(bool showing)
