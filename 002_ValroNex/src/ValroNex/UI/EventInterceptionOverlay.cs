@@ -96,7 +96,8 @@ namespace ValroNex.UI
                 field.OnSwipe();
         }
 
-        // The fields' rects are in the main canvas' pixels (CameraUtils.GetCanvasPoint), as their owners build them.
+        // The fields' rects are in the main canvas' pixels (CameraUtils.GetCanvasPoint), as their owners build them;
+        // without fields (the match scene's overlay, whose canvas has no scaler) there is nothing to convert.
         private OverlayField FieldAt(Vector2 screenPosition)
         {
             if (fields.Count == 0)
