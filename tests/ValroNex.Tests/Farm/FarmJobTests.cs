@@ -281,7 +281,7 @@ namespace ValroNex.Tests.Farm
             Assert.True(shop.IsShown);
             var locked = shop.GetShopElement(ValroNex.Match3.Boosters.BoostersPack.BoosterPackType.PassiveLineBombs).transform;
             Assert.True(locked.Find("Inactive").gameObject.activeSelf);
-            Assert.Equal("Opens at level 24", locked.Find("Inactive/Message").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Opens at level 23", locked.Find("Inactive/Message").GetComponent<UnityEngine.UI.Text>().text);
             var buy = shop.GetShopElement(type).transform.Find("Active/BuyButton").gameObject;
             Tap.On(buy);
             Assert.Equal(1, user.Diamonds);

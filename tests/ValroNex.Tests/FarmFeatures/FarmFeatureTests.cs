@@ -122,18 +122,18 @@ namespace ValroNex.Tests.FarmFeatures
             }
         }
 
-        // Back on the farm after level 24, at which the three-lines pack opens: the reward window, then the first puppy
+        // Back on the farm after level 23, at which the three-lines pack opens (its lesson comes at level 24): the reward window, then the first puppy
         // runs in; a tap opens the shop with that pack free and the hand on its buy button; a tap there adds the pack to
         // the stock, and closing the shop frees the farm.
         [Fact]
         public void PuppyRunsInWithThePackOpenedOnTheLevelWon()
         {
-            using (var world = new FarmWorld(w => { FarmWorld.WithSheep(w); PastTheTutorial(w); FarmJobTests.ToLevel(w, 24); }))
+            using (var world = new FarmWorld(w => { FarmWorld.WithSheep(w); PastTheTutorial(w); FarmJobTests.ToLevel(w, 23); }))
             {
                 var stock = world.Get<ValroNex.Match3.Boosters.BoosterInventary>();
                 var lines = ValroNex.Match3.Boosters.Info.BoosterType.PassiveLineBombs;
                 world.Get<ValroNex.Wishes.Rewards.RewardController>().NotifyMatch3Won();
-                FarmJobTests.ToLevel(world, 25);
+                FarmJobTests.ToLevel(world, 24);
                 world.Reload();
                 Func<WindowBehaviour> reward = () => UnityEngine.Object.FindObjectsOfType<WindowBehaviour>().FirstOrDefault(w => w.name.StartsWith("EpicReward"));
                 Assert.True(world.Run(() => reward() != null, 10f), "the reward window did not show");

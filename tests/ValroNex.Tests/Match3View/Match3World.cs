@@ -108,18 +108,42 @@ namespace ValroNex.Tests.Match3View
             Wait(2f);
         }
 
-        // The level the farm's play button offers, won: Play in its window, the console's Match3Win, back on the farm.
-        public void WinFromTheFarm()
+        // The level window of the level the farm's play button offers, opened by a tap there.
+        public Match3LevelWindow OpenFromTheFarm()
         {
             var button = Array.Find(UnityEngine.Object.FindObjectsOfType<ValroNex.Farm.UI.PlayMatch3Button>(), b => b.transform.parent.name == "FarmPanel");
             ValroNex.Tests.Tap.On(button.gameObject);
             Assert.True(Run(() => Find<Match3LevelWindow>() != null, 5f), "Match3LevelWindow did not open");
-            Play(Find<Match3LevelWindow>());
+            return Find<Match3LevelWindow>();
+        }
+
+        // The level the farm's play button offers, won: Play in its window, the console's Match3Win, back on the farm.
+        public void WinFromTheFarm(bool skipTutorial = true)
+        {
+            Play(OpenFromTheFarm());
             Wait(3f); // the level's goals show
-            Opencoding.CommandHandlerSystem.CommandHandlers.Execute("SkipTutorial");
+            if (skipTutorial)
+                Opencoding.CommandHandlerSystem.CommandHandlers.Execute("SkipTutorial");
             Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("Match3Win"));
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "Farm", 30f), "the farm did not load");
             Wait(3f); // the scene loader's screen closes
+        }
+
+        // A new game past its buy tutorial, back on the farm at saga `level` with every tutorial block finished but `blocks`.
+        public void AtLevelWith(int level, params string[] blocks)
+        {
+            BuyTheSheep();
+            var triggers = Get<ValroNex.Triggers.TriggerSystem>();
+            foreach (var block in Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(HeadlessPlayer.ResourcesPath, "triggers.json")))["blocks"])
+                if (Array.IndexOf(blocks, (string)block["key"]) < 0)
+                    triggers.ChangeBlockStatus((string)block["key"], ValroNex.Triggers.BlockStatus.FINISHED);
+            Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("LoadScene Farm"));
+            Wait(1f);
+            Assert.True(Run(() => SceneManager.GetActiveScene().name == "Farm" && Find<ValroNex.Farm.FarmView>().IsLoaded, 30f), "the farm did not load");
+            Wait(3f);
+            var saga = Get<ValroNex.Saga.SagaModificator>();
+            while (saga.ProceedLevel < level)
+                saga.GoToNext();
         }
 
         // Level 1 (or the given window's level) played past its tutorial, skipped from the console once its first step has shown.

@@ -1,6 +1,7 @@
 using System;
 using Discord;
 using ValroNex.Match3;
+using ValroNex.SceneLoading;
 using ValroNex.Triggers;
 using UnityDI;
 
@@ -11,6 +12,7 @@ namespace ValroNex.Saga
     {
         [Dependency] protected IMatch3Controller match3Controller;
         [Dependency] protected TriggerSystem triggerSystem;
+        [Dependency] protected SceneLoader sceneLoader;
 
         private bool withoutSavingState;
 
@@ -51,9 +53,14 @@ namespace ValroNex.Saga
 
         public void GoToNext()
         {
+            Advance();
+            triggerSystem.SetIntParameter(TriggerIntParameters.saga_level, ProceedLevel);
+        }
+
+        private void Advance()
+        {
             Data.proceedLevel = ProceedLevel + 1;
             Save();
-            triggerSystem.SetIntParameter(TriggerIntParameters.saga_level, ProceedLevel);
             if (Modified != null)
                 Modified();
         }
@@ -62,7 +69,10 @@ namespace ValroNex.Saga
         {
             if (withoutSavingState || levelIndex != ProceedLevel || match3Controller.StartedLevel.Type != LevelType.Default)
                 return;
-            GoToNext();
+            Advance();
+            // The won level's scene runs until the next one has loaded: its lessons must not take the next level's
+            // number for their own.
+            sceneLoader.NextSceneLoaded += scene => triggerSystem.SetIntParameter(TriggerIntParameters.saga_level, ProceedLevel);
         }
     }
 }

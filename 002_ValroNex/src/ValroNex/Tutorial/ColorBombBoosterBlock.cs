@@ -49,7 +49,7 @@ namespace ValroNex.Tutorial
 						.SetMode(FarmTutorialPanel.Mode.Empty)
 						.SetCloseOnInteraction(true)
 						.SetCloseOnClick(false)
-						.SetupInteractionZone(TutorialInteractionZone.Mode.Click, position)
+						.SetupInteractionZone(TutorialInteractionZone.Mode.Click, position, btnRect.gameObject)
 						.SetupFlashLight(position, btnRect.rect.size * 2, 0f, FlashLightType.Circle)
 						.SetHandAnimation(handAnimation1, 0f)
 						.SetOnClose(() =>

@@ -71,7 +71,7 @@ namespace ValroNex.Tutorial
                         .SetCloseOnInteraction(true)
                         .SetCloseOnClick(false)
         
-                        .SetupInteractionZone(TutorialInteractionZone.Mode.Click, shovelPos)
+                        .SetupInteractionZone(TutorialInteractionZone.Mode.Click, shovelPos, shovel.gameObject)
                         .SetupFlashLight(shovelPos, shovel.rect.size * 2, 0f, FlashLightType.Circle)
         
                         .SetHandAnimation(handAnimation1)

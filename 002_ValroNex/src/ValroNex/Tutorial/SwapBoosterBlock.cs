@@ -73,7 +73,7 @@ namespace ValroNex.Tutorial
                         .SetCloseOnInteraction(true)
                         .SetCloseOnClick(false)
 
-                        .SetupInteractionZone(TutorialInteractionZone.Mode.Click, swapPos)
+                        .SetupInteractionZone(TutorialInteractionZone.Mode.Click, swapPos, swap.gameObject)
                         .SetupFlashLight(swapPos, swap.rect.size * 2, 0f, FlashLightType.Circle)
 
                         .SetText(Strings.Get(Tutorial_Shovel_0))
