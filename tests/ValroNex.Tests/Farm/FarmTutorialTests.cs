@@ -148,7 +148,7 @@ namespace ValroNex.Tests.Farm
         }
 
         // Saga 8: the arrow at the dog house opens its daily quests, the hand on the panel's button leaves them; the
-        // farm's queue goes on and the tutorial is not shown again.
+        // farm's queue goes on and the tutorial is not shown again. Opened again by a tap, the panel leaves the farm free.
         [Fact]
         public void DailyQuestTutorialOpensTheQuestsAndLeavesThemByTaps()
         {
@@ -173,6 +173,14 @@ namespace ValroNex.Tests.Farm
             var camera = world.Get<ValroNex.Farm.Camera.CameraController>();
             Assert.True(world.Run(() => !quests.IsShown && !camera.Locked && !tutorial.IsShowing, 5f), "the quests were not left");
             Assert.Equal(BlockStatus.FINISHED, triggers.GetBlockStatus("tutorial_daily_quest"));
+
+            // no bonus waits in the first session: the button the panel offers leaves the farm free
+            Tap.On(world.View.GetBuildingByType(BuildingType.DogHouse), "Graphics/Collider");
+            Assert.True(world.Run(() => quests.IsShown, 5f), "the quests did not open");
+            world.Run(() => false, 2f);
+            Tap.On(quests, quests.transform.Find("DailyBonusButton").gameObject.activeInHierarchy ? "DailyBonusButton" : "UnlockButton");
+            var farmPanel = UnityEngine.Object.FindObjectOfType<FarmPanel>();
+            Assert.True(world.Run(() => !camera.Locked && !camera.IsLocking && farmPanel.IsUnlocked, 5f), "the farm is not free");
 
             world.Reload();
             world.Run(() => false, 2f);

@@ -161,6 +161,41 @@ namespace ValroNex.Tests.FarmFeatures
             }
         }
 
+        // Level 3 started from its window, which goes with the farm scene, and won: once the reward window on the return
+        // is closed, a zoomed animal's exit shows and leaves the zoom.
+        [Fact]
+        public void ZoomExitShowsAfterTheRewardWindowOfALevelStartedFromItsWindow()
+        {
+            using (var world = new FarmWorld(w => { FarmWorld.WithSheep(w); PastTheTutorial(w); FarmJobTests.ToLevel(w, 3); }))
+            {
+                world.Run(() => false, 3f); // the scene loader's screen closes
+                Click(Find<FarmPanel>(), "Match3Button");
+                Assert.True(world.Run(() => Find<Match3LevelWindow>() != null, 5f), "no level window");
+                Click(Find<Match3LevelWindow>(), "playButton");
+                Assert.True(world.Run(() => SceneManager.GetActiveScene().name == "Match" && Find<Match3GameController>() != null, 30f), "the level did not start");
+                world.Run(() => false, 3f);
+                Assert.True(Opencoding.CommandHandlerSystem.CommandHandlers.Execute("Match3Win"));
+                Func<WindowBehaviour> reward = () => UnityEngine.Object.FindObjectsOfType<WindowBehaviour>().FirstOrDefault(w => w.name.StartsWith("EpicReward"));
+                Assert.True(world.Run(() => reward() != null, 40f), "the reward window did not show");
+                Click(reward(), "Close");
+                var overlay = Find<EventInterceptionOverlay>(); // the level's drops wait under it
+                world.Run(() => false, 1f);
+                Click(overlay, "Blocker");
+                Assert.True(world.Run(() => !overlay.IsShowing, 5f), "the drops were not gathered");
+
+                var sheep = Find<FarmView>().Animals[0];
+                var barn = world.Get<ResourceInventoryController>();
+                barn.Spend(sheep.Controller.Wish.Resource, barn[sheep.Controller.Wish.Resource]); // a plain zoom, which offers the exit
+                Tap.On(sheep.gameObject);
+                Assert.True(world.Run(() => sheep.IsZoomed, 5f), "no zoom on the sheep");
+                world.Run(() => false, 1.5f);
+                var exit = Find<AnimalPanel>().transform.Find("UnlockButton");
+                Assert.True(exit.GetComponent<Image>().enabled, "the zoom's exit is hidden");
+                Tap.On(exit.gameObject);
+                Assert.True(world.Run(() => !sheep.IsZoomed, 5f), "the exit did not leave the zoom");
+            }
+        }
+
         [Fact]
         public void DogHouseOpensItsDialog()
         {
@@ -210,9 +245,11 @@ namespace ValroNex.Tests.FarmFeatures
             using (var world = new FarmWorld(w =>
             {
                 PastTheTutorial(w);
+                w.Get<TriggerSystem>().ChangeBlockStatus("daily_bonus_block", BlockStatus.ACTIVE);
                 FarmJobTests.ToLevel(w, 3);
                 w.Get<TriggerSystem>().SetIntParameter(TriggerIntParameters.sessions_count, 2);
             }))
+            using (var errors = new ValroNex.Tests.Match3View.Errors())
             {
                 if (world.Run(() => Find<DailyBonusCalendarWindow>() != null, 4f))
                 {
@@ -227,6 +264,15 @@ namespace ValroNex.Tests.FarmFeatures
                 var view = Find<DailyBonusView>();
                 var panel = Find<DailyBonusPanel>();
                 Assert.True(world.Run(() => view.IsPlaying, 10f), "the dog did not start playing");
+                // the tutorial's hand on the toy; a tap there throws it
+                var tutorial = Find<ValroNex.Tutorial.FarmTutorialPanel>();
+                var zone = tutorial.GetComponentInChildren<ValroNex.Tutorial.TutorialInteractionZone>(true);
+                var toy = (Vector2)Camera.main.WorldToScreenPoint(view.CurrentToy.transform.position);
+                Assert.True(world.Run(() => tutorial.IsShowing && zone.gameObject.activeInHierarchy && (Vector2)zone.transform.position == toy, 5f), "no hand on the toy");
+                Assert.Equal(BlockStatus.FINISHED, world.Get<TriggerSystem>().GetBlockStatus("daily_bonus_block"));
+                world.Run(() => false, 0.5f);
+                Tap.On(zone.gameObject, toy);
+                Assert.True(world.Run(() => panel.ThrowsLeft == 3, 5f), "the tap threw no toy");
 
                 for (var i = 0; i < 10 && panel.ThrowsLeft > 0; i++)
                 {
@@ -239,6 +285,7 @@ namespace ValroNex.Tests.FarmFeatures
                 Click(panel, "GiftButton");
                 Assert.True(world.Run(() => diamondCoins() > coins, 5f), "the gift dropped no diamonds");
                 Assert.False(bonus.DailyBonusAvailable);
+                Assert.True(errors.List.Count == 0, errors.ToString());
             }
         }
 

@@ -21,6 +21,7 @@ namespace ValroNex.DailyQuests
         public event Action RewardCollected = delegate { };
 
         [UnityDI.Dependency] protected DailyQuestController controller;
+        [UnityDI.Dependency] protected ValroNex.Farm.DailyBonus.DailyBonusInfo dailyBonusInfo;
 
         public bool IsShown { get; private set; }
         public bool FromDailyBonus { get; private set; }
@@ -47,6 +48,10 @@ namespace ValroNex.DailyQuests
             if (content != null)
             {
                 content.SetActive(true);
+            }
+            if (dailyBonusButton != null)
+            {
+                dailyBonusButton.gameObject.SetActive(dailyBonusInfo.DailyBonusAvailable);
             }
         }
 

@@ -49,6 +49,7 @@ namespace ValroNex.Tutorial
 					.SetDisableInputCooldown(.15f)
 					.SetupInteractionZone(TutorialInteractionZone.Mode.Click, screenPosition, null)
 					.SetInteractionZoneSize(new Vector2(410, 410))
+					.SetOnClick(FindObjectOfType<Farm.UI.DailyBonusPanel>().Throw)
 					.Show();
 
 				triggerSystem.ChangeBlockStatus(BlockId, BlockStatus.FINISHED);

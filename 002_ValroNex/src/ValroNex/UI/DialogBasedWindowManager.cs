@@ -82,7 +82,7 @@ namespace ValroNex.UI
             windows.Remove(window);
             if (previous != null && windows.Contains(previous))
                 previous.Behaviour.gameObject.SetActive(true);
-            if (windows.Count == 0)
+            if (!HasActiveDialogs)
                 onAllDialogsClosed();
         }
 
