@@ -106,7 +106,11 @@ namespace ValroNex.Tests.Triggers
 
             Assert.Equal(2, saga.ProceedLevel);
             Assert.Equal(1, modified);
-            Assert.Equal(2, world.Triggers.GetIntParameter(TriggerIntParameters.saga_level));
+            Assert.Equal(1, world.Triggers.GetIntParameter(TriggerIntParameters.saga_level)); // the won level's scene still runs
+            var loader = world.Get<ValroNex.SceneLoading.SceneLoader>();
+            world.Run(() => !loader.IsAnySceneLoadingRightNow);
+            loader.LoadScene("Farm");
+            Assert.True(world.Run(() => world.Triggers.GetIntParameter(TriggerIntParameters.saga_level) == 2 && !loader.IsAnySceneLoadingRightNow), "the next scene did not take the next level");
             saga.StartProceedLevel(true);
             Assert.True(world.Run(() => UnityEngine.Object.FindObjectOfType<Match3LevelWindow>() != null));
             Assert.Equal(2, match3.StartedLevel.Index);
