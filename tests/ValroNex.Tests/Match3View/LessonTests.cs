@@ -1,3 +1,4 @@
+using System;
 using Discord;
 using UnityEngine;
 using ValroNex.Match3;
@@ -81,6 +82,67 @@ namespace ValroNex.Tests.Match3View
                 Assert.Contains(BoosterType.PassiveLineBombs, world.Match3.StartedLevel.SelectedBoosters);
                 Assert.False(panel.IsShowing);
                 Assert.True(world.Get<TriggerSystem>().IsBlockFinished("tutorial_booster_three_lines"));
+                Assert.True(errors.List.Count == 0, errors.ToString());
+            }
+        }
+        // At level 3 the five-in-a-row lesson's pointed swap lines up five on the level's board and makes a colour bomb.
+        [Fact]
+        public void FiveInARowLessonsPointedSwapMakesAColourBomb()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                world.AtLevelWith(3, "tutorial_match5");
+                var game = world.Play(world.OpenFromTheFarm());
+                var input = Match3World.Find<Match3InputController>();
+                Assert.True(world.Run(() => input.ProcessedPoints.Count == 2, 5f), "no swap pointed at: " + errors);
+
+                Func<int> bombs = () => { var n = 0; game.Field.Chips.ForEach((point, chip) => n += chip != null && chip.BonusType == ChipBonusType.ColorBomb ? 1 : 0); return n; };
+                Assert.Equal(0, bombs());
+                world.Swap(game, input.ProcessedPoints[0], input.ProcessedPoints[1]);
+                Assert.True(bombs() > 0, "no colour bomb made");
+                Assert.True(world.Get<TriggerSystem>().IsBlockFinished("tutorial_match5"));
+                Assert.True(errors.List.Count == 0, errors.ToString());
+            }
+        }
+
+        // At level 9 the hidden-object lesson's second text shows once the pointed swap's cascade has ended;
+        // its tap frees the board again.
+        [Fact]
+        public void HiddenObjectLessonShowsItsGoalAfterThePointedSwap()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                world.AtLevelWith(9, "tutorial_ho");
+                var game = world.Play(world.OpenFromTheFarm());
+                var input = Match3World.Find<Match3InputController>();
+                Assert.True(world.Run(() => input.ProcessedPoints.Count == 2, 5f), "no swap pointed at: " + errors);
+
+                world.Swap(game, input.ProcessedPoints[0], input.ProcessedPoints[1]);
+                var panel = Match3World.Find<FarmTutorialPanel>();
+                Assert.True(world.Run(() => ShowsText(panel, "tutorial_match3_ho_1"), 5f), "no goal text after the swap");
+                Tap.On(panel.gameObject);
+                Assert.False(Match3World.Find<ViewController>().SwapDenied);
+                Assert.True(world.Get<TriggerSystem>().IsBlockFinished("tutorial_ho"));
+                Assert.True(errors.List.Count == 0, errors.ToString());
+            }
+        }
+
+        // The container lesson at level 11 ends FINISHED once it has shown.
+        [Fact]
+        public void ContainerLessonIsFinishedAfterItShows()
+        {
+            using (var world = new Match3World())
+            using (var errors = new Errors())
+            {
+                world.AtLevelWith(11, "tutorial_match3_container");
+                world.Play(world.OpenFromTheFarm());
+                var panel = Match3World.Find<FarmTutorialPanel>();
+                Assert.True(world.Run(() => ShowsText(panel, "tutorial_match3_container_0"), 5f), "no container lesson: " + errors);
+                Tap.On(panel.gameObject);
+                Assert.False(panel.IsShowing);
+                Assert.True(world.Get<TriggerSystem>().IsBlockFinished("tutorial_match3_container"));
                 Assert.True(errors.List.Count == 0, errors.ToString());
             }
         }

@@ -28,9 +28,9 @@ namespace ValroNex.Tutorial
         {
             if (triggerSystem.IsTriggerReady(Tutorial_Shovel_0))
             {
+                triggerSystem.ChangeBlockStatus(BlockId, BlockStatus.IN_PROGRESS);
                 DoAfterDelay(2.5f, () =>
                 {
-                    triggerSystem.ChangeBlockStatus(BlockId, BlockStatus.IN_PROGRESS);
                     int containerX = match3Controller.StartedLevel.Type == LevelType.Default ? 2 : 5;
                     var screenPos = fieldViewController.Value.FieldGrid.FieldToScreen(containerX, 7f);
                     Vector2 nextPos = new Vector2(gameSize.x / 2f, gameSize.y * 0.3f);
