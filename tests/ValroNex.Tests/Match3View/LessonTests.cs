@@ -85,6 +85,16 @@ namespace ValroNex.Tests.Match3View
                 Assert.True(errors.List.Count == 0, errors.ToString());
             }
         }
+
+        // The lesson's level from the farm's play button, once the lesson points at its swap.
+        private static Match3GameController AtPointedSwap(Match3World world, int level, string block, Errors errors)
+        {
+            world.AtLevelWith(level, block);
+            var game = world.Play(world.OpenFromTheFarm());
+            Assert.True(world.Run(() => Match3World.Find<Match3InputController>().ProcessedPoints.Count == 2, 5f), "no swap pointed at: " + errors);
+            return game;
+        }
+
         // At level 3 the five-in-a-row lesson's pointed swap lines up five on the level's board and makes a colour bomb.
         [Fact]
         public void FiveInARowLessonsPointedSwapMakesAColourBomb()
@@ -92,10 +102,8 @@ namespace ValroNex.Tests.Match3View
             using (var world = new Match3World())
             using (var errors = new Errors())
             {
-                world.AtLevelWith(3, "tutorial_match5");
-                var game = world.Play(world.OpenFromTheFarm());
+                var game = AtPointedSwap(world, 3, "tutorial_match5", errors);
                 var input = Match3World.Find<Match3InputController>();
-                Assert.True(world.Run(() => input.ProcessedPoints.Count == 2, 5f), "no swap pointed at: " + errors);
 
                 Func<int> bombs = () => { var n = 0; game.Field.Chips.ForEach((point, chip) => n += chip != null && chip.BonusType == ChipBonusType.ColorBomb ? 1 : 0); return n; };
                 Assert.Equal(0, bombs());
@@ -114,10 +122,8 @@ namespace ValroNex.Tests.Match3View
             using (var world = new Match3World())
             using (var errors = new Errors())
             {
-                world.AtLevelWith(9, "tutorial_ho");
-                var game = world.Play(world.OpenFromTheFarm());
+                var game = AtPointedSwap(world, 9, "tutorial_ho", errors);
                 var input = Match3World.Find<Match3InputController>();
-                Assert.True(world.Run(() => input.ProcessedPoints.Count == 2, 5f), "no swap pointed at: " + errors);
 
                 world.Swap(game, input.ProcessedPoints[0], input.ProcessedPoints[1]);
                 var panel = Match3World.Find<FarmTutorialPanel>();
