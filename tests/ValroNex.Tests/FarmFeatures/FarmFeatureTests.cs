@@ -282,8 +282,11 @@ namespace ValroNex.Tests.FarmFeatures
                 Assert.True(world.Run(() => panel.Gift != null, 10f), "the dog dug up no gift");
                 Assert.Equal(ValroNex.Farm.DailyBonus.RewardType.Diamond, panel.Gift.Type);
                 var coins = diamondCoins();
+                var user = world.Get<UserController>();
+                var diamonds = user.Diamonds + panel.Gift.Count;
                 Click(panel, "GiftButton");
                 Assert.True(world.Run(() => diamondCoins() > coins, 5f), "the gift dropped no diamonds");
+                Assert.Equal(diamonds, user.Diamonds);
                 Assert.False(bonus.DailyBonusAvailable);
                 Assert.True(errors.List.Count == 0, errors.ToString());
             }

@@ -356,7 +356,14 @@ namespace ValroNex.Farm.DailyBonus
 
 		public void SaveReward()
 		{
-			ApplyBoosters(currentReward.Type, currentReward.Count);
+			if (currentReward.Type == RewardType.Diamond)
+			{
+				userController.AddDiamonds(currentReward.Count, "dailybonus");
+			}
+			else
+			{
+				ApplyBoosters(currentReward.Type, currentReward.Count);
+			}
 			SaveTime();
 		}
 
