@@ -50,7 +50,7 @@ namespace Discord
             {
                 var lowerPath = path.ToLower();
                 var nameWithExtension = lowerPath.Split('/')[lowerPath.Split('/').Length - 1];
-                var namePair = nameWithExtension.Split('.');
+                var dotIndex = nameWithExtension.LastIndexOf('.');
                 var isResource = lowerPath.Contains("resources/");
                 string resourcePath = null;
                 if (isResource)
@@ -65,8 +65,8 @@ namespace Discord
                 }
 
                 this.path = path;
-                name = namePair[0];
-                extension = namePair[1];
+                name = dotIndex == -1 ? nameWithExtension : nameWithExtension.Substring(0, dotIndex);
+                extension = dotIndex == -1 ? string.Empty : nameWithExtension.Substring(dotIndex + 1);
                 this.isResource = isResource;
                 this.resourcePath = resourcePath;
             }
@@ -100,8 +100,8 @@ namespace Discord
         public void LoadAssetBundle(string assetBundleName, Action<bool> onComplete, Action<float> onProgress, string savePath = null)
         {
             var id = lastLoadingId++;
-            StartCoroutine(LoadAssetBundleImpl(assetBundleName, onComplete, onProgress, savePath, id));
             loadingFromServerIds.Add(id);
+            StartCoroutine(LoadAssetBundleImpl(assetBundleName, onComplete, onProgress, savePath, id));
         }
 
         public void LoadAssetBundleFromFile(string assetBundleName, string path, Action<bool> onComplete, Action<float> onProgress)
@@ -145,6 +145,7 @@ namespace Discord
             };
             if (loadedBundles.ContainsKey(assetBundleName))
             {
+                loadingFromServerIds.Remove(id);
                 complete.Invoke(true);
                 yield break;
             }
@@ -180,6 +181,8 @@ namespace Discord
             {
                 if (loadedBundles.ContainsKey(assetBundleName))
                 {
+                    loadingFromServerIds.Remove(id);
+                    request.Dispose();
                     complete.Invoke(true);
                     yield break;
 
@@ -194,6 +197,9 @@ namespace Discord
                 else
                 {
                     Log.Warning("Error while loading asset bundle {0} by url {1} : {2}", assetBundleName, url, request.error);
+                    loadingFromServerIds.Remove(id);
+                    downloadHandler.DisposeFile();
+                    request.Dispose();
                     complete.Invoke(false);
                     yield break;
                 }
