@@ -66,7 +66,7 @@ namespace Discord
     {
       try
       {
-        using (StreamReader sr = new StreamReader(storagePath + fileName))
+        using (StreamReader sr = new StreamReader(Path.Combine(storagePath, fileName)))
         {
           return sr.ReadToEnd();
         }
@@ -79,7 +79,7 @@ namespace Discord
 
     private void WriteCacheFile(string fileName, string value)
     {
-      using (StreamWriter sw = new StreamWriter(storagePath + fileName))
+      using (StreamWriter sw = new StreamWriter(Path.Combine(storagePath, fileName)))
       {
         sw.WriteLine(value);
       }
