@@ -21,7 +21,7 @@ namespace Discord
         {
             if (fileStream == null)
             {
-                fileStream = File.OpenWrite(fileSavePath);
+                fileStream = File.Create(fileSavePath);
             }
             fileStream.Write(data, 0, dataLength);
             contentLoaded += dataLength;
@@ -52,6 +52,8 @@ namespace Discord
 
         protected override float GetProgress()
         {
+            if (this.contentLength <= 0)
+                return 0f;
             return (float)this.contentLoaded / (float)this.contentLength;
         }
 
