@@ -30,7 +30,7 @@ public class AnimationEventParticlePlayer : MonoBehaviour {
     public void PauseParticles(string key) {
         Item item = particles.Find(x => x.key.Equals(key));
         if (item != null) {
-            item.particleSystem.Stop();
+            item.particleSystem.Pause();
         }
         else {
             Log.Error("Cannot pause particle system with key {0},because none found! ({1})", key, gameObject.name);
