@@ -133,6 +133,7 @@ namespace ValroNex.Farm.Animals
 					behaviour.Enter(Animator.GetInteger("ActiveState") == 0 || instantlyDeferredEnter);
 					currentBehaviour = behaviour;
 					currentBehaviourType = behaviour.Type;
+					UpdateInteractionBehaviour();
 				});
 			}
 		}
