@@ -24,6 +24,11 @@ namespace ValroNex.Farm.MapObjects.Buildings
 
         private void OnEnable()
         {
+            if (blockerView != null)
+            {
+                blockerView.StartUnlockArea += OnStartUnlockArea;
+            }
+
             var blockerFlower = GameObject.Find(blockerFlowerName);
             if (blockerFlower == null)
             {
@@ -36,18 +41,17 @@ namespace ValroNex.Farm.MapObjects.Buildings
         
         private void OnDisable()
         {
+            if (blockerView != null)
+            {
+                blockerView.StartUnlockArea -= OnStartUnlockArea;
+            }
+
             if (blockerFlower == null)
             {
                 return;
             }
 
             blockerFlower.material = simpleMaterial;
-            if (blockerView == null)
-            {
-                return;
-            }
-            
-            blockerView.StartUnlockArea -= OnStartUnlockArea;
         }
         
         public void OnStartUnlockArea()
