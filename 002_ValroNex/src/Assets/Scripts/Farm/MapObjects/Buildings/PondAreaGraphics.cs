@@ -14,7 +14,7 @@ namespace ValroNex.Farm.MapObjects.Buildings
 
         public override void PlayClickReaction(Action onComplete = null, Action onStart = null)
         {
-            base.PlayClickReaction(onComplete);
+            base.PlayClickReaction(onComplete, onStart);
             foreach (var anim in animators)
             {
                 anim.Play("Tap");
