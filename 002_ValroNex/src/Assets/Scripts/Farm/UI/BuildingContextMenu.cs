@@ -51,7 +51,7 @@ namespace ValroNex.Farm.UI
 
         public void Activate(BuildingView owner, Mode mode)
         {
-            if (BuildingContextMenuButton.OnPressAction == null)
+            if (BuildingContextMenuButton.OnPressAction == null || BuildingContextMenuButton.OnPressAction.Target != this)
             {
                 BuildingContextMenuButton.OnPressAction = OnClickButton;
             }
@@ -75,6 +75,7 @@ namespace ValroNex.Farm.UI
                     previousOwnerTransform = null;
                     Show(isAnimated, onComplete);
                 });
+                return;
             }
 
             bool isFirstCallback = false;
