@@ -29,6 +29,7 @@ namespace ValroNex.Farm
 				freeAnimalTags.RemoveAt(0);
 				if (takenAnimalTags.ContainsKey(animal))
 				{
+					freeAnimalTags.Add(takenAnimalTags[animal]);
 					takenAnimalTags[animal] = tag;
 				}
 				else
