@@ -546,7 +546,7 @@ namespace ValroNex.Farm.Camera
                 {
                     waitingCenterCameraAction = () =>
                     {
-                        CenterCamera(newCenter, onComplete);
+                        CenterCamera(newCenter, onComplete, afterReward, duration);
                     };
                     return;
                 }
@@ -659,6 +659,10 @@ namespace ValroNex.Farm.Camera
                         }
                     });
                 });
+            }
+            else if (onComplete != null)
+            {
+                onComplete();
             }
         }
 
