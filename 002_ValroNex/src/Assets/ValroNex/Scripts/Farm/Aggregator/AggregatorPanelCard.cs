@@ -170,6 +170,8 @@ namespace ValroNex.Farm.Aggregator
             InitializeProgressBar(card);
             UpdateButtonAnimation(card);
             UpdateWinAnim(card);
+
+            lockImage.gameObject.SetActive(!card.Available);
         }
     }
 }
