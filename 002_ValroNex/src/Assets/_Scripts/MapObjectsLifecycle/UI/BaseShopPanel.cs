@@ -308,6 +308,7 @@ namespace ValroNex.Farm.UI
         protected override void SubscibeToEvents()
         {
             base.SubscibeToEvents();
+            animalsTab.OnDragEnded += OnDragEnded;
             GetComponent<TabView>().TabChanged += OnTabChanged;
             switcher.OnStateChanged.AddListener(OnAnimalShopModeChanged);
         }
