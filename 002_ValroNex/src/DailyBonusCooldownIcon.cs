@@ -25,7 +25,8 @@ public class DailyBonusCooldownIcon : BaseMonoBehaviour
     {
         while (true)
         {
-            gameObject.SetActive(info.DailyBonusActive);
+            foreach (var graphic in GetComponentsInChildren<Graphic>(true))
+                graphic.enabled = info.DailyBonusActive;
             if (!info.DailyBonusAvailable)
             {
                 textInitializer.SetParameters(Mathf.RoundToInt((float)info.LeftHoursToAvailable));
