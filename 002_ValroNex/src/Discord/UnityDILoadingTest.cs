@@ -11,6 +11,7 @@ namespace Discord
             {
                 Core.BuildUp(instance);
             }
+            UnityEngine.Object.Destroy(instance.gameObject);
         }
 
         [InjectableObject(InjectableScope.Unique)]
