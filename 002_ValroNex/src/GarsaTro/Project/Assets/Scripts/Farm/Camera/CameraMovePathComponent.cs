@@ -80,7 +80,7 @@ namespace ValroNex.Farm.Camera
 
 				if (offset > projectedOffset)
 				{
-					return firstPoint.point + projection;
+					return firstPoint.point + projection + norm.normalized * projectedOffset;
 				}
 			}
 
