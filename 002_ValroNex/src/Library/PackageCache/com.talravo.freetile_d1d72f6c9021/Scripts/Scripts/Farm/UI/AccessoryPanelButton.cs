@@ -25,7 +25,7 @@ namespace ValroNex.Farm.UI
 		protected CanvasGroup additionaInfoCanvasGroup;
 
 		[SerializeField]
-		private Color selectedColor = new Color(255, 210, 75);
+		private Color selectedColor = new Color32(255, 210, 75, 255);
 
 		public void Init(Action onClick, Sprite sprite)
 		{
