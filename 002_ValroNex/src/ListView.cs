@@ -165,7 +165,7 @@ public class ListView : BaseMonoBehaviour
     private void RecalculateListBounds()
     {
         var width = scrollRect.GetComponent<RectTransform>().rect.width;
-        minX = -scrollRect.content.rect.x + width;
+        minX = -scrollRect.content.rect.width + width;
         maxX = 0;
     }
 
