@@ -122,6 +122,7 @@ public class LoaderCard : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 			(ScreenPosition.x < -100 || ScreenPosition.x > gameSize.x + 100 ||
 			ScreenPosition.y < -100 || ScreenPosition.y > gameSize.y + 100))
 		{
+			canBeDestoryed = false;
 			transform.DOScale(0f, 0.2f).OnComplete(() => OnHide(this));
 		}
 	}
