@@ -79,7 +79,7 @@ public class LoaderCardController : MonoBehaviour
 		float startScreenSize = Mathf.Max(gameSize.x, gameSize.y);
 		Vector3 rotVector = Quaternion.AngleAxis(randomAngle, new Vector3(0, 0, 1)) * new Vector3(startScreenSize, 0, 0);
 
-		Vector2 startPosition = new Vector2(rotVector.x, rotVector.y);
+		Vector2 startPosition = screenCenter + new Vector2(rotVector.x, rotVector.y);
 		Vector2 endPosition = new Vector2(UnityEngine.Random.Range(gameSize.x*0.2f, gameSize.x*0.8f),
 			UnityEngine.Random.Range(gameSize.y*0.2f, gameSize.y*0.8f));
 
@@ -124,7 +124,7 @@ public class LoaderCardController : MonoBehaviour
 		usedSpriteIndices.Remove(card.SpriteIndex);
 		card.OnHide -= OnCardHidden;
 		card.OnInteractionStarted -= OnInteractionStarted;
-		Destroy(card);
+		Destroy(card.gameObject);
 	}
 
 	private void FixedUpdate()
