@@ -19,7 +19,7 @@ public class ManualParticleEmitter : MonoBehaviour
 		foreach (ParticleSystemInfo particleSystem in particleSystems)
 		{
 			particleSystem.particleSystem.loop = false;
-			particleSystem.particleSystem.Play();
+			particleSystem.particleSystem.Emit(particleSystem.particlesCount);
 		}
 	}
 }
