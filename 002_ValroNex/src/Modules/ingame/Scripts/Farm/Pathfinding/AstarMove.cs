@@ -106,6 +106,7 @@ namespace ValroNex.Farm.Pathfinding
 
             if (dir.magnitude < rvoController.radius * 1.1f || stuckUpdates > stuckUpdatesThreshold)
             {
+                stuckUpdates = 0;
                 currentPathIndex += 1;
                 if (currentPathIndex >= currentPath.vectorPath.Count)
                 {
