@@ -56,4 +56,13 @@ public class OutlineCamera : MonoBehaviour
 	{
 		Regenerate();
 	}
+
+	private void OnDestroy()
+	{
+		if (targetTexture != null)
+		{
+			targetTexture.Release();
+			Destroy(targetTexture);
+		}
+	}
 }
