@@ -274,6 +274,7 @@ namespace ValroNex.Farm.DailyBonus
 					if (reward.type.IsBoosterReward())
 					{
 						seqFoundIndex = i;
+						break;
 					}
 				}
 
