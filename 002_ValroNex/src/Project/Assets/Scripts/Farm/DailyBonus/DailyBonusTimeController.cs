@@ -14,7 +14,9 @@ namespace ValroNex.Farm.DailyBonus
 		public bool IsDailyBonusEnable(int cooldownHours)
 		{
 			var lastTakeTimeString = triggerSystem.GetStringValue(TriggerStringParameters.last_daily_bonus_take_time);
-			var lastTakeTime = DateTime.Parse(lastTakeTimeString);
+			DateTime lastTakeTime;
+			if (!DateTime.TryParse(lastTakeTimeString, out lastTakeTime))
+				return true;
 			var now = time.ServerNow;
 
 			var elapsed = now - lastTakeTime;
