@@ -27,6 +27,10 @@ public class RVOObject : MonoBehaviour
     private void OnPathReady(Path p)
     {
         destination = transform.position + delta;
+        if (p.error || p.vectorPath == null || p.vectorPath.Count < 2)
+        {
+            return;
+        }
         currentPath = p;
         currentPathIndex = 1;
     }
