@@ -83,11 +83,24 @@ namespace ValroNex.Farm
 			return heartsGeneratedFlag ? settings.heartsCount : 0;
 		}
 
+		private int PeekGeneratedHearts() {
+			var now = timeManager.ServerNow;
+			bool sameDay = now.Date == Data.lastSavedTime.Date;
+			if (Available) {
+				foreach (var heartTime in settings.Get()) {
+					if ((!sameDay || !Data.timeList.Contains (heartTime)) && (now.Hour > heartTime.Hour || (now.Hour == heartTime.Hour && now.Minute > heartTime.Minute))) {
+						return settings.heartsCount;
+					}
+				}
+			}
+			return 0;
+		}
+
 		public List<NotificationInfo> GetNotificationsInfo()
 		{
 			var notificationInfos = new List<NotificationInfo>();
 
-			var lives = GetGeneratedHearts();
+			var lives = PeekGeneratedHearts();
 			if (lives > 0) {
 
 				var info = new NotificationInfo() {
