@@ -238,11 +238,11 @@ namespace ValroNex.Farm.MapObjects.Animals
                 }
 
                 // restore opaque shader
-                if (currentAccessoryData != null)
+                if (fadedAccessoryData != null)
                 {
                     for (int i = 0; i < defaultAccessoryShaders.Count; i++)
                     {
-                        Material mat = currentAccessoryData.Objects[i].GetComponent<Renderer>().material;
+                        Material mat = fadedAccessoryData.Objects[i].GetComponent<Renderer>().material;
                         mat.shader = defaultAccessoryShaders[i];
                     }
                 }
@@ -279,7 +279,11 @@ namespace ValroNex.Farm.MapObjects.Animals
             }
 
             // accessories
-            defaultAccessoryShaders.Clear();
+            if (!isTransparentShader)
+            {
+                defaultAccessoryShaders.Clear();
+                fadedAccessoryData = currentAccessoryData;
+            }
             if (currentAccessoryData != null)
             {
                 foreach (var accObject in currentAccessoryData.Objects)
@@ -340,6 +344,7 @@ namespace ValroNex.Farm.MapObjects.Animals
             {
                 fading.Kill();
             }
+            fadingTweeners.Clear();
             foreach (var action in fadingActions)
             {
                 StopCoroutine(action);
@@ -378,6 +383,7 @@ namespace ValroNex.Farm.MapObjects.Animals
         }
 
         private AccessoryData currentAccessoryData;
+        private AccessoryData fadedAccessoryData;
         private bool isTransparentShader;
 
         private string currentAccessoryKey;
