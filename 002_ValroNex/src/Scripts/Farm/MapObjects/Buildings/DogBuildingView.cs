@@ -338,6 +338,10 @@ namespace ValroNex.Farm.MapObjects.Buildings
 		public void HidePopup()
 		{
 			StopAllCoroutines();
+			if (cameraCheckerCoroutine != null && isActiveAndEnabled)
+			{
+				cameraCheckerCoroutine = StartCoroutine(CheckIfInCamera());
+			}
 			if ((bool)dialog)
 			{
 				dialog.HideDialog(Type.Simple, null);
