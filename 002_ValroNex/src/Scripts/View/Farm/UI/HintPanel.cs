@@ -392,7 +392,7 @@ namespace ValroNex.Farm.UI
 			float angleBtwPixHint = Vector3.SignedAngle(_view_center.up, target_pos_in_view_projection, _view_center.forward);
 			arrow.Rotate(Vector3.forward, angleBtwPixHint - arrow.rotation.eulerAngles.z);
 			Vector2 pos = hintIndicator.anchoredPosition;
-			Vector2 projection_xy = target_pos_in_view_projection;
+			Vector2 projection_xy = new Vector2(Vector3.Dot(target_pos_in_view_projection, _view_center.right), Vector3.Dot(target_pos_in_view_projection, _view_center.up));
 			projection_xy.Normalize();
 			{
 				var border = RectTransformUtility.WorldToScreenPoint(_camera, borderRight.position);
@@ -407,10 +407,10 @@ namespace ValroNex.Farm.UI
 			// Dividing the unit direction by the unit corner vector gives per-axis Lerp factors.
 			// Mathf.Lerp clamps them to [0, 1], so an axis at or past its border is pinned there.
 			// Example: corner (400, 300) normalizes to (0.8, 0.6), and direction (0.6, 0.8) gives
-			// factors 0.75 and 1.33, so pos = (-300, 300).
+			// factors 0.75 and 1.33, so pos = (300, 300).
 			projection_xy.x = projection_xy.x / normalized.x;
 			projection_xy.y = projection_xy.y / normalized.y;
-			pos.x = Mathf.Lerp(0, vector2.x * Mathf.Sign(projection_xy.x) * -1, Mathf.Abs(projection_xy.x));
+			pos.x = Mathf.Lerp(0, vector2.x * Mathf.Sign(projection_xy.x), Mathf.Abs(projection_xy.x));
 			pos.y = Mathf.Lerp(0, vector2.y * Mathf.Sign(projection_xy.y), Mathf.Abs(projection_xy.y));
 			hintIndicator.anchoredPosition = pos;
 		}
