@@ -130,7 +130,9 @@ namespace ValroNex.Farm.MapObjects.Buildings.SlotInteractors
 		public override void FreeAnimal()
 		{
 			RemoveFoodShootObject ();
-			RemoveFood ();
+			if ( !IsFree && CurrentState == State.WaitAnimal && FoodCount > 0 ) {
+				RemoveFood ();
+			}
 
 			base.FreeAnimal ();
 		}
