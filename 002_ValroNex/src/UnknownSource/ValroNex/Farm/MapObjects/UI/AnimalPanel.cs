@@ -512,7 +512,6 @@ namespace ValroNex.Farm.UI
 
                 autoFlip = true;
                 currentInfo.owner.transform.DOLocalRotate(temp, .2f).SetEase(Ease.Linear).OnComplete(() => autoFlip = false);
-                autoFlip = false;
             }
         }
 
