@@ -262,7 +262,7 @@ namespace ValroNex.Farm.UI
                 LivesText.text = infinitySymbol;
 
                 var span = match3Controller.InfiniteLivesTimer.RemainingTimeSpan;
-                LivesTimerText.text = string.Format(FarmPanel.infiniteTimerFormat, span.Hours, span.Minutes, span.Seconds);
+                LivesTimerText.text = string.Format(FarmPanel.infiniteTimerFormat, (int)span.TotalHours, span.Minutes, span.Seconds);
 
                 return;
             }
