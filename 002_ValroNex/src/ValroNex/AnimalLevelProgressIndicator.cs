@@ -47,9 +47,14 @@ namespace ValroNex
             }
             else
             {
-                this.progressImage.DOFillAmount(interactionProgress, 2f);
+                this.progressImage.DOFillAmount(interactionProgress, 2f).OnUpdate(this.UpdateFillEffectPosition);
             }
 
+            this.UpdateFillEffectPosition();
+        }
+
+        private void UpdateFillEffectPosition()
+        {
             RectTransform rt = this.progressImage.GetComponent<RectTransform>();
             var position = rt.TransformPoint(new Vector2(0.0f, rt.rect.height * this.progressImage.fillAmount - rt.rect.height/2));
             this.fillEffect.transform.position = position;
