@@ -386,11 +386,14 @@ namespace ValroNex.AssetBundles
         /// </summary>
         private void LoadAllFromCache()
         {
-            var cachedBundles = abCache.Manifest.bundles
-                .Where(b => abCache.HasBundleInCache(b.path, null));
+            if (abCache.Manifest != null)
+            {
+                var cachedBundles = abCache.Manifest.bundles
+                    .Where(b => abCache.HasBundleInCache(b.path, null));
 
-            foreach (var bundle in cachedBundles)
-                AddRequestToQueue(bundle, TargetQueue.Mandatory, RequestTarget.Cache);
+                foreach (var bundle in cachedBundles)
+                    AddRequestToQueue(bundle, TargetQueue.Mandatory, RequestTarget.Cache);
+            }
 
             initializationQueueReady = true;
         }
@@ -653,11 +656,17 @@ namespace ValroNex.AssetBundles
             foreach (var bundlePath in bundlesToLoad)
             {
                 var bundle = remoteManifest.bundles.Find(b => b.path == bundlePath);
+                if (bundle == null)
+                {
+                    OnLoadingFailed(bundlePath);
+                    continue;
+                }
+
                 var requestTarget = !abCache.HasBundleInCache(bundlePath, null) ? RequestTarget.Server : RequestTarget.Cache;
                 AddRequestToQueue(bundle, TargetQueue.Mandatory, requestTarget);
             }
 
-            yield return MandatoryLoadingCoroutine(error => { onComplete(error == AssetBundleError.NoError); });
+            yield return MandatoryLoadingCoroutine(error => { onComplete(error == AssetBundleError.NoError && IsContentReady(sagaLevel)); });
         }
 
         public void OnLoadingStarted(string bundlePath)
