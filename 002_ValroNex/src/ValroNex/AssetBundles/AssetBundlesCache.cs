@@ -60,6 +60,7 @@ namespace ValroNex.AssetBundles
                     {
                         onComplete(AssetBundleError.PackedAssetsBroken);
                         Debug.Log("Cannot load local manifest from assets via www request!");
+                        request.Dispose();
                         yield break;
                     }
 
@@ -167,8 +168,12 @@ namespace ValroNex.AssetBundles
 
 			var bundlesToLoad = StreamingManifest.bundles.Where(b => b.packedToBuild).Where(b => !File.Exists(GetCachedAssetsPath(b.path)));
 
+			bool loadFailed = false;
 			foreach (var bundle in bundlesToLoad) {
-				yield return LoadBundleToCache(bundle, onComplete);
+				yield return LoadBundleToCache(bundle, e => { loadFailed = true; onComplete(e); });
+				if (loadFailed) {
+					yield break;
+				}
 			}
 
 			onComplete(AssetBundleError.NoError);
