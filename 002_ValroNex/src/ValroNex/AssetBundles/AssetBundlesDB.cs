@@ -59,11 +59,11 @@ namespace ValroNex.AssetBundles
 			string[] splitPath = assetPath.Split('/');
 			var name = splitPath[splitPath.Length - 1];
 
-			var splitName = name.Split('.');
+			var dot = name.LastIndexOf('.');
 			return new Asset {
 				path      = assetPath,
-				name      = splitName[0],
-				extension = splitName[1]
+				name      = dot < 0 ? name : name.Substring(0, dot),
+				extension = dot < 0 ? string.Empty : name.Substring(dot + 1)
 			};
 		}
 		
