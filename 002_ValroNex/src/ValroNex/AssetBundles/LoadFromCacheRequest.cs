@@ -25,15 +25,25 @@ namespace ValroNex.AssetBundles
 			Discord.Log.Info("Trying to load asset bundle {0} from cache...", BundlePath);
 
 			bool bundleLoaded = false;
+			bool loadOk       = false;
 
 			string path = Application.persistentDataPath + "/AssetBundles/" + BundlePath;
 
 			abLoader.LoadAssetBundleFromFile(BundlePath,
 				path,
-				_ => { bundleLoaded = true; },
+				result => {
+					loadOk       = !Equals(result, null) && !Equals(result, false);
+					bundleLoaded = true;
+				},
 				OnLoadProgress);
 
 			yield return new WaitForBoolValue(() => bundleLoaded, true);
+
+			if (!loadOk) {
+				Error = AssetBundleError.PackedAssetsBroken;
+				Discord.Log.Info("Asset bundle {0} loading from cache failed.", BundlePath);
+				yield break;
+			}
 
 			Discord.Log.Info("Asset bundle {0} loading successful.", BundlePath);
 
