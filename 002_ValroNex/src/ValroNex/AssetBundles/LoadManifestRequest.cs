@@ -75,6 +75,7 @@ namespace ValroNex.AssetBundles
 					Discord.Log.Warning("Manifest loading failed, response code:{0}", request.responseCode);
 				}
 
+				request.Dispose();
 				attemptCounter++;
 			}
 
