@@ -94,7 +94,12 @@ namespace ValroNex.Audio
 
 		public void OnSceneLoaded(string sceneName) {
 			if (!lastLoadedScene.Equals(sceneName)) {
-				LoadAssets(sceneName);
+				if (sceneName == settings.MainKey) {
+					ClearAdditionalAudio();
+					lastLoadedScene = sceneName;
+				} else {
+					LoadAssets(sceneName);
+				}
 			}
 		}
 
