@@ -265,7 +265,7 @@ namespace ValroNex.Audio
                             musicSource2.Play();
                         }
 
-                        if (musicList.Count == 0)
+                        if (musicList.Count > 1)
                         {
                             musicSource.DOFade(0, crossFadeTime);
                             musicSource2.DOFade(1, crossFadeTime);
@@ -288,7 +288,7 @@ namespace ValroNex.Audio
                             musicSource.Play();
                         }
 
-                        if (musicList.Count == 0)
+                        if (musicList.Count > 1)
                         {
                             musicSource.DOFade(1, crossFadeTime);
                             musicSource2.DOFade(0, crossFadeTime);
