@@ -24,7 +24,7 @@ namespace ValroNex
         }
 
         public static float PXToDP(float pixels){
-            return pixels / (Screen.dpi / 160f);
+            return Screen.dpi > 0f ? pixels / (Screen.dpi / 160f) : pixels;
         }
         /// <summary>
         /// Получение пиксельных координат точки на экране
