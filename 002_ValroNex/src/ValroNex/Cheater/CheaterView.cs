@@ -33,6 +33,7 @@ namespace ValroNex.Cheater
 		private GUIStyle transparentButtonStyle;
 
 		private Vector2 scrollPosition;
+		private Vector2 moduleScrollPosition;
 
 		private CheaterModule selectedModule;
 
@@ -206,7 +207,7 @@ namespace ValroNex.Cheater
 			}
 
 			Rect scrollWindowRect = new Rect (moduleScrollRect.position, new Vector2 (moduleScrollRect.width - 20.0f, scrollWindowHeight));
-			scrollPosition = GUI.BeginScrollView (moduleScrollRect, scrollPosition, scrollWindowRect);
+			moduleScrollPosition = GUI.BeginScrollView (moduleScrollRect, moduleScrollPosition, scrollWindowRect);
 			
 			int drawHeight = 0;
 			
