@@ -257,6 +257,7 @@ namespace ValroNex.Cheater
             parameters.AddField("desc", msgSplit[1]);
             parameters.AddField("idList", config.Trello_ListID);
             parameters.AddBinaryData("fileSource", screenshot.EncodeToPNG(), screenshot.name, "image/png");
+            UnityEngine.Object.Destroy(screenshot);
 
             UnityWebRequest request = CreatePostRequest(uri, parameters);
 
@@ -276,6 +277,7 @@ namespace ValroNex.Cheater
             parameters.AddField("summary", msgSplit[0]);
             parameters.AddField("description", msgSplit[1]);
             parameters.AddBinaryData("attachment_file", screenshot.EncodeToPNG(), screenshot.name, "image/png");
+            UnityEngine.Object.Destroy(screenshot);
             parameters.headers.Add("Authorization", config.Mantis_Authorization);
 
             UnityWebRequest request = CreatePostRequest(uri, parameters);
@@ -300,17 +302,20 @@ namespace ValroNex.Cheater
             if (request.isNetworkError)
             {
                 Log.Error("NETWORK {0} ", request.error);
+                request.Dispose();
                 yield break;
             }
 
             if (request.isHttpError)
             {
                 Log.Error("HTTP {0}", request.error);
+                request.Dispose();
                 yield break;
             }
 
             string result = request.downloadHandler.text;
             Log.Warning("CREATE {0} {1}", request.responseCode, result);
+            request.Dispose();
         }
     }
 }
