@@ -36,7 +36,7 @@ namespace ValroNex
         [CommandHandler(Description = "Set timeScale to 0.2", Name = "QASlowDown")]
         protected void QASlowDown()
         {
-              if (this.previousTimeScale != 0.2f)
+              if (Time.timeScale != 0.2f)
               {
                     this.previousTimeScale = Time.timeScale;
                     Time.timeScale = 0.2f;
