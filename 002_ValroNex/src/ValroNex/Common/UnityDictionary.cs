@@ -50,7 +50,7 @@ namespace ValroNex.Common
 				}
 				else 
 				{
-					throw new KeyNotFoundException (string.Format ("Key {0} is not found", key));
+					list.Add (new TEntry() { key = key, value = value });
 				}
 			}
 		}
@@ -155,7 +155,7 @@ namespace ValroNex.Common
 
 		public bool Remove (KeyValuePair<TKey, TValue> item)
 		{
-			return Remove (item.Key);
+			return Contains (item) && Remove (item.Key);
 		}
 
 		public bool Remove (TKey key)
