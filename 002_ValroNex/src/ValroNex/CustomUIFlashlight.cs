@@ -11,10 +11,14 @@ namespace ValroNex
 
         protected override void OnPopulateMesh(VertexHelper vh)
         {
-            vh.AddVert(new Vector3(0, 0), color, new Vector2(sprite.textureRect.xMin, sprite.textureRect.yMin));
-            vh.AddVert(new Vector3(0, 100), color, new Vector2(sprite.textureRect.xMin, sprite.textureRect.yMax));
-            vh.AddVert(new Vector3(100, 100), color, new Vector2(sprite.textureRect.xMax, sprite.textureRect.yMax));
-            vh.AddVert(new Vector3(100, 0), color, new Vector2(sprite.textureRect.xMax, sprite.textureRect.yMin));
+            vh.Clear();
+            if (sprite == null)
+                return;
+            Vector2 texSize = new Vector2(sprite.texture.width, sprite.texture.height);
+            vh.AddVert(new Vector3(0, 0), color, new Vector2(sprite.textureRect.xMin / texSize.x, sprite.textureRect.yMin / texSize.y));
+            vh.AddVert(new Vector3(0, 100), color, new Vector2(sprite.textureRect.xMin / texSize.x, sprite.textureRect.yMax / texSize.y));
+            vh.AddVert(new Vector3(100, 100), color, new Vector2(sprite.textureRect.xMax / texSize.x, sprite.textureRect.yMax / texSize.y));
+            vh.AddVert(new Vector3(100, 0), color, new Vector2(sprite.textureRect.xMax / texSize.x, sprite.textureRect.yMin / texSize.y));
  
             vh.AddTriangle(0, 1, 2);
             vh.AddTriangle(0, 2, 3);
