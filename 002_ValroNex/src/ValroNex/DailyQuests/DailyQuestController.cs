@@ -396,7 +396,7 @@ namespace ValroNex.DailyQuests
             foreach (DailyQuestSettings.Item x in settingsItems)
             {
                 DailyQuest temp = GenerateFromSettings(x);
-                builder.AppendLine(x + @" | " + temp + @" Can be chosen?" + temp.CanBeChosen);
+                builder.AppendLine(x + @" | " + temp + @" Can be chosen?" + (temp != null && temp.CanBeChosen));
             }
 
             if (forbiddenTypes.Length > 0)
@@ -673,7 +673,7 @@ namespace ValroNex.DailyQuests
                 notifications.Add(new NotificationInfo()
                 {
                     notificationType = "one_hour_for_daily_quest",
-                    timeInterval = GetSecounds(timeSpanForNextQuestsGeneration.Subtract(TimeSpan.FromHours(1))) - 60 * 60
+                    timeInterval = GetSecounds(timeSpanForNextQuestsGeneration.Subtract(TimeSpan.FromHours(1)))
                 });
             }
 
