@@ -57,7 +57,10 @@ namespace ValroNex
 
         public void ShowGreetingAnim(GreetingAnimations type = GreetingAnimations.Random)
         {
-            Activate();
+            if (cameraUsageEntry == 0)
+            {
+                Activate();
+            }
             var greetingAnim = type != GreetingAnimations.Random ?
                 type :
                 GetRandomGreetingAnimation();
