@@ -145,7 +145,7 @@ namespace ValroNex.Extensions
         /// <returns>0 - Rect from Right, 1 - original rect</returns>
         public static Rect[] CutFromRight (this Rect rect, float length, int space = 0)
         {
-            var right = new Rect(rect.x + rect.width - length + space, rect.y, length, rect.height);
+            var right = new Rect(rect.x + rect.width - length, rect.y, length, rect.height);
             // The rest keeps its x and loses length plus space in width.
             rect.width -= right.width + space;
 
