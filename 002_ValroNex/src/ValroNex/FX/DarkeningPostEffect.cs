@@ -41,6 +41,15 @@ namespace ValroNex.FX
             isInitialized = true;
         }
 
+        void OnDestroy()
+        {
+            if (isInitialized && rt != null)
+            {
+                rt.Release();
+                Destroy(rt);
+            }
+        }
+
         void UpdateDarkeningMask()
         {
             // Makes the method work even if it is called before Awake.
