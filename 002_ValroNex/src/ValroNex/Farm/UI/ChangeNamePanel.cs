@@ -76,7 +76,7 @@ namespace ValroNex.Farm.UI
             {
                 return;
             }
-            ChangeName(newName);
+            ChangeName(renameText.text);
             RenameConfirmed();
         }
 
