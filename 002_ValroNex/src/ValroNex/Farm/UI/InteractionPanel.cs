@@ -51,6 +51,11 @@ namespace ValroNex.Farm.UI
         public void StartInteraction(MapObjects.Animals.AnimalView owner, Wishes.WishInteractor interactor)
         {
             ResetReminders();
+            if (currentIcon != null)
+            {
+                ClearWishIcon();
+                objectPool.Put(currentWishObject);
+            }
             currentInteractor = interactor;
             currentWishObject = currentInteractor.GetInteractionPrefab(wishIconSlot);
             currentIcon = CreateWishIcon(currentWishObject, owner);
