@@ -39,7 +39,7 @@ namespace ValroNex
             {
                 for (int j = 0; j != 16; ++j)
                 {
-                    float val = Mathf.PerlinNoise(startX + i, startY + j);
+                    float val = Mathf.PerlinNoise(startX + i / 16f, startY + j / 16f);
                     var col = new Color(val, val, val, 1);
                     tex.SetPixel(i, j, col);
                 }
