@@ -75,7 +75,8 @@ namespace ValroNex.Interactions {
             currentObjectBucket.transform.localScale = Vector3.one;
             currentObjectBucket.transform.position = groundPoint + new Vector3(0, 50, 0);
 
-            GameObject currentObjectShadow = currentObjectBucket.transform.Find("shadow").gameObject;
+            Transform currentObjectShadowTransform = currentObjectBucket.transform.Find("shadow");
+            GameObject currentObjectShadow = currentObjectShadowTransform != null ? currentObjectShadowTransform.gameObject : null;
 			if (currentObjectShadow) {
 				currentObjectShadow.transform.rotation = Quaternion.Euler(Vector3.zero);
                 currentObjectShadow.SetActive(false);
@@ -105,6 +106,8 @@ namespace ValroNex.Interactions {
 
                         gameObject.SetActive(active);
                     });
+                } else {
+                    gameObject.SetActive(active);
                 }
             }
         }
@@ -187,6 +190,9 @@ namespace ValroNex.Interactions {
             moveSequence
                 .Append(newCorn.transform.DOPath(new Vector3[] { mid, finalPos }, 1.5f, PathType.CatmullRom, PathMode.Full3D, 10)
                     .OnComplete(() => {
+                        if (cornMeshRenderer != null) {
+                            GameObject.Destroy(cornMeshRenderer.material);
+                        }
                         GameObject.Destroy(newCorn);
                         InteractionEnded(interactionsCompleteOnAnimationStart >= interactionsNeeded);
                     })
