@@ -117,7 +117,7 @@ namespace ValroNex.Inventories
             set
             {
                 base[resource] = value;
-                ResourceChanged.GetValueOrDefault(resource, null).TryInvoke(value);
+                ResourceChanged.GetValueOrDefault(resource, null).TryInvoke(base[resource]);
             }
         }
 
