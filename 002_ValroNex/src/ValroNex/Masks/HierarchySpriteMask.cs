@@ -74,11 +74,13 @@ namespace ValroNex.Masks
                     ClearAll();
                 }
 
-                if (maskID == -1 || maskID >= freeIds.First())
+                if (freeIds.Count > 0 && (maskID == -1 || maskID >= freeIds.First()))
                 {
                     var isRoot = IsRootMask();
                     if (isRoot)
                     {
+                        if (maskID != -1 && depth == 0)
+                            freeIds.Add(maskID);
                         maskID = freeIds.First();
                         freeIds.RemoveAt(0);
                         freeIds.Sort();
