@@ -104,7 +104,7 @@ namespace ValroNex.Match3.Animal.Animation
         public void OnStateFinish(int hash)
         {
             //одиночная завершается со своим хешем, тройная завершится, когда достигнет своей конечной
-            if (HasTriples && !IsWaitToResume)
+            if (HasTriples && !IsWaitToResume && triples.Any(x => x.Loop == hash))
             {
                 var t = triples.FirstOrDefault(x => x.Loop == hash);
 
