@@ -435,6 +435,9 @@ namespace ValroNex.Match3
 			chip.Timer = this.Timer;
 			chip.MoveTimer = this.MoveTimer;
 			chip.barrier = barrier.Clone() as Barrier;
+			chip.child = (this.child != null) ? this.child.clone : null;
+			chip.forseRemoveByExplosion = this.forseRemoveByExplosion;
+			chip.blockRemoveByExplosion = this.blockRemoveByExplosion;
 
 			return chip;
 		}
