@@ -144,7 +144,9 @@ namespace ValroNex.Match3
 
 		public static ReadOnlyCollection<ChipBonusType> GetBonusTypes(this ChipType type)
 		{
-			var array = BonusTypesByTypes[type];
+			ChipBonusType[] array;
+			if (!BonusTypesByTypes.TryGetValue(type, out array))
+				array = new ChipBonusType[] { ChipBonusType.None };
 
 			return System.Array.AsReadOnly<ChipBonusType>(array);
 		}
