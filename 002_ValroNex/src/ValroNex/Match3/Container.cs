@@ -131,7 +131,13 @@ namespace ValroNex.Match3
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int hash = stage;
+				hash = hash * 31 + minStage;
+				hash = hash * 31 + maxStage;
+				return hash;
+			}
 		}
 
 		public override string ToString()
