@@ -749,7 +749,7 @@ namespace ValroNex.Match3
 			if(delta.MaxLength > 1)
 			{
 				start = from;
-				end   = from + (delta.x <= delta.y ? new Point(0, 1) : new Point(1, 0));
+				end   = from + (Math.Abs(delta.x) <= Math.Abs(delta.y) ? new Point(0, Math.Sign(delta.y)) : new Point(Math.Sign(delta.x), 0));
 			}
 			else
 			{
@@ -821,7 +821,8 @@ namespace ValroNex.Match3
 					if(order > ChipType.None)
 					{
 						int wishOrder						= Array.IndexOf(allowedChipType, wishType);
-						allowedChipType[wishOrder]			= order;
+						if(wishOrder >= 0)
+							allowedChipType[wishOrder]		= order;
 						SpecialSwitchType(special, wishType, order); 
 						baseChips							= MatrixSwitchType(baseChips, wishType, order); 
 					}
