@@ -84,7 +84,7 @@ namespace ValroNex.Match3.PositionMechanics
             var instance = new ProcessInfo();
             instance.Booster = true;
             instance.BoosterType = type;
-            instance.Ordered = false;
+            instance.Ordered = ordered;
 
             return instance;
         }
