@@ -46,6 +46,7 @@ namespace ValroNex.Match3.Settings {
 			settings.teleports = teleports.Select(x => x.clone).ToList();
 
 			settings.chipTypes = new List<ChipType>(chipTypes);
+			settings.cachedChipTypes = cachedChipTypes;
 
 			var _spawnsIn = new List<DropSpot>();
 			foreach (var spawn in this.spawnsIn) {
