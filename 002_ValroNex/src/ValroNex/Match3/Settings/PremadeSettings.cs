@@ -110,8 +110,8 @@ namespace ValroNex.Match3.Settings
 		
 		/// <summary>
 		/// Chips, drop items and special chips are cloned one element at a time through their clone
-		/// properties, while hidden objects get only a new list holding the same elements. Fields
-		/// not assigned here keep the values a new PremadeSettings starts with.
+		/// properties, while hidden objects and obstacles get only a new list holding the same
+		/// elements. The surprise box, period spawn and trigger settings are shared with the source.
 		/// </summary>
 		public object Clone()
 		{
@@ -139,6 +139,12 @@ namespace ValroNex.Match3.Settings
 				newSpecialChips.Add(chip.clone);
 			}
 			clone.specialChips = newSpecialChips;
+
+			clone.obstacles = new List<ObstacleSettings>(this.obstacles);
+			clone.surpriseBox = this.surpriseBox;
+			clone.periodSettings = this.periodSettings;
+			clone.triggerSettings = this.triggerSettings;
+			clone.affectedByWind = this.affectedByWind;
 
 			return clone;
 		}
