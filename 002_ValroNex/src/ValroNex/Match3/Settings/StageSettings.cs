@@ -79,6 +79,8 @@ namespace ValroNex.Match3.Settings
 		{
 			var instance = new StageSettings();
 			Fill(instance);
+			instance.showGravity = this.showGravity;
+			instance.difficultyWithBoosters = this.difficultyWithBoosters;
 			return instance;
 		}
 
