@@ -92,7 +92,7 @@ namespace ValroNex.Match3
 
 		public object Clone()
 		{
-			return new SpecialChipImpl(type, moveNumber, portals);
+			return new SpecialChipImpl(type, moveNumber, portals) { BonusType = bonusType };
 		}
 
 		public override bool Equals(object obj)
