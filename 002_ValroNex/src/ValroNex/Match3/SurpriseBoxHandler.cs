@@ -75,13 +75,13 @@ namespace ValroNex.Match3
                     maxPossibility += bonusPossibilities[i].possibility;
                 }
 
-                int random = UnityEngine.Random.Range(0, maxPossibility + 1);
+                int random = UnityEngine.Random.Range(0, maxPossibility);
                 int index = -1;
 
                 for (i = 0; i < count2; i++)
                 {
                     int possibility = bonusPossibilities[i].possibility;
-                    if (random <= possibility)
+                    if (random < possibility)
                     {
                         index = i;
                         break;
