@@ -104,7 +104,10 @@ namespace ValroNex.Match3.UI
         {
             var boosters = match3Controller.StartedLevel.CurrentStage.Boosters.ActiveBoosters;
             if (boosters.Length > 0)
+            {
+                gameObject.SetActive(true);
                 GetComponent<CanvasGroup>().blocksRaycasts = true;
+            }
             else
             {
                 gameObject.SetActive(false);
@@ -153,11 +156,11 @@ namespace ValroNex.Match3.UI
             var boostersComponent = other.GetComponent<Boosters>();
             OnBoosterClick = boostersComponent.OnBoosterClick;
             SetBoosters();
-            selectedSlot = boostersComponent.selectedSlot;
-            if (selectedSlot != int.MaxValue)
+            var otherSlot = boostersComponent.selectedSlot;
+            if (otherSlot != int.MaxValue)
             {
                 Match3BoosterInputController.BoosterCancel();
-                BoosterClick(selectedSlot);
+                BoosterClick(otherSlot);
             }
         }
 
