@@ -140,8 +140,7 @@ namespace ValroNex.Match3.UI.StartLevel
             back.gameObject.SetActive (available);
             GetComponentInChildren<Image> (parent, "ButtonLock", true).gameObject.SetActive (false);
             Image boosterImage = GetComponentInChildren<Image> (parent, "BoosterImage", true);
-            if (!available)
-                boosterImage.color = greyedButtonColor;
+            boosterImage.color = available ? Color.white : greyedButtonColor;
             boosterImage.gameObject.SetActive (true);
             boosterImage.sprite = boosterShop.GetBoosterSprite (type);
             UpdateSlot (button, type);
