@@ -76,7 +76,7 @@ namespace ValroNex.Match3.View.Cell
 	        if (hasChip) animState = chipStates.FirstOrDefault(x => x.Value == blocker.Value);
             if (animState == null) animState = chiplessStates.FirstOrDefault(x => x.Value == blocker.Value);
 	        Check.NotNull(animState, "Can't initialize blocker {0}", blocker);
-            Check.False(string.IsNullOrEmpty(animState.State), "Empty state for blocker {0}", new object[0]);
+            Check.False(string.IsNullOrEmpty(animState.State), "Empty state for blocker {0}", blocker);
             animator.Play(animState.State);
 	        if (!showIdle) TurnOffAnim(0.1f);
 
