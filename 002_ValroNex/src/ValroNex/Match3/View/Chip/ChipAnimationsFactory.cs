@@ -170,7 +170,8 @@ namespace ValroNex.Match3.View.Chip
         internal AnimationQueueEvents JumpOutField(ChipAnimationQueue queue, Point position,
             AddDelays addDelays)
         {
-            var jumpOutField = new JumpOutField(queue, grid.FieldToWorld(position), settings.JumpOutFromField);
+            var jumpOutField = new JumpOutField(queue, grid.FieldToWorld(position),
+                addDelays(settings.JumpOutFromField));
             queue.Add(jumpOutField);
             return jumpOutField.Events;
         }
