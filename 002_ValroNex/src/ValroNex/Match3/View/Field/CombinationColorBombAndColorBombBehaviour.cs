@@ -27,8 +27,8 @@ namespace ValroNex.Match3.View.Field
 
         public void PlaceSprites(Vector2 explosionPoint, Vector2 combinationPoint)
         {
-            firstSprite.transform.localPosition = transform.localPosition - (Vector3) explosionPoint;
-            secondSprite.transform.localPosition = transform.localPosition - (Vector3) combinationPoint;
+            firstSprite.transform.localPosition = (Vector3) explosionPoint - transform.localPosition;
+            secondSprite.transform.localPosition = (Vector3) combinationPoint - transform.localPosition;
         }
 
         public void Combine(float combineTime)
