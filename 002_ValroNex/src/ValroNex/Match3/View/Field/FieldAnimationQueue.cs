@@ -183,7 +183,6 @@ namespace ValroNex.Match3.View.Field
             }
             
             CollectGoal(instance, start, end, duration);
-            DoAfterDelay(duration, () => { Put(instance); });
         }
         
         internal CollectedDropItem CollectDropItem()
