@@ -7,7 +7,7 @@ namespace ValroNex.Match3.View
 		public void Init(Portal spawn)
 		{
 			var rotation = GetRotation(spawn.Direction);
-			var view = GetComponentInChildren<Transform>();
+			var view = transform.GetChild(0);
 			view.rotation = Quaternion.Euler(0, 0, rotation);
 		}
 
