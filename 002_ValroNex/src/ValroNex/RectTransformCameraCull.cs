@@ -34,7 +34,7 @@ namespace ValroNex
 
         public bool Active
         {
-            get { return checkVisibilityCoroutine == null; }
+            get { return checkVisibilityCoroutine != null; }
         }
 
         public void Activate()
@@ -49,6 +49,7 @@ namespace ValroNex
         {
             if(checkVisibilityCoroutine != null)
                 StopCoroutine(checkVisibilityCoroutine);
+            checkVisibilityCoroutine = null;
         }
 
         private IEnumerator CheckVisibility()
