@@ -133,6 +133,15 @@ namespace ValroNex.Rewards.UI
 			var data = obj == null ? new Data() { Type = Type.Resource, Reward = null } : (Data)obj;
 
 			rewardBlocks.ForEach(x => x.gameObject.SetActive(false));
+			if (data.Reward == null)
+			{
+				items = new RewardItem[0];
+				coinsValue = 0;
+				totalRewardText.text = coinsValue.ToString();
+				OpenBox();
+				CheckShowPanelFB();
+				return;
+			}
 			RewardBlock scheme;
 			// Example: a reward with only one key uses block 0. A reward with two keys uses block
 			// 1 unless one of them is Toolbox, in which case it uses block 0.
