@@ -64,8 +64,8 @@ namespace ValroNex
             DateTime finishSessionTime = time.ClientNow;
             double minutes = (finishSessionTime - startSessionTime).TotalMinutes;
 
-            int startDays = startSessionTime.DayOfYear;
-            int finishDays = finishSessionTime.DayOfYear;
+            int startDays = (int)(startSessionTime.Date.Ticks / TimeSpan.TicksPerDay);
+            int finishDays = (int)(finishSessionTime.Date.Ticks / TimeSpan.TicksPerDay);
             
             if (finishDays == startDays && minutes > 3)
             {
