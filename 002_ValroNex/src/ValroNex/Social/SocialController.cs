@@ -251,6 +251,10 @@ namespace ValroNex.Social
 
         public void ShowConnectFacebookReward()
         {
+            if (userController.IsTakenRewardLoginFB)
+            {
+                return;
+            }
             userController.IsTakenRewardLoginFB = true;
             onSocialStateChanged.TryInvoke();
 
