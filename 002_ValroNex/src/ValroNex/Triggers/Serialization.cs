@@ -383,7 +383,9 @@ namespace ValroNex.Triggers
 			var data = fsJsonParser.Parse(json);
 			info.blocks.Clear();
 
-			new fsSerializer().TryDeserialize(data,ref info);
+			var result = new fsSerializer().TryDeserialize(data,ref info);
+			if(result.Failed)
+				Log.Error("Cannot parse trigger db: " + result.FormattedMessages);
 
 			foreach(TriggerBlock block in info.blocks)
 			{
@@ -675,7 +677,7 @@ namespace ValroNex.Triggers
 				{
 					if(!possibleEvents.Contains(condition.ValueKey))
 					{
-						var valResultPath = string.Join(">", ValidationStack.ToArray());
+						var valResultPath = GenerateValidationPath();
 						var error = string.Format("Event key {0} inside condition at {1}", condition.ValueKey, valResultPath);
 						ValidationErrors.Add(error);
 					}
