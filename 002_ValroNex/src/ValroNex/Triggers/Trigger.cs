@@ -272,6 +272,7 @@ namespace ValroNex.Triggers
             private Condition leftHandCondition;
             [fsProperty]
             private Condition rightHandCondition;
+            [fsProperty]
             private bool linkChildren;
 
             public AndCondition(TriggersDB.Condition info)
@@ -374,6 +375,14 @@ namespace ValroNex.Triggers
                 linkChildren = info.LinkChildConditions;
             }
 
+            public override bool IsEventBasedCondition
+            {
+                get
+                {
+                    return (leftHandCondition != null && leftHandCondition.IsEventBasedCondition) && (rightHandCondition != null && rightHandCondition.IsEventBasedCondition);
+                }
+            }
+
             public override bool IsReady()
             {
                 bool leftReady = leftHandCondition != null && leftHandCondition.IsReady();
@@ -448,6 +457,14 @@ namespace ValroNex.Triggers
                     throw new System.InvalidOperationException("Wrong condition info for type " + info.Type);
 
                 nestedCondition = Condition.Generate(info.LeftHandCondition);
+            }
+
+            public override bool IsEventBasedCondition
+            {
+                get
+                {
+                    return nestedCondition != null && nestedCondition.IsEventBasedCondition;
+                }
             }
 
             public override bool IsReady()
