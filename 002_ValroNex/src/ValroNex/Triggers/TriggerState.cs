@@ -268,7 +268,7 @@ namespace ValroNex.Triggers
 
             internal void SetStatus(BlockStatus status)
             {
-                if (blockStatus != BlockStatus.NOT_STARTED)
+                if (blockStatus != status)
                 {
                     blockStatus = status;
                     IsActive = blockStatus != BlockStatus.FINISHED && blockStatus != BlockStatus.INACTIVE;
