@@ -110,7 +110,11 @@ namespace ValroNex.Tutorial
             return;
          }
 
-         farmViewAnimals.Value.GetAnimalByType(AnimalType.Sheep_White).Say("farm_tutorial_animal_feed_1", 3.5f);
+         AnimalView pointSheepAnimalView = farmViewAnimals.Value.GetAnimalByType(AnimalType.Sheep_White);
+         if (pointSheepAnimalView != null)
+         {
+            pointSheepAnimalView.Say("farm_tutorial_animal_feed_1", 3.5f);
+         }
          triggerSystem.DisposeTrigger(Tutorial_Feed_Point_To_Dog);
       }
 
@@ -140,7 +144,7 @@ namespace ValroNex.Tutorial
          {
             AnimalView whiteSheepAnimalView = farmViewAnimals.Value.GetAnimalByType(AnimalType.Sheep_White);
 
-            ResourcesWish wish = whiteSheepAnimalView.Controller.Wish as ResourcesWish;
+            ResourcesWish wish = whiteSheepAnimalView != null ? whiteSheepAnimalView.Controller.Wish as ResourcesWish : null;
             if (wish != null && wish.Progress <= 0f)
             {
                triggerSystem.NotifyEventHappened(TriggerEvents.activate_tap_reminder);
