@@ -50,6 +50,7 @@ namespace ValroNex
 		{
 			CommandHandlers.UnregisterCommandHandlers(this);
 			triggerSystem.TriggerReady -= OnTriggerReady;
+			core.onStop -= OnCoreStop;
 			tutorialBlocks.ForEach(b=>b.OnDestroy());
 		}
 
