@@ -38,6 +38,7 @@ namespace ValroNex.UI
 
         public void Show(Mode mode)
         {
+            GetComponent<RectTransform>().DOKill();
             gameObject.SetActive(true);
             CurrentMode = mode;
 
