@@ -52,6 +52,12 @@ namespace ValroNex.UI
 
         private void OnEnable()
         {
+            if (socialController != null)
+            {
+                socialController.onSocialStateChanged -= updateButtonState;
+                socialController.onSocialStateChanged += updateButtonState;
+                updateButtonState();
+            }
             TrySubscribeSuccess();
         }
 
