@@ -43,7 +43,11 @@ namespace ValroNex.UI
         public override void Show()
         {
             base.Show();
-            this.inputField.text = farmNameHandler.GetFarmName();
+            string farmName = farmNameHandler.GetFarmName();
+            const string suffix = "'s Farm";
+            if (farmName != null && farmName.EndsWith(suffix))
+                farmName = farmName.Substring(0, farmName.Length - suffix.Length);
+            this.inputField.text = farmName;
         }
 
         #endregion
