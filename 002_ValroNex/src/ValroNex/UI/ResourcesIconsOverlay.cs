@@ -205,7 +205,9 @@ namespace ValroNex.UI
             canvasGroup.blocksRaycasts = false;
             isShowingRewards = false;
 
-            onGetReward.TryInvoke();
+            var callback = onGetReward;
+            onGetReward = null;
+            callback.TryInvoke();
         }
 
         public void ShowRewards(Reward reward, Action onGetReward)
@@ -453,6 +455,7 @@ namespace ValroNex.UI
         {
             if (waitingOnClick)
             {
+                waitingOnClick = false;
                 RemoveRewardIcons();
                 onComplete.TryInvoke();
                 GetComponent<CanvasGroup>().blocksRaycasts = false;
