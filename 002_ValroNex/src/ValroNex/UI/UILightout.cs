@@ -30,6 +30,20 @@ namespace ValroNex.UI
 			material.SetFloat("_LightOut", value);			
 		}
 
+		public void OnDisable()
+		{
+			if (material != null)
+			{
+				if (image != null && image.material == material)
+					image.material = null;
+				if (Application.isPlaying)
+					Destroy(material);
+				else
+					DestroyImmediate(material);
+				material = null;
+			}
+		}
+
 		#endregion
 	}
 }
