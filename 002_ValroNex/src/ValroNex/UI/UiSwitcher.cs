@@ -44,6 +44,7 @@ namespace ValroNex.UI
             }
             else
             {
+                sliderObj.DOKill();
                 sliderObj.anchoredPosition = new Vector2(IsOn ? rightAnchorX : leftAnchorX, sliderObj.anchoredPosition.y);
             }
         }
