@@ -118,6 +118,8 @@ public class RewardControllerImplementation : DataController<RewardState>, Rewar
 					farmViewIndicators.Value.UpdateAnimalIndicators();
 				}
 				anyWindowsAvailable = QueueLaunchDecision.Yes;
+				Data.lastLevelWon = false;
+				Save();
 			} else {
 				NoRewardCheckCompleted.Invoke();
 			}
@@ -425,7 +427,7 @@ public class RewardControllerImplementation : DataController<RewardState>, Rewar
 			if (!animalWishes.IsEmpty()) {
 				var wish = animalWishes[0];
 				var count = barn[wish.resource];
-				if (count == wish.count + GetResourceCountInFullfilledWishes(wish.resource)) {
+				if (count >= wish.count + GetResourceCountInFullfilledWishes(wish.resource)) {
 					fullfilledWishes.Add(wish);
 					animalWishes.RemoveAt(0);
 				}
