@@ -35,7 +35,7 @@ namespace ValroNex.Wishes {
 
 		public int GetNextLevelWithToolBox(int currentLevel) {
 			var item = data.FirstOrDefault(x => x.Level >= currentLevel && x.ExtraResource == Resource.Toolbox);
-			return item.Level;
+			return item != null ? item.Level : -1;
 		}
 
 		public int[] GetLevelsWithToolBox() {
