@@ -198,7 +198,7 @@ namespace ValroNex.Wishes
 
             List<Farm.Settings.FarmShopSettings.AnimalShopData> animals = new List<Farm.Settings.FarmShopSettings.AnimalShopData>(farmShopSettings.Animals);
             animals.Sort((a, b) => { return a.UnlockLevel < b.UnlockLevel ? -1 : a.UnlockLevel > b.UnlockLevel ? 1 : 0; });
-            int batchesAmount = animals.Count / batchSize;
+            int batchesAmount = (animals.Count + batchSize - 1) / batchSize;
             for (int batch = 0; batch != batchesAmount; batch++)
             {
                 int batchStart = batch * batchSize;
