@@ -31,7 +31,7 @@ namespace ValroNex.Farm.UI
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            var delta = startScreenPos - eventData.pointerCurrentRaycast.screenPosition;
+            var delta = startScreenPos - eventData.position;
             var dxDP = CameraUtils.PXToDP(delta.x);
             var dyDP = CameraUtils.PXToDP(delta.y);
             var timeScreen = Time.unscaledTime - dragStartTime;
