@@ -127,6 +127,7 @@ namespace ValroNex.Farm.UI
             this.progressWish.SetActive(false);
             this.simpleWish.SetActive(true);
             this.attentionSprite.SetActive(false);
+            this.heartSprite.SetActive(false);
 
             this.wishIconSimple.sprite = wish;
             this.state = State.Showing_Bubble_Big;
@@ -146,11 +147,13 @@ namespace ValroNex.Farm.UI
             {
                 this.animator.ResetTrigger("Hide");
                 this.animator.Play("AnimalIndicatorStart");
-                this.imageBack.SetActive(true);
-                this.progressWish.SetActive(true);
-                this.simpleWish.SetActive(false);
-                this.attentionSprite.SetActive(false);
             }
+
+            this.imageBack.SetActive(true);
+            this.progressWish.SetActive(true);
+            this.simpleWish.SetActive(false);
+            this.attentionSprite.SetActive(false);
+            this.heartSprite.SetActive(false);
 
             this.progressIcon.sprite = wish;
             this.progressText.enabled = true;
@@ -165,6 +168,11 @@ namespace ValroNex.Farm.UI
             }
 
             this.state = State.Showing_Bubble_Big;
+
+            if (this.indicatorResizeDelay != null)
+            {
+                this.StopCoroutine(this.indicatorResizeDelay);
+            }
 
             this.indicatorResizeDelay = null;
 
@@ -193,6 +201,7 @@ namespace ValroNex.Farm.UI
             this.progressWish.SetActive(true);
             this.simpleWish.SetActive(false);
             this.attentionSprite.SetActive(false);
+            this.heartSprite.SetActive(false);
 
             if (text != string.Empty)
             {
@@ -243,13 +252,14 @@ namespace ValroNex.Farm.UI
                 return;
             }
 
-            if (this.state != State.Showing_AttentionSprite)
+            if (this.state != State.Showing_AttentionSprite || this.heartSprite.activeSelf)
             {
                 this.animator.ResetTrigger("Hide");
                 this.animator.Play("PointReadyStart");
                 this.imageBack.SetActive(false);
                 this.progressWish.SetActive(false);
                 this.simpleWish.SetActive(false);
+                this.heartSprite.SetActive(false);
                 this.attentionSprite.SetActive(true);
 
                 this.canvasGroup.DOKill();
