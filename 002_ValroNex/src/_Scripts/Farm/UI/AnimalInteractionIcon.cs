@@ -131,7 +131,7 @@ namespace ValroNex.Farm.UI
             }
 
             Vector3 tmp;
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(this.parentRectTransform, eventData.pointerCurrentRaycast.screenPosition + new Vector2(0f, 100f), UnityEngine.Camera.main, out tmp);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(this.parentRectTransform, eventData.position + new Vector2(0f, 100f), UnityEngine.Camera.main, out tmp);
             this.transform.position = tmp;
             this.Drag(this);
         }
