@@ -363,6 +363,7 @@ namespace ValroNex.Triggers
             private Condition leftHandCondition;
             [fsProperty]
             private Condition rightHandCondition;
+            [fsProperty]
             private bool linkChildren;
 
             public OrCondition(TriggersDB.Condition info)
