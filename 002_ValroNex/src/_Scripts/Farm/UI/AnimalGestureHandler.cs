@@ -75,7 +75,7 @@ namespace ValroNex.Farm.UI
             if (this.pointerData != null)
             {
                 float dx;
-                dx = this.pointerData.pointerCurrentRaycast.screenPosition.x - this.startScreenPos.x;
+                dx = this.pointerData.position.x - this.startScreenPos.x;
                 dx = CameraUtils.PXToDP(dx);
                 if (!this.dragStarted && Mathf.Abs(dx) > 15)
                 {
