@@ -59,8 +59,8 @@ namespace Discord
                     if (resourceIndex != -1)
                     {
                         var pathWithExtension = lowerPath.Substring(resourceIndex + "resources/".Length);
-                        var extensionPair = pathWithExtension.Split('.');
-                        resourcePath = extensionPair[0];
+                        var extensionIndex = pathWithExtension.LastIndexOf('.');
+                        resourcePath = extensionIndex == -1 ? pathWithExtension : pathWithExtension.Substring(0, extensionIndex);
                     }
                 }
 
