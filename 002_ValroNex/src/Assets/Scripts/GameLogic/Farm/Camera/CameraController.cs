@@ -607,6 +607,10 @@ namespace ValroNex.Farm.Camera
                         });
                 });
             }
+            else if (onComplete != null)
+            {
+                onComplete();
+            }
 		}
 
         public void AnimateByPathInterpolated(string key, float duration, float delay, Vector3 pivotPoint, bool lockAfter, Action onComplete, Ease ease = Ease.OutSine)
