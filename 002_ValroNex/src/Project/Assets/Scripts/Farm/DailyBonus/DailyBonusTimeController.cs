@@ -32,7 +32,8 @@ namespace ValroNex.Farm.DailyBonus
 		public TimeSpan GetPassedTime()
 		{
 			var lastTakeTimeString = triggerSystem.GetStringValue(TriggerStringParameters.last_daily_bonus_take_time);
-			var lastTakeTime = DateTime.Parse(lastTakeTimeString);
+			DateTime lastTakeTime;
+			DateTime.TryParse(lastTakeTimeString, out lastTakeTime);
 			var now = time.ServerNow;
 
 			return now - lastTakeTime;
