@@ -227,6 +227,19 @@ namespace ValroNex.Tests.Platform
         }
 
         [Fact]
+        public void SecondSocialSignInPaysNoSecondConnectReward()
+        {
+            var social = world.Get<SocialController>();
+            var user = world.Get<UserController>();
+            social.Login();
+            Assert.True(world.Run(() => user.IsTakenRewardLoginFB, 5f));
+            var diamonds = user.Diamonds;
+            social.Login();
+            world.Run(() => false, 2f);
+            Assert.Equal(diamonds, user.Diamonds);
+        }
+
+        [Fact]
         public void SceneLoaderLoadsSceneAndRaisesItsEvents()
         {
             var loader = world.Get<SceneLoader>();
