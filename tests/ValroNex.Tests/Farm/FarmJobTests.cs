@@ -203,6 +203,19 @@ namespace ValroNex.Tests.Farm
         }
 
         [Fact]
+        public void WonLevelPaysItsRewardOnlyOnTheFirstReturnToTheFarm()
+        {
+            var rewards = world.Get<ValroNex.Wishes.Rewards.RewardController>();
+            rewards.NotifyMatch3Won();
+            world.Reload();
+            var given = 0;
+            world.Get<ValroNex.Wishes.Rewards.RewardController>().RewardGiven += r => given++;
+            world.Reload();
+
+            Assert.Equal(0, given);
+        }
+
+        [Fact]
         public void CalendarBonusIsClaimedOnceADay()
         {
             world.Restart(w =>
