@@ -95,5 +95,16 @@ namespace ValroNex.Tests.Triggers
             t.NotifyEventHappened(TriggerEvents.play_on_opened);
             Assert.True(t.IsTriggerReady("rules_not"));
         }
+
+        [Fact]
+        public void ResetBlockCanBeFinishedAgain()
+        {
+            var t = world.Triggers;
+            t.ChangeBlockStatus("rules_test", BlockStatus.FINISHED);
+            t.ResetBlock("rules_test");
+
+            t.ChangeBlockStatus("rules_test", BlockStatus.FINISHED);
+            Assert.True(t.IsBlockFinished("rules_test"));
+        }
     }
 }
