@@ -120,6 +120,18 @@ namespace ValroNex.Tests.Farm
             Assert.Equal("Dolly", world.View.Animals[0].Info.Name);
         }
 
+        // A name of two words keeps its space; only the blank check ignores spaces.
+        [Fact]
+        public void RenamingKeepsTheSpaceBetweenTwoWords()
+        {
+            var animal = world.View.Animals[0];
+            var panel = ZoomOn(animal);
+            Click(panel, "ChangeNameButton");
+            panel.transform.Find("ChangeNamePanel/RenameText").GetComponent<InputField>().text = "Mr Moo";
+            Click(panel, "ChangeNamePanel/ConfirmButton");
+            Assert.Equal("Mr Moo", animal.Info.Name);
+        }
+
         [Fact]
         public void SecondAccessoryCostsDiamondsIsRefusedWhenShortAndIsSaved()
         {
