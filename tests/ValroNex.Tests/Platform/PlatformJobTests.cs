@@ -122,6 +122,29 @@ namespace ValroNex.Tests.Platform
         }
 
         [Fact]
+        public void QuitSchedulesTheDailyQuestsLastHourNotificationOneHourBeforeNewQuests()
+        {
+            var saga = world.Get<ValroNex.Saga.SagaModificator>();
+            while (saga.ProceedLevel < 2)
+            {
+                saga.GoToNext();
+            }
+            world.Restart(); // the farm generates the daily quests and starts their timer
+            var quests = world.Get<ValroNex.DailyQuests.DailyQuestController>();
+            Assert.True(world.Run(() => quests.QuestsReady, 5f));
+            var scheduled = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (text.Contains("'one_hour_for_daily_quest'") || text.Contains("'new_daily_quests'")) scheduled.Add(text); };
+            Application.logMessageReceived += log;
+            Application.Quit();
+            HeadlessPlayer.Frame(0.02f);
+            Application.logMessageReceived -= log;
+
+            System.Func<string, System.DateTime> fireTime = type => System.DateTime.Parse(scheduled.Single(line => line.Contains(type)).Split(new[] { " for " }, System.StringSplitOptions.None)[1]);
+            var beforeNewQuests = fireTime("'new_daily_quests'") - fireTime("'one_hour_for_daily_quest'");
+            Assert.InRange(beforeNewQuests.TotalMinutes, 59, 61);
+        }
+
+        [Fact]
         public void CheatMenuButtonsPressedOnTheFarmRunTheirModule()
         {
             var match3 = world.Get<ValroNex.Match3.IMatch3Controller>();
