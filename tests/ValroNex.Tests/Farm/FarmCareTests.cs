@@ -269,5 +269,16 @@ namespace ValroNex.Tests.Farm
             Assert.False(controller.IsLocking);
             Assert.True(Vector3.Distance(new Vector3(40f, 20f, 20f), camera.position) > 1f, camera.position.ToString());
         }
+
+        [Fact]
+        public void AnimateCameraCommandOnAPathTheFarmHasNotLeavesTheCameraFree()
+        {
+            var controller = Panel<CameraController>();
+
+            Assert.True(CommandHandlers.Execute("Animate_Camera sunset 2 0"));
+            world.Run(() => false, 1f);
+
+            Assert.False(controller.IsLocking);
+        }
     }
 }
