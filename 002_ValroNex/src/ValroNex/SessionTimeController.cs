@@ -59,7 +59,11 @@ namespace ValroNex
             }
 
             string targetTimeString = triggerSystem.GetStringValue(TriggerStringParameters.last_session_time);
-            DateTime startSessionTime = DateTime.Parse(targetTimeString);
+            DateTime startSessionTime;
+            if (!DateTime.TryParse(targetTimeString, out startSessionTime))
+            {
+                return;
+            }
 
             DateTime finishSessionTime = time.ClientNow;
             double minutes = (finishSessionTime - startSessionTime).TotalMinutes;
