@@ -165,10 +165,10 @@ namespace ValroNex.Farm.UI
 		private bool IsInCamera(Vector3 worldPos)
 		{
 			Vector2 gameSize = CameraUtils.GetGameSize();
-			Vector3 vector = UnityEngine.Camera.main.WorldToScreenPoint(worldPos);
+			Vector3 screenPoint = UnityEngine.Camera.main.WorldToScreenPoint(worldPos);
 			// Keeps a 5% margin on each side; for example, on a 1000x800 view x must lie in [50,
 			// 950) and y in [40, 760).
-			return vector.x >= gameSize.x * 0.05f && vector.x < gameSize.x * 0.95f && vector.y >= gameSize.y * 0.05f && vector.y < gameSize.y * 0.95f;
+			return screenPoint.x >= gameSize.x * 0.05f && screenPoint.x < gameSize.x * 0.95f && screenPoint.y >= gameSize.y * 0.05f && screenPoint.y < gameSize.y * 0.95f;
 		}
 
 		private void ShowHint()
@@ -204,69 +204,69 @@ namespace ValroNex.Farm.UI
 		{
 			hintIndicator.gameObject.SetActive(true);
 			hintBanner.gameObject.SetActive(false);
-			Vector2 vector = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, target.position);
-			Vector2 vector2 = CameraUtils.GetCanvasPoint(vector) + offsetIndicator;
-			Vector2 zero = Vector2.zero;
-			Vector2 to = vector2;
-			Vector2 vector3 = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, borderLeft.position);
-			Vector2 canvasPoint = CameraUtils.GetCanvasPoint(vector3);
-			Vector2 screenPoint2 = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, borderRight.position);
-			Vector2 canvasPoint2 = CameraUtils.GetCanvasPoint(screenPoint2);
-			screenPoint2 = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, borderDown.position);
-			Vector2 canvasPoint3 = CameraUtils.GetCanvasPoint(screenPoint2);
-			screenPoint2 = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, borderUp.position);
-			Vector2 canvasPoint4 = CameraUtils.GetCanvasPoint(screenPoint2);
+			Vector2 targetScreenPoint = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, target.position);
+			Vector2 targetCanvasPoint = CameraUtils.GetCanvasPoint(targetScreenPoint) + offsetIndicator;
+			Vector2 origin = Vector2.zero;
+			Vector2 to = targetCanvasPoint;
+			Vector2 screenPointLeft = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, borderLeft.position);
+			Vector2 canvasPointLeft = CameraUtils.GetCanvasPoint(screenPointLeft);
+			Vector2 borderScreenPoint = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, borderRight.position);
+			Vector2 canvasPointRight = CameraUtils.GetCanvasPoint(borderScreenPoint);
+			borderScreenPoint = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, borderDown.position);
+			Vector2 canvasPointDown = CameraUtils.GetCanvasPoint(borderScreenPoint);
+			borderScreenPoint = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, borderUp.position);
+			Vector2 canvasPointUp = CameraUtils.GetCanvasPoint(borderScreenPoint);
 			// Each clamp slides the point along the ray from the canvas origin until it meets the
 			// crossed border, keeping its direction. Example: with the right border at x = 400, to
 			// = (800, 300) becomes (400, 300 * 400 / 800) = (400, 150).
-			if (to.x < canvasPoint.x)
+			if (to.x < canvasPointLeft.x)
 			{
-				float y = to.y * (canvasPoint.x - zero.x) / (to.x - zero.x);
-				float x = canvasPoint.x;
+				float y = to.y * (canvasPointLeft.x - origin.x) / (to.x - origin.x);
+				float x = canvasPointLeft.x;
 				to = new Vector2(x, y);
 			}
-			if (to.x > canvasPoint2.x)
+			if (to.x > canvasPointRight.x)
 			{
-				float y2 = to.y * (canvasPoint2.x - zero.x) / (to.x - zero.x);
-				float x2 = canvasPoint2.x;
+				float y2 = to.y * (canvasPointRight.x - origin.x) / (to.x - origin.x);
+				float x2 = canvasPointRight.x;
 				to = new Vector2(x2, y2);
 			}
-			if (to.y < canvasPoint3.y)
+			if (to.y < canvasPointDown.y)
 			{
-				float x3 = to.x * (canvasPoint3.y - zero.y) / (to.y - zero.y);
-				float y3 = canvasPoint3.y;
+				float x3 = to.x * (canvasPointDown.y - origin.y) / (to.y - origin.y);
+				float y3 = canvasPointDown.y;
 				to = new Vector2(x3, y3);
 			}
-			if (to.y > canvasPoint4.y)
+			if (to.y > canvasPointUp.y)
 			{
-				float x4 = to.x * (canvasPoint4.y - zero.y) / (to.y - zero.y);
-				float y4 = canvasPoint4.y;
+				float x4 = to.x * (canvasPointUp.y - origin.y) / (to.y - origin.y);
+				float y4 = canvasPointUp.y;
 				to = new Vector2(x4, y4);
 			}
 			hintIndicator.anchoredPosition = to;
 			// The arrow aims at the unclamped point, so it still faces the target after the
 			// indicator is pinned to a border.
-			RotateArrow(vector2);
+			RotateArrow(targetCanvasPoint);
 		}
 
 		private void ChangeHintPositionInViewPlace(Transform target, HintType type)
 		{
-			Vector3 vector = ((type != HintType.UpgradeArea) ? offsetBannerArea : offsetBannerBuilding);
+			Vector3 bannerOffset = ((type != HintType.UpgradeArea) ? offsetBannerArea : offsetBannerBuilding);
 			Vector3 globalScaleOnParent = GetGlobalScaleOnParent(iconBanner.transform);
 			hintIndicator.gameObject.SetActive(false);
 			hintBanner.gameObject.SetActive(true);
 			hintBanner.SetParent(target, false);
 			// Dividing by the accumulated ancestor scale keeps the offset in unscaled units even
 			// under a scaled hierarchy.
-			hintBanner.localPosition = new Vector3(vector.x / globalScaleOnParent.x, vector.y / globalScaleOnParent.y, vector.z / globalScaleOnParent.z);
+			hintBanner.localPosition = new Vector3(bannerOffset.x / globalScaleOnParent.x, bannerOffset.y / globalScaleOnParent.y, bannerOffset.z / globalScaleOnParent.z);
 			float magnitude;
-			Vector3 vector2 = target.position - UnityEngine.Camera.main.transform.position;
-			magnitude = vector2.magnitude;
+			Vector3 cameraToTarget = target.position - UnityEngine.Camera.main.transform.position;
+			magnitude = cameraToTarget.magnitude;
 			// Grows the icon with distance so it keeps a steady on-screen size. Example: canvas
 			// scale 0.01, target 20 units from the camera and plane distance 10 give 0.01 * 20 /
 			// 10 = 0.02.
-			float num = mainCanvasGO.transform.localScale.x * magnitude / distanceToCanvas;
-			iconBanner.transform.localScale = new Vector3(num / globalScaleOnParent.x, num / globalScaleOnParent.y, num / globalScaleOnParent.z);
+			float iconScale = mainCanvasGO.transform.localScale.x * magnitude / distanceToCanvas;
+			iconBanner.transform.localScale = new Vector3(iconScale / globalScaleOnParent.x, iconScale / globalScaleOnParent.y, iconScale / globalScaleOnParent.z);
 			arrow.gameObject.SetActive(false);
 		}
 
@@ -274,16 +274,16 @@ namespace ValroNex.Farm.UI
 		{
 			arrow.gameObject.SetActive(true);
 			Vector2 canvasPoint = CameraUtils.GetCanvasPoint(RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, arrow.position));
-			Vector2 vector = targetCanvasPosition - canvasPoint;
+			Vector2 direction = targetCanvasPosition - canvasPoint;
 			// Atan2(x, y) measures the angle from canvas up, positive toward the right. It is
 			// turned into degrees and negated because a positive Z rotation turns
 			// counterclockwise. For example, a target straight to the right gives π/2, which
 			// becomes -90 degrees.
-			float num = Mathf.Atan2(vector.x, vector.y);
-			float num2 = -360f * num / ((float)Math.PI * 2f);
+			float angle = Mathf.Atan2(direction.x, direction.y);
+			float zAngle = -360f * angle / ((float)Math.PI * 2f);
 			// Rotating by the difference from the current Z angle sets an absolute angle instead
 			// of adding to last frame's.
-			arrow.Rotate(Vector3.forward, num2 - arrow.rotation.eulerAngles.z);
+			arrow.Rotate(Vector3.forward, zAngle - arrow.rotation.eulerAngles.z);
 		}
 
 		private void ChangeHintType(HintType type)
