@@ -121,29 +121,29 @@ public class AnimalResourceView : ResourceView
 		animator.enabled = false;
 		animator.enabled = true;
 		animator.Rebind();
-		float num = 0f;
-		float num2 = 0f;
+		float offsetX = 0f;
+		float offsetZ = 0f;
 		switch (offset)
 		{
 		case OffsetType.Small:
-			num = UnityEngine.Random.Range(-1f, 1f);
-			num2 = UnityEngine.Random.Range(-1f, 1f);
+			offsetX = UnityEngine.Random.Range(-1f, 1f);
+			offsetZ = UnityEngine.Random.Range(-1f, 1f);
 			break;
 		case OffsetType.Big:
-			num = UnityEngine.Random.Range(-1f, -0.5f);
-			num2 = UnityEngine.Random.Range(-1f, 5.5f);
+			offsetX = UnityEngine.Random.Range(-1f, -0.5f);
+			offsetZ = UnityEngine.Random.Range(-1f, 5.5f);
 			break;
 		case OffsetType.FirstPlan:
 		{
-			int num3 = 3;
-			float num4 = UnityEngine.Random.Range(1f, num3);
-			num = num4;
-			num2 = (float)num3 - num4;
+			int offsetSum = 3;
+			float randomX = UnityEngine.Random.Range(1f, offsetSum);
+			offsetX = randomX;
+			offsetZ = (float)offsetSum - randomX;
 			break;
 		}
 		}
 		Vector3 eulerAngles = rotation;
-		base.transform.position = emissionPosition + new Vector3(num, 0f, num2);
+		base.transform.position = emissionPosition + new Vector3(offsetX, 0f, offsetZ);
 		base.transform.eulerAngles = eulerAngles;
 		base.transform.localScale = base.transform.localScale * scaleFactor;
 		animator.Play("Start");

@@ -92,12 +92,12 @@ namespace ValroNex.UI
 
 			if (randomNamesList.Count > 1)
 			{
-				bool flag = false;
+				bool isNewName = false;
 				string name = "Random";
-				while (!flag)
+				while (!isNewName)
 				{
 					name = randomNamesList[UnityEngine.Random.Range(0, randomNamesList.Count)];
-					flag = !name.Equals(nameInputField.text);
+					isNewName = !name.Equals(nameInputField.text);
 				}
 				nameInputField.text = name;
 			}

@@ -61,10 +61,10 @@ namespace ValroNex.Farm.Aggregator
         private bool CanGetCard()
         {
             var questsViewArray = this.controller.DailyQuests;
-            var num = questsViewArray.Where(x => x.RewardCollected).Count();
-            var flag1 = (questsViewArray.Length != num);
-            var flag2 = (this.controller.GetCompleteReward() == null || (this.controller.GetCompleteReward() != null && this.controller.GetCompleteReward().IsCollected == false));
-            return flag1 || flag2;
+            var collectedCount = questsViewArray.Where(x => x.RewardCollected).Count();
+            var someQuestRewardsNotCollected = (questsViewArray.Length != collectedCount);
+            var completeRewardNotCollected = (this.controller.GetCompleteReward() == null || (this.controller.GetCompleteReward() != null && this.controller.GetCompleteReward().IsCollected == false));
+            return someQuestRewardsNotCollected || completeRewardNotCollected;
         }
 
         private string GetUnlockMessage()

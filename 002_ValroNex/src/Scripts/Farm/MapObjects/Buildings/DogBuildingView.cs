@@ -413,12 +413,12 @@ namespace ValroNex.Farm.MapObjects.Buildings
 
 		public void StartMeeting(System.Action onMeetingFinish = null, int concreteAnimationIndex = 0)
 		{
-			int num = (concreteAnimationIndex == 0) ? GetMeetingAnimIndex() : concreteAnimationIndex;
+			int meetingAnimIndex = (concreteAnimationIndex == 0) ? GetMeetingAnimIndex() : concreteAnimationIndex;
 			animator.SetInteger("State", 0);
-			animator.SetInteger("Meeting", num);
+			animator.SetInteger("Meeting", meetingAnimIndex);
 			animator.SetTrigger("StartMeeting");
 			OnMeetingFinish = onMeetingFinish;
-			triggerSystem.SetIntParameter(TriggerIntParameters.last_dog_meeting_anim, num);
+			triggerSystem.SetIntParameter(TriggerIntParameters.last_dog_meeting_anim, meetingAnimIndex);
 		}
 
 		private int GetMeetingAnimIndex()
