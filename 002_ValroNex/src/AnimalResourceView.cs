@@ -138,7 +138,7 @@ public class AnimalResourceView : ResourceView
 			int offsetSum = 3;
 			float randomX = UnityEngine.Random.Range(1f, offsetSum);
 			offsetX = randomX;
-			offsetZ = (float)offsetSum - randomX;
+			offsetZ = offsetSum - randomX;
 			break;
 		}
 		}

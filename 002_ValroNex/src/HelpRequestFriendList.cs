@@ -60,7 +60,7 @@ public class HelpRequestFriendList : WindowBehaviour
         for(int i = 0, count = listView.Values.Count;i != count;++i)
         {
             var element = listView.Views[i];
-            var toggle = element.GetElement<Toggle>("toggle") as Toggle;
+            var toggle = element.GetElement<Toggle>("toggle");
 
             if(toggle.isOn)
             {
@@ -75,7 +75,7 @@ public class HelpRequestFriendList : WindowBehaviour
         for (int i = 0, count = listView.Values.Count; i != count; ++i)
         {
             var element = listView.Views[i];
-            var toggle = element.GetElement<Toggle>("toggle") as Toggle;
+            var toggle = element.GetElement<Toggle>("toggle");
             toggle.isOn = true;
         }
     }

@@ -86,7 +86,7 @@ namespace ValroNex
 
         private void PerformBlurIteration(RenderTexture source, RenderTexture dest, Material material, int iteration, float blurSpread)
         {
-            float off = 0.5f + ((float)iteration) * blurSpread;
+            float off = 0.5f + iteration * blurSpread;
 
             dest.DiscardContents();
             Graphics.BlitMultiTap(

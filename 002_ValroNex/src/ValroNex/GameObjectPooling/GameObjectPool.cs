@@ -197,7 +197,7 @@ namespace ValroNex.GameObjectPooling {
 
 		private static void ResetInstanceTransform(GameObject gameObject, GameObject prefab) {
 			var transform = gameObject.transform;
-			transform.SetParent((Transform) null);
+			transform.SetParent(null);
 
 			var rectTransform = gameObject.GetComponent<RectTransform>();
 			if (rectTransform != null) {

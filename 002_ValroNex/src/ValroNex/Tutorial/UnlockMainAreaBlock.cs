@@ -97,7 +97,7 @@ namespace ValroNex.Tutorial
                                 .SetCloseOnClick(true)
                                 .SetupArrow(arrowPosition, -45f, FarmTutorialPanel.ArrowType.Simple).SetOnClose(() =>
                                 {
-                                    var windowOptions = new WindowOptions { Data = (int) 9, IsTransparentBlackout = true, CloseOnClick = true };
+                                    var windowOptions = new WindowOptions { Data = 9, IsTransparentBlackout = true, CloseOnClick = true };
                                     var window = uiManager.ShowDialogWindow("ClearBlockerWindow", windowOptions);
                                     window.onClose += () =>
                                     {

@@ -64,8 +64,8 @@ namespace ValroNex.Match3.View.Field
                 + (0.5f - UnityEngine.Random.value), 0);
 
             var halfHeight = new Vector2(0,
-                (float) height + 2 * (0.5f - UnityEngine.Random.value));
-            var endHeight = new Vector2(0, (float) (-20 + 2 * height));
+                height + 2 * (0.5f - UnityEngine.Random.value));
+            var endHeight = new Vector2(0, -20 + 2 * height);
 
             transform.position += Vector3.back * 3.5f;
 

@@ -650,7 +650,7 @@ namespace ValroNex.Farm.Camera
                     float t = 0;
                     DOTween.To(() => t, x => t = x, 1f, duration).OnUpdate(() =>
                     {
-                        int index = Mathf.Clamp(Mathf.FloorToInt((t) * (float)pointSpline.Count), 0, pointSpline.Count - 1);
+                        int index = Mathf.Clamp(Mathf.FloorToInt((t) * pointSpline.Count), 0, pointSpline.Count - 1);
                         transform.position = pointSpline[index];
 
                         transform.eulerAngles = eulerSpline[index];
