@@ -98,8 +98,7 @@ namespace ValroNex.Match3
 
 		public object Clone()
 		{
-			ChipGenerator result = new ChipGenerator(allowedChipTypes.ToArray());
-			return result;
+			return new ChipGenerator(allowedChipTypes.ToArray());
 		}
 
 		public void OnFinalCascadeLaunched()

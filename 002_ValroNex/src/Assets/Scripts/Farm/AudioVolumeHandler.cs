@@ -93,8 +93,7 @@ namespace ValroNex.Farm
         bool IsInCamera()
         {
             var screenPos = UnityEngine.Camera.main.WorldToScreenPoint(target.position);
-            bool result = screenPos.x >= 0f && screenPos.x < gameSize.x && screenPos.y >= 0f && screenPos.y < gameSize.y;
-            return result;
+            return screenPos.x >= 0f && screenPos.x < gameSize.x && screenPos.y >= 0f && screenPos.y < gameSize.y;
         }
 
         private float GetVolume()

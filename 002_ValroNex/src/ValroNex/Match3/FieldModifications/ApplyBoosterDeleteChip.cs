@@ -73,8 +73,7 @@ namespace ValroNex.Match3.FieldModifications
 		{
 			// True for columns in the left half. For example, with SizeY 9, 9/2 is 4, so columns 0
 			// to 3 give true.
-			bool result = point.y < Field.SizeY / 2;
-			return result;
+			return point.y < Field.SizeY / 2;
 		}
 	}
 }

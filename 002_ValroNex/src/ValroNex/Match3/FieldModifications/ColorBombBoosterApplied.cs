@@ -81,8 +81,7 @@ namespace ValroNex.Match3.FieldModifications
 		{
 			// True only for columns right of the middle. For example, with SizeY 9, columns 5 to 8
 			// give true, while column 4 gives false.
-			bool result = point.y > Field.SizeY / 2;
-			return result;
+			return point.y > Field.SizeY / 2;
 		}
 	}
 }

@@ -37,8 +37,7 @@ namespace ValroNex.Match3.FieldModifications
 		{
 			// True for columns past the middle. For example, with SizeY 8, columns 5 to 7 give
 			// true.
-			bool result = point.y > Field.SizeY / 2;
-			return result;
+			return point.y > Field.SizeY / 2;
 		}
 	}
 }

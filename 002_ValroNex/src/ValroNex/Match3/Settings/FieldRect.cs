@@ -104,8 +104,7 @@ namespace ValroNex.Match3.Settings {
 		}
 
 		public virtual bool Contains(ValroNex.Match3.Point position) {
-			bool flag = ((position.x >= 0) && (position.y >= 0)) && ((position.x < this.Height) && (position.y < this.Width));
-			return flag;
+			return ((position.x >= 0) && (position.y >= 0)) && ((position.x < this.Height) && (position.y < this.Width));
 		}
 
 		public object Clone() {
