@@ -226,7 +226,7 @@ namespace ValroNex.Match3.View
                 outLineTile.GetComponent<SpriteRenderer>().sprite = outline.sprite;
                 outLineTile.transform.localPosition = (Vector3)grid.FieldToLocal(outline.position);
 
-                float cellSize = 0.6f;
+                float cellSize = FieldGrid.CellSize;
                 Vector3 offset = new Vector3(cellSize, cellSize, 0.0f);
 
                 offset.x *= outline.offset.y * 0.25f;
