@@ -629,13 +629,13 @@ namespace ValroNex.Audio
             {
                 get
                 {
-                    bool a = true;
+                    bool waitingForPredicate = true;
                     if (predicate != null)
                     {
-                        a = !predicate();
+                        waitingForPredicate = !predicate();
                     }
 
-                    return targetTime >= UnityEngine.Time.realtimeSinceStartup && a;
+                    return targetTime >= UnityEngine.Time.realtimeSinceStartup && waitingForPredicate;
                 }
             }
         }

@@ -32,8 +32,8 @@ namespace ValroNex.Cheater
                     return;
                 }
 
-                Action activateTropy = needAdd ? (Action)animal.ActivateHeart : (Action)animal.DeactivateHeart;
-                activateTropy();
+                Action setHeart = needAdd ? (Action)animal.ActivateHeart : (Action)animal.DeactivateHeart;
+                setHeart();
                 animal.UpdateWish();
                 animal.Wish.UpdateIndicator();
             };

@@ -96,9 +96,9 @@ namespace ValroNex.Match3.PositionMechanics
             {
                 // The maximum is exclusive for integers. Removing the pick means no cell is chosen
                 // twice.
-                int temp = UnityEngine.Random.Range(0, possibleLocations.Count);
-                Point point = possibleLocations[temp];
-                possibleLocations.RemoveAt(temp);
+                int pickIndex = UnityEngine.Random.Range(0, possibleLocations.Count);
+                Point point = possibleLocations[pickIndex];
+                possibleLocations.RemoveAt(pickIndex);
                 // Keeps the target chip's bonus type, which CanSpawnChip has already limited to
                 // None.
                 BaseChip baseChip = new BaseChip(prototypeChip.Type, field.Chips[point].BonusType);

@@ -38,8 +38,8 @@ namespace ValroNex.Match3.PositionMechanics
 
             // At value 1, a hit involving a colour bomb as either chip is refused. At any other
             // value, every hit the base accepts goes through.
-            bool temp = field.Cells[position].Blocker.Value == 1;
-            if (temp)
+            bool refusesColorBombs = field.Cells[position].Blocker.Value == 1;
+            if (refusesColorBombs)
                 return info.InstigatorChip.Type != ChipType.ColorBomb && info.CombinationChip.Type != ChipType.ColorBomb;
             else
                 return true;

@@ -99,8 +99,8 @@ namespace ValroNex.Farm.MapObjects.Buildings
 
 		private void StartRandomStaticAnimation()
 		{
-			int num = UnityEngine.Random.Range(1, 3);
-			animator.Play($"Static{num}");
+			int staticIndex = UnityEngine.Random.Range(1, 3);
+			animator.Play($"Static{staticIndex}");
 		}
 
 		public void OnStateEntered(int nameHash)
