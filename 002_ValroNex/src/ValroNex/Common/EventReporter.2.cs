@@ -1,8 +1,0 @@
-namespace ValroNex.Common
-{
-    public interface EventReporter
-    {
-        void LogEvent(string gameEvent, object eventData = null);
-        void SendEvents();
-    }
-}
