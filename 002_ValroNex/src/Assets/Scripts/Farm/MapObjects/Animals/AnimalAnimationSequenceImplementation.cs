@@ -216,8 +216,8 @@ namespace ValroNex.Farm.MapObjects.Animals
 			sequence.Clear();
 			if (currentElement != null)
 			{
-				currentElement.Kill();
 				currentElement.Finished -= PlayNextElement;
+				currentElement.Kill();
 			}
 			this.Finished();
 		}
