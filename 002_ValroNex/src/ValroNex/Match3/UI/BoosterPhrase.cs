@@ -102,10 +102,9 @@ namespace ValroNex.Match3.UI
             var isIdle = nameHash == idleStateHash;
             var isShowing = Anim.GetInteger(phaseIntHash) > 0;
             
-            // Alpha drops to zero on every state entry, not only on Idle.
-            canvasGroup.alpha = 0f;
             if (isIdle)
             {
+                canvasGroup.alpha = 0f;
                 if (isShowing)
                 {
                     OnActivation();
