@@ -83,7 +83,7 @@ namespace ValroNex.Farm.UI
             foreach (var item in btns)
             {
                 item.Show(currentMode, true, isFirstCallback ? null : onComplete);
-                isFirstCallback = true;
+                isFirstCallback |= item.IsShow;
             }
 
             isShown = true;
