@@ -181,10 +181,12 @@ namespace ValroNex.Match3.UI
 				for (int i = 0; i < activeIndicators.Length; i++)
 				{
 					//skip invalid goals
-					while ((goals[goalIndex].Resource == Wishes.Resource.Nothing || goals[goalIndex].TotalCount <= 0) && goalIndex < goalCount)
+					while (goalIndex < goalCount && (goals[goalIndex].Resource == Wishes.Resource.Nothing || goals[goalIndex].TotalCount <= 0))
 					{
 						goalIndex++;
 					}
+					if (goalIndex == goalCount)
+						break;
 					SimpleResourceGoal goal = goals[goalIndex];
 					goalIndex++;
 					var indicator = activeIndicators[i];
