@@ -79,14 +79,15 @@ namespace ValroNex.UI
 		public void Show()
 		{
 			base.gameObject.SetActive(true);
-			// Setup and the refresh loop run only while the reporter is unset. StopAllCoroutines
-			// first keeps a second loop from running next to one already started.
+			// Setup runs only while the reporter is unset. The refresh loop starts on every show,
+			// as deactivation stops it; StopAllCoroutines first keeps a second loop from running
+			// next to one already started.
 			if (friendFarmStateReporter == null)
 			{
 				BuildUp();
-				StopAllCoroutines();
-				StartCoroutine(UpdateView());
 			}
+			StopAllCoroutines();
+			StartCoroutine(UpdateView());
 			UpdateFeedBtnState();
 		}
 
