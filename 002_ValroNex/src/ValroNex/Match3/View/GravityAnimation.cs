@@ -18,6 +18,7 @@ namespace ValroNex.Match3.View
 		private Line[] gravityLines;
 		private float startWaitingTime;
 		private bool animationRunning;
+		private bool stopped;
 
 		public GravityAnimation(float delay) : base(delay)
 		{
@@ -139,6 +140,7 @@ namespace ValroNex.Match3.View
 
 		protected override void OnEnable ()
 		{
+			stopped = false;
 			if ((UnityEngine.Time.time - startWaitingTime) >= waitingDelay)
 			{
 				ShowAnimation();
@@ -159,7 +161,8 @@ namespace ValroNex.Match3.View
 			viewController.Value.TotalGravity(gravityLines,()=> 
 			{
 				animationRunning = false;
-				StartCoroutine();
+				if (!stopped)
+					StartCoroutine();
 			});
 		}
 
@@ -178,6 +181,7 @@ namespace ValroNex.Match3.View
 
 		private void StopCoroutine()
 		{
+			stopped = true;
 			if (waitingCoroutine != null)
 			{
 				core.StopCoroutine(waitingCoroutine);
