@@ -1,5 +1,5 @@
 /*
- * Panel for a visited friend's farm. Show activates it and may start a loop that copies the
+ * Panel for a visited friend's farm. Show activates it and starts a loop that copies the
  * horseshoe count, diamonds and friend farm name into texts once per second. It also sets the feed
  * button from whether the friend's animals are hungry. The button handlers only raise
  * FeedBtnClicked or ExitBtnClicked, and their empty default delegates let them fire with no
